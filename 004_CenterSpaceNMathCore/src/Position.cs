@@ -1,0 +1,20 @@
+using System;
+
+namespace CenterSpace.NMath.Core
+{
+  /// <summary>
+  /// Position enumeration.
+  /// </summary>
+public enum Position
+{
+  /// <summary>Start position.</summary>
+  Start = 0,
+
+  /// <summary>Middle position.</summary>
+  MidPoint = -2,
+
+  /// <summary>End position.</summary>
+  End = -1
+}
+
+}

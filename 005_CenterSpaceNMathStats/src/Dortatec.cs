@@ -375,7 +375,10 @@ namespace CenterSpace.NMath.Stats {
     /// Shallow copy: the clone shares the key and value objects with this dictionary.
     /// </summary>
     public override object Clone() {
-      return this.MemberwiseClone();
+      // A new dictionary with the same entries, so the copy does not share the sorted arrays.
+      Dictionary dic = new Dictionary();
+      foreach (DictionaryEntry entry in this) dic.Add(entry.Key, entry.Value);
+      return dic;
     }
   }
 }

@@ -161,8 +161,8 @@ namespace CenterSpace.NMath.Stats
             mean_ = Math.Exp(mu_ + s2/2);
             variance_ = (es2 - 1)*Math.Exp( 2*mu_ + s2);
             skewness_ = (es2 + 2)*Math.Sqrt(es2 - 1);
-            // Subtracting 3 gives the kurtosis relative to a normal distribution.
-            kurtosis_ = Math.Exp(4*s2) + 2*Math.Exp(3*s2) + 3*Math.Exp(2*s2) - 3; 
+            // Subtracting 6 gives the excess kurtosis, relative to a normal distribution.
+            kurtosis_ = Math.Exp(4*s2) + 2*Math.Exp(3*s2) + 3*Math.Exp(2*s2) - 6; 
 
             // These are cached so PDF and CDF avoid recomputing sigma-dependent terms on every
             // call.

@@ -33,7 +33,7 @@ namespace CenterSpace.NMath.Stats
    /// <seealso cref="DataFrame"/>
    /// <seealso cref="DFBoolColumn"/>
    /// <seealso cref="DFColumn"/>
-   /// <seealso cref="DFDoubleColumn"/>
+   /// <seealso cref="DFNumericColumn"/>
    /// <seealso cref="DFIntColumn"/>
    /// <seealso cref="DFStringColumn"/>
    /// <seealso cref="StatsSettings"/>

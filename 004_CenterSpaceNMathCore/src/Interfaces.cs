@@ -104,5 +104,18 @@ public interface IDoubleComplexEnumerator : IEnumerator {
     /// <returns>The value of the integral.</returns>
     double Integrate(OneVariableFunction function, double a, double b);
   }
+
+  /// <summary>
+  /// Interface for differentiators
+  /// </summary>
+  public interface IDifferentiator : ICloneable,ISerializable {
+    /// <summary>
+    /// Compute the derivative of <paramref name="function"/> at <paramref name="x"/>.
+    /// </summary>
+    /// <param name="function">The function to differentiate.</param>
+    /// <param name="x">The point at which to differentiate.</param>
+    /// <returns>The value of the derivative.</returns>
+    double Differentiate(OneVariableFunction function, double x);
+  }
 #endregion
 }

@@ -14,7 +14,10 @@ public enum Position
   MidPoint = -2,
 
   /// <summary>End position.</summary>
-  End = -1
+  End = -1,
+
+  /// <summary>Last position, the same as End.</summary>
+  Last = -1
 }
 
 }

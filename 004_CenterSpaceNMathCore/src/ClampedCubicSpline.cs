@@ -196,7 +196,7 @@ namespace CenterSpace.NMath.Core
       interp.rightEndSlope_ = rightEndSlope_;
       // Cloned rather than shared so that a later change to one spline's slopes cannot alter the
       // other's second derivatives.
-      interp.yDoublePrime_ = (DoubleVector)yDoublePrime_.Clone();
+      interp.yDoublePrime_ = yDoublePrime_ == null ? null : (DoubleVector)yDoublePrime_.Clone();
       interp.yi_ = (DoubleVector)yi_.Clone();
       return interp;
     }

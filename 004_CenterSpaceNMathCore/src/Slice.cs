@@ -327,7 +327,7 @@ namespace CenterSpace.NMath.Core {
               break;
             default:
               if ( stride_ < 0 )
-                result = start_ / -stride_ + 1;
+                result = ( len - 1 - end_ ) / -stride_ + 1;
               else
                 result = 1;
               break;

@@ -303,14 +303,16 @@ namespace CenterSpace.NMath.Core
 					"Input x values are not increasing in TabulatedFunction.");
 			}
 
-			// r.Start and r.End are used as the first and last changed indices.
-			if( r.Start > 0 && x[0] <= xi_[r.Start-1] )
+			// The first and last changed indices, with any Position in r resolved against the table.
+			int first = r.Begin( xi_.Length );
+			int last = first + ( r.Length( xi_.Length ) - 1 ) * r.Stride;
+			if( first > 0 && x[0] <= xi_[first-1] )
 			{
 				throw new InvalidArgumentException(
 					"Input x values are not increasing in TabulatedFunction." );				
 			}
 
-			if( r.End < xi_.Length-1 && x[x.Length-1] >= xi_[r.End+1] )
+			if( last < xi_.Length-1 && x[x.Length-1] >= xi_[last+1] )
 			{
 				throw new InvalidArgumentException(
 					"Input x values are not increasing in TabulatedFunction." );				

@@ -230,7 +230,7 @@ namespace CenterSpace.NMath.Core
     }
 
     /// <summary>An enumerator over the elements.</summary>
-    public IEnumerator GetEnumerator()
+    public IDoubleEnumerator GetEnumerator()
     {
       return new Enumerator( this );
     }
@@ -381,7 +381,7 @@ namespace CenterSpace.NMath.Core
     }
 
     [Serializable]
-    private class Enumerator : IEnumerator
+    private class Enumerator : IDoubleEnumerator
     {
       private DoubleVector v_;
       private int i_ = -1;
@@ -391,7 +391,12 @@ namespace CenterSpace.NMath.Core
         v_ = v;
       }
 
-      public object Current
+      public double Current
+      {
+        get { return v_[i_]; }
+      }
+
+      object IEnumerator.Current
       {
         get { return v_[i_]; }
       }

@@ -163,20 +163,14 @@ namespace CenterSpace.NMath.Stats {
    
 		#region Private Helpers
 		/// <summary>
-		/// Splits the indices 0..numData-1 into groups of k items each, without repeats, with any
-		/// remainder in a final smaller group. Example: numData = 10, k = 3 gives 4 subsets of
-		/// sizes 3, 3, 3, 1.
+		/// Splits the indices 0..numData-1 into k groups, without repeats, whose sizes differ by at
+		/// most one. Example: numData = 10, k = 3 gives 3 subsets of sizes 4, 3, 3.
 		/// </summary>
 		Subset[] GetSubsets( int numData ) {
 			// The bounds set here are overwritten by GetNextRandInt before every draw.
 			rng_.LowerBound = 0;
 			rng_.UpperBound = k_ - 1;
-			if ( numData%k_ == 0 ) {
-				numSubsets_ = numData/k_;
-			}
-			else {
-				numSubsets_ = numData/k_ + 1;
-			}
+			numSubsets_ = k_;
 			// collection to hold the k subsets.
 			Subset[] kSubSets = new Subset[numSubsets_];
 
@@ -190,8 +184,8 @@ namespace CenterSpace.NMath.Stats {
 
 			// get a training subset for each portion in the leave-one-out strategy
 			for ( int i = 0; i < numSubsets_; i++ ) {
-				// you might have to stop before adding the last "extra" points.
-				int numSubsetData = Math.Min( k_, dataToSelect.Count );
+				// the first numData%k subsets take one of the "extra" points each.
+				int numSubsetData = numData/k_ + ( i < numData%k_ ? 1 : 0 );
 				// the subset to hold the data necessary at this iteration.
 				kSubSets[i] = new Subset( numSubsetData );
 

@@ -374,7 +374,7 @@ namespace CenterSpace.NMath.Stats
       /// to populate with data.</param>
       /// <param name="context">The <see cref="StreamingContext"/> for the
       /// stream.</param>
-      public void GetObjectData( SerializationInfo info, 
+      public override void GetObjectData( SerializationInfo info, 
                                  StreamingContext context )
       {
          base.GetObjectData( info, context );

@@ -1394,7 +1394,7 @@ public class DataFrame : ICloneable, ISerializable
   /// <summary>
   /// Creates a deep copy of the data frame.
   /// </summary>
-  public object Clone()
+  public virtual object Clone()
   {
     // The clone starts from new lists. Columns are cloned one by one and the key list is cloned,
     // so adding or removing in either frame does not affect the other. name_ is not copied, so the

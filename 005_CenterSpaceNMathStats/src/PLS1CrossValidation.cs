@@ -201,9 +201,6 @@ namespace CenterSpace.NMath.Stats
       testingSubsets_ = subsetGenerator_.GetTestingSubsets(X, M);	// save testing blocks
       
       results_ = new PLS1CrossValidationResult[testingSubsets_.Length];
-      // One data object is reused for every subset. Each result must take what it needs during
-      // construction, because the next SetData call overwrites it.
-      PLS1CrossValidationData data = new PLS1CrossValidationData();
 
       // Reset here so that a repeated run does not add onto the previous total. Before any run the
       // field holds -1.
@@ -211,6 +208,8 @@ namespace CenterSpace.NMath.Stats
 
       for ( int i = 0; i < testingSubsets_.Length; i++)
       {
+        // Each fold gets its own data object, which its result keeps.
+        PLS1CrossValidationData data = new PLS1CrossValidationData();
 		data.SetData(X, y, testingSubsets_[i]);
         results_[i] = new PLS1CrossValidationResult(data, calculator, numComponents);       
         averageMeanSqrError_ += results_[i].MeanSqrError;

@@ -23,6 +23,7 @@ namespace CenterSpace.NMath.Stats
   /// </description></item>
   /// </list>
   /// </remarks>
+  [Serializable]
   public class PLS2Anova : ICloneable, ISerializable
   {
     #region Properties

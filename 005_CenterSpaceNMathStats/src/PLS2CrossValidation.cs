@@ -225,13 +225,10 @@ public class PLS2CrossValidation : ICloneable, ISerializable {
     results_ = new PLS2CrossValidationResult[testingSubsets_.Length];
     // One entry per Y column, starting at zero, summed over folds.
     averageMeanSqrError_ = new DoubleVector(Y.Cols);
-    // A single data object is reused; SetData replaces its training and testing data on every
-    // fold.
-    PLS2CrossValidationData cvData  = new PLS2CrossValidationData();
-
     // Loop thru testing subsets
     for ( int i = 0; i < testingSubsets_.Length; i++ ) {
-      // Set training and testing data.
+      // Set training and testing data, in a data object of this fold's own.
+      PLS2CrossValidationData cvData  = new PLS2CrossValidationData();
       cvData.SetData(X, Y, testingSubsets_[i]);
 
       // Calculate regression coefficients and create results.

@@ -34,8 +34,7 @@ namespace CenterSpace.NMath.Stats
     public PLS2CrossValidationResult( PLS2CrossValidationData data, IPLS2Calc calculator,
       int numComponents )
     {
-      // The data is stored by reference, not copied, so later changes to it show through
-      // CrossValidationData.
+      // The data is stored by reference, not copied.
       crossValidationData_ = data;
 
       // The model is fitted on the training sets only, so the error measured below comes from

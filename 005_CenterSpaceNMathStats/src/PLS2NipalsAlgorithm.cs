@@ -137,6 +137,7 @@ namespace CenterSpace.NMath.Stats
                 numResponseVars_ = si.GetInt32(numResponseVarsName_);
                 numSamples_ = si.GetInt32(numSamplesName_);
                 message_ = si.GetString(messageName_);
+                maxIterations_ = si.GetInt32(maxIterationsName_);
             }
         }
 

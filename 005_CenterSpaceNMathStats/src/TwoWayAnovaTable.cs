@@ -339,7 +339,7 @@ public class TwoWayAnovaTable : DataFrame, ICloneable, ISerializable {
     /// To make an independent copy the Clone method clones all the elements
     /// elements of the ANOVA Table.
     /// </remarks>
-    public object Clone() {
+    public override object Clone() {
       // Uses the private constructor so the default columns are not added. Every column is then
       // cloned from this table, keeping the original order.
       TwoWayAnovaTable clone = new TwoWayAnovaTable(true);
@@ -371,7 +371,7 @@ public class TwoWayAnovaTable : DataFrame, ICloneable, ISerializable {
     /// Context information describing the destination of the 
     /// serialized stream.
     /// </param>
-    public void GetObjectData(SerializationInfo si, StreamingContext ctx) {
+    public override void GetObjectData(SerializationInfo si, StreamingContext ctx) {
       base.GetObjectData(si, ctx);
     }
 

@@ -380,7 +380,6 @@ namespace CenterSpace.NMath.Core
         throw new MismatchedSizeException( operation, a, b );
     }
 
-    [Serializable]
     private class Enumerator : IDoubleEnumerator
     {
       private DoubleVector v_;

@@ -31,10 +31,10 @@ namespace CenterSpace.NMath.Core
       get { return offset_; }
     }
 
-    /// <summary>The number of elements in the backing array.</summary>
+    /// <summary>The number of elements from Offset to the end of the backing array.</summary>
     public int Length
     {
-      get { return data_.Length; }
+      get { return data_.Length - offset_; }
     }
 
     /// <summary>The element Data[Offset + i].</summary>

@@ -32,7 +32,13 @@ namespace Modulus96.Instrument
         Shaking = 3,
         Incubation = 4,
         Dispense = 5,
-        UserPrompt = 6
+        UserPrompt = 6,
+        AbsoluteQuantitation = 7,
+        RelativeQuantitation = 8,
+        Generic = 9,
+        // Other names the screens use for the measuring steps
+        AbsMeasure = Absorbance,
+        FluoMeasure = Fluorescence
     }
 
     public enum ShakeIntensities
@@ -59,14 +65,23 @@ namespace Modulus96.Instrument
         Concentration = 2,
         GroupId = 3,
         SampleGroupId = 4,
-        GroupIdForASample = 5
+        GroupIdForASample = 5,
+        // Names the Excel report uses for the same fields
+        WelllabelsforWritingresults = Label,
+        actualresults = Result,
+        WellsWithSamples = GroupId,
+        Sample = SampleGroupId,
+        SampleWells = GroupIdForASample
     }
 
     public enum ResultMode
     {
         Raw,
         Analysis,
-        Graph
+        Graph,
+        // Sample group view
+        sg,
+        CurveFit = Analysis
     }
 
     public enum InjectorOptions
@@ -83,7 +98,8 @@ namespace Modulus96.Instrument
     {
         Deactivated,
         Activating,
-        Activated
+        Activated,
+        Unsupported
     }
     /// <summary>
     /// States are listed in the order an instrument moves through from detection to a finished run.
@@ -91,12 +107,48 @@ namespace Modulus96.Instrument
     public enum RunState
     {
         NotDetected,
+        Initializing,
         Updating,
         UpdateComplete,
         Ready,
         StartingRun,
         Running,
-        RunComplete
+        Finishing,
+        RunComplete,
+        // The run wizard is open on the screen
+        Wizard,
+        Idle = NotDetected,
+        Connected = Ready,
+        UpdateMode = UpdateComplete,
+        STARTUP = StartingRun,
+        RUN_IN_PROGRESS = Running,
+        UNLOAD = Finishing,
+        Complete = RunComplete,
+        Completed = RunComplete
+    }
+
+    /// <summary>
+    /// Run errors set by the program itself. They are negative so that they never meet an
+    /// instrument error code; 0 is a good run.
+    /// </summary>
+    public enum RunError
+    {
+        Success = 0,
+        Unknown = -1,
+        UserStop = -2,
+        TempMismatch = -3
+    }
+
+    /// <summary>
+    /// What a well holds in the plate layout; NONE for a well not assigned.
+    /// </summary>
+    public enum SelectState
+    {
+        NONE,
+        STANDARD,
+        UNKNOWN,
+        BLANK,
+        Measure
     }
     /// <summary>
     /// Reports dispense progress as strokes completed out of the total, for example 3 of 10

@@ -9,6 +9,8 @@ namespace Modulus96.Instrument
       /// The status class starts with the heater Deactivated.
       /// </summary>
       Activated,
-      Deactivated
+      Deactivated,
+      Active = Activated,
+      Inactive = Deactivated
    }
 }

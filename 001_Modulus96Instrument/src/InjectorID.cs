@@ -9,6 +9,12 @@ namespace Modulus96.Instrument
       /// The two injectors, given by side.
       /// </summary>
       Left,
-      Right
+      Right,
+      Injector1 = Left,
+      Injector2 = Right,
+      /// <summary>
+      /// A read without injection.
+      /// </summary>
+      NONE
    }
 }

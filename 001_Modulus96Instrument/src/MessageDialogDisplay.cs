@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 
 using log4net;
-using Valvabex.UIControls;
+using UIControls;
 using Modulus96.Instrument;
 
 namespace Modulus96.Instrument

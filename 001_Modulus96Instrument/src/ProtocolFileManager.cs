@@ -6,9 +6,8 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 
-using Valvabex.UIControls;
+using UIControls;
 using Modulus96.Instrument;
-using Modulus96.Instrument.Config;
 
 namespace Modulus96.Instrument
 {

@@ -1,8 +1,7 @@
 using System;
 using System.IO;
-using Valvabex.UIControls;
+using UIControls;
 using Modulus96.Instrument;
-using Modulus96.Instrument.Config;
 
 namespace Modulus96.Instrument
 {
@@ -30,7 +29,7 @@ namespace Modulus96.Instrument
 		{
 			resultsProtocol = new Protocol();
          protocolDataSet.GetCurrProtocolSerobj().DateRead = DateTime.Now;
-         protocolDataSet.GetCurrProtocolSerobj().InstrumentSN = "SN: " + Config.Instrument.sn;
+         protocolDataSet.GetCurrProtocolSerobj().InstrumentSN = "SN: " + Instrument.Config.Instrument.sn;
          ProtocolSerializable copy = protocolDataSet.CopyProtocolSerobj;
 			resultsProtocol.SetProtocolSerializable(copy);
 			resultsProtocol.GetCurrProtocolSerobj().PlateColumns = protocolDataSet.GetCurrProtocolSerobj().PlateColumns;

@@ -540,7 +540,7 @@ namespace Modulus
 			// the update.
 			if(ldfFiles == null)
 			{
-				dialog.Show("Update","No LDF files found to update", DialogButtons.ok);
+				dialog.Show("Update","No LDF files found to update", -1, DialogButtons.ok, null);
 				ConfigSettings.Application.SetValue("UserInterface", "LDFUpdate", false);
 				ConfigSettings.Application.Save();
 				Instrument.Initialize();

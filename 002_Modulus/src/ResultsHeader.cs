@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 using log4net;
 using Modulus96.Instrument;
 
-using App = Modulus.ExcelExport.Appl;
 using Resource = UIControls.Resource;
 using Workbook = Microsoft.Office.Interop.Excel.Workbook;
 using Worksheet = Microsoft.Office.Interop.Excel.Worksheet;

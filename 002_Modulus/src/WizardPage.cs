@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using UIControls;
 using Resource = UIControls.Resource;
+using Help = Modulus96.Instrument.Help;
 using Modulus96.Instrument;
 
 namespace Modulus

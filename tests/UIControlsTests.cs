@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -61,5 +62,90 @@ public class UIControlsTests
         Assert.Equal(1, actions);
         Assert.False(form.Visible);
         Assert.Equal(DialogResult.None, dialog.DialogResult);
+    }
+
+    /// <summary>Touches the keys of a pad by their labels.</summary>
+    static void Keys(Control pad, params string[] keys)
+    {
+        foreach (string key in keys)
+            Press(Button(pad, key));
+    }
+
+    [Fact]
+    public void NumberSettingRefusesAValueOutsideItsLimitsAndRaisesTheLimitEvent()
+    {
+        // The heater target as the Tools tab sets it up: 5 to 45 in 0.1 steps, starting at 20.
+        var form = new Form { ClientSize = new Size(640, 480) };
+        var pad = new NumPad();
+        pad.SetParent(form);
+        var target = new NumberSettingControl(pad, new Point(200, 20), "", "\u00b0C");
+        target.MinValue = 5;
+        target.MaxValue = 45;
+        target.StepValue = 0.1f;
+        target.Text = "20";
+        form.Controls.Add(target);
+        form.Show();
+        SettingControl.LimitsEventArgs seen = null;
+        target.EditedAction += (s, le) => seen = le;
+
+        Press(target);
+        Assert.True(pad.Visible);
+        Keys(pad, "5", "0", "Enter");
+        Assert.True(seen.OutOfLimits);
+        Assert.Equal(50f, seen.EditValue);
+        Assert.Equal(45f, seen.ReplaceValue);
+        Assert.Equal(45f, Convert.ToSingle(target.Text));
+        Assert.True(pad.Visible);
+
+        Keys(pad, "3", "7", ".", "5", "Enter");
+        Assert.False(seen.OutOfLimits);
+        Assert.Equal(37.5f, Convert.ToSingle(target.Text));
+        Assert.False(pad.Visible);
+        form.Dispose();
+    }
+
+    [Fact]
+    public void KineticIntervalKeepsItsPadOpenReportsKeysAndRefusesOffStepValues()
+    {
+        // The kinetic interval as the wizard page sets it up: 0.1 to 60 s in 0.1 steps, the pad
+        // left open, and each key reported before the value is taken.
+        var form = new Form { ClientSize = new Size(640, 480) };
+        var pad = new NumPad();
+        pad.SetParent(form);
+        var interval = new NumberSettingControl(pad, new Point(20, 20), "Interval", "Secs");
+        interval.MinValue = 0.1f;
+        interval.MaxValue = 60;
+        interval.StepValue = .1f;
+        interval.ClosePadOnEdit = false;
+        form.Controls.Add(interval);
+        form.Show();
+        float typed = -1;
+        interval.KeyAction += (s, ke) => typed = ke.EditValue;
+        SettingControl.LimitsEventArgs seen = null;
+        interval.EditedAction += (s, le) => seen = le;
+
+        interval.CurrentValue = 1.5f;
+        interval.Editing = true;
+        Keys(pad, "0");
+        Assert.Equal(0f, typed);
+        Assert.False(interval.EditComplete());
+        Assert.Equal(0.1f, interval.CurrentValue);
+        Assert.True(seen.OutOfLimits);
+
+        Keys(pad, "2", ".", "2", "7", "Enter");
+        Assert.True(seen.OutOfLimits);
+        Assert.Equal(2.3f, interval.CurrentValue, 3);
+        Assert.True(pad.Visible);
+
+        Keys(pad, "Up", "Enter");
+        Assert.Equal(2.4f, interval.CurrentValue, 3);
+        Assert.False(seen.OutOfLimits);
+        interval.CurrentValue = 60;
+        interval.Editing = true;
+        Keys(pad, "Up");
+        Assert.True(interval.EditComplete());
+        Assert.Equal(60f, interval.CurrentValue);
+        Assert.True(pad.Visible);
+        form.Dispose();
     }
 }

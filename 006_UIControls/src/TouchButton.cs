@@ -18,7 +18,7 @@ namespace UIControls
         /// </summary>
         public enum ActivationState { Normal, Down, OnUp, PressMove }
 
-        private const int postLabelGap = 10;
+        private const int labelGap = 10;
 
         public event EventHandler Action;
         /// <summary>
@@ -39,6 +39,7 @@ namespace UIControls
         private Color downTextColor = Color.White;
         private Point textDownOffset = Point.Empty;
         private string postLabel = "";
+        private string preLabel = "";
 
         private bool pressed = false;
         private bool over = false;
@@ -175,36 +176,65 @@ namespace UIControls
         /// <summary>
         /// True while the button shows its down look.
         /// </summary>
-        protected bool IsDown
+        protected internal bool IsDown
         {
             get { return state || (pressed && over); }
         }
 
         /// <summary>
-        /// The part of the button the art (or plain face) and the label take, left of any post label.
+        /// The part of the button the art (or plain face) and the label take, between the pre
+        /// label and the post label.
         /// </summary>
         protected Rectangle FaceBounds
         {
             get
             {
-                if (art != null && art.Normal != null)
-                    return new Rectangle(Point.Empty, art.Size);
-                return ClientRectangle;
+                int left = LabelWidth(preLabel);
+                Size face = FaceSize;
+                if (face.IsEmpty)
+                    return new Rectangle(left, 0, Width - left - LabelWidth(postLabel), Height);
+                return new Rectangle(new Point(left, (Height - face.Height) / 2), face);
             }
         }
 
-        private void FitSize()
+        /// <summary>
+        /// The face's own size: the art's, or empty when the face fills the button.
+        /// </summary>
+        protected virtual Size FaceSize
         {
-            if (art == null || art.Normal == null)
-                return;
-            Size size = art.Size;
-            if (postLabel.Length > 0)
+            get { return art != null && art.Normal != null ? art.Size : Size.Empty; }
+        }
+
+        /// <summary>
+        /// A label drawn to the left of the face (setting controls).
+        /// </summary>
+        protected string PreLabel
+        {
+            set
             {
-                Size text = TextRenderer.MeasureText(postLabel, Font);
-                size.Width += postLabelGap + text.Width;
-                size.Height = Math.Max(size.Height, text.Height);
+                preLabel = value == null ? "" : value;
+                FitSize();
+                Invalidate();
             }
-            Size = size;
+        }
+
+        private int LabelWidth(string label)
+        {
+            return label.Length == 0 ? 0 : TextRenderer.MeasureText(label, Font).Width + labelGap;
+        }
+
+        /// <summary>
+        /// A button with a face of its own size takes the face plus its labels.
+        /// </summary>
+        protected void FitSize()
+        {
+            Size face = FaceSize;
+            if (face.IsEmpty)
+                return;
+            int height = face.Height;
+            if (preLabel.Length + postLabel.Length > 0)
+                height = Math.Max(height, TextRenderer.MeasureText(preLabel + postLabel, Font).Height);
+            Size = new Size(LabelWidth(preLabel) + face.Width + LabelWidth(postLabel), height);
         }
 
         #region Touch
@@ -292,7 +322,7 @@ namespace UIControls
             else if (art != null && art.Normal != null)
             {
                 Image image = art.GetImage(down, inActive);
-                g.DrawImage(image, 0, 0, image.Width, image.Height);
+                g.DrawImage(image, face.X, face.Y, image.Width, image.Height);
             }
             else
             {
@@ -311,12 +341,13 @@ namespace UIControls
                 (centerLabelVert ? TextFormatFlags.VerticalCenter : TextFormatFlags.Top);
             DrawLabel(g, textBounds, textColor, flags);
 
-            if (postLabel.Length > 0)
-            {
-                Rectangle post = new Rectangle(face.Right + postLabelGap, 0, Width - face.Right - postLabelGap, Height);
-                TextRenderer.DrawText(g, postLabel, Font, post, inActive ? Color.Gray : ForeColor,
+            Color labelColor = inActive ? Color.Gray : ForeColor;
+            if (preLabel.Length > 0)
+                TextRenderer.DrawText(g, preLabel, Font, new Rectangle(0, 0, face.Left, Height), labelColor,
                     TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
-            }
+            if (postLabel.Length > 0)
+                TextRenderer.DrawText(g, postLabel, Font, new Rectangle(face.Right + labelGap, 0, Width - face.Right - labelGap, Height),
+                    labelColor, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
         }
 
         /// <summary>

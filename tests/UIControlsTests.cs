@@ -64,6 +64,16 @@ public class UIControlsTests
         Assert.Equal(DialogResult.None, dialog.DialogResult);
     }
 
+    [Fact]
+    public void DoorClosedRelabelsTheYesButtonOnTheUiThread()
+    {
+        var form = new DialogFrm();
+        form.ShowOnTop("Door", "Close the door and press Yes", -1, DialogButtons.YesNo, null);
+        form.OnDoorClosed();
+        Assert.Single(form.DialogControl.Controls.OfType<TouchButton>(), b => b.Text == "Open Door");
+        form.DialogControl.ForceClose();
+    }
+
     /// <summary>Touches the keys of a pad by their labels.</summary>
     static void Keys(Control pad, params string[] keys)
     {
@@ -147,5 +157,71 @@ public class UIControlsTests
         Assert.Equal(60f, interval.CurrentValue);
         Assert.True(pad.Visible);
         form.Dispose();
+    }
+
+    [Fact]
+    public void ModalDialogKeepsButtonsOutsideItFromActing()
+    {
+        var form = new Form { ClientSize = new Size(640, 480) };
+        int outside = 0;
+        var button = new PlainButton(new Point(0, 0), "BodyBtnNormal.png", "BodyBtnDown.png", "Advanced", (s, e) => outside++);
+        form.Controls.Add(button);
+        var dialog = new Dialog("DialogLarge.png");
+        dialog.SetParent(form);
+        dialog.Modal = true;
+        form.Show();
+        int answered = 0;
+        dialog.Show("Delete Results", "Archived results deleted.", DialogButtons.OK, (s, e) => answered++);
+
+        Press(button);
+        Assert.Equal(0, outside);
+        Press(Button(dialog, "OK"));
+        Assert.Equal(1, answered);
+        Assert.Equal(DialogResult.OK, dialog.DialogResult);
+        Press(button);
+        Assert.Equal(1, outside);
+        form.Dispose();
+    }
+
+    [Fact]
+    public void RadioPadKeepsOneChoiceDownAndClosesOnAChoice()
+    {
+        var form = new Form { ClientSize = new Size(640, 480) };
+        var pad = new RadioBtnPad();
+        pad.SetParent(form);
+        pad.Initialize("FilterPad.png", "", true);
+        pad.AddRadio("/media/a");
+        pad.AddRadio("/media/b");
+        pad.ActivateRadio(0);
+        int closed = 0;
+        pad.ClosedAction += (s, e) => closed++;
+        form.Show();
+        pad.ShowPad();
+
+        Press(Button(pad, "/media/b"));
+        Assert.Equal(1, pad.ActiveIndex);
+        Assert.False(Button(pad, "/media/a").State);
+        Assert.True(Button(pad, "/media/b").State);
+        Assert.Equal(1, closed);
+        Assert.False(pad.Visible);
+        form.Dispose();
+    }
+
+    [Fact]
+    public void SleepBlanksAfterTheInactiveSpanAndTheFirstTouchOnlyWakes()
+    {
+        Assert.False(Sleep.EndSleepMode());
+        Sleep.InactiveSpan = TimeSpan.FromMilliseconds(200);
+        Sleep.StartTimer();
+        var until = DateTime.Now.AddSeconds(4);
+        var blank = (Func<Form>)(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.BackColor == Color.Black && f.Visible));
+        while (blank() == null && DateTime.Now < until)
+            Application.DoEvents();
+        Assert.NotNull(blank());
+
+        Sleep.InactiveSpan = TimeSpan.FromHours(2);
+        Assert.True(Sleep.EndSleepMode());
+        Assert.Null(blank());
+        Assert.False(Sleep.EndSleepMode());
     }
 }

@@ -68,6 +68,8 @@ namespace UIControls {
             // BeginInvoke queues the relabel on the UI thread without blocking the raising thread.
             if(InvokeRequired) 
                 BeginInvoke(new EventHandler(UpdateYesButton));
+            else
+                UpdateYesButton(sender, e);
         }
 
         void UpdateYesButton(object sender, EventArgs e) {

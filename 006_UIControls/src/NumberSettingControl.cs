@@ -18,7 +18,7 @@ namespace UIControls
         public NumberSettingControl(EditPad editPad, Point location, string preLabel, string postLabel)
             : base(editPad, location, preLabel, postLabel, new Size(100, 43))
         {
-            BackColor = Color.White;
+            faceColor = Color.White;
             CurrentValue = 0;
         }
 

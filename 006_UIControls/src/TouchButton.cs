@@ -41,6 +41,11 @@ namespace UIControls
         private string postLabel = "";
         private string preLabel = "";
 
+        /// <summary>
+        /// The colour of the plain face drawn when the button has no art.
+        /// </summary>
+        protected Color faceColor = Color.FromArgb(200, 200, 200);
+
         private bool pressed = false;
         private bool over = false;
 
@@ -327,7 +332,7 @@ namespace UIControls
             else
             {
                 // No art: a plain face, darker while down.
-                using (Brush brush = new SolidBrush(down ? Color.FromArgb(128, 128, 128) : Color.FromArgb(200, 200, 200)))
+                using (Brush brush = new SolidBrush(down ? Color.FromArgb(128, 128, 128) : faceColor))
                     g.FillRectangle(brush, face.X, face.Y, face.Width - 1, face.Height - 1);
                 g.DrawRectangle(Pens.DimGray, face.X, face.Y, face.Width - 1, face.Height - 1);
             }

@@ -111,7 +111,6 @@ namespace Modulus
                         // Save the current protocol to a new label as a user protocol
                         string oldFileName = this.Text;
                         SaveProtocol(editDlg.EditText);
-                        Instrument.CurrentProtocol.GetCurrProtocolSerobj().Label = editDlg.EditText;
                         Instrument.SaveProtocol(Instrument.CurrentInfo, oldFileName);
                         Instrument.CurrentInfo.Name = editDlg.EditText;
                         uiManager.DisplayCurrentProtocol(); // update new protocol info 

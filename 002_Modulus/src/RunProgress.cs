@@ -99,8 +99,9 @@ namespace Modulus
 			{
 				string[] subValues = page.GetSubValues(i);
 				// With 3 sub-values per sub-title and SubPageIndex 4, sub-titles 0 and 1 are
-				// highlighted.
-				if(page.Active == true && i <= (page.SubPageIndex / subValues.Length))
+				// highlighted. A sub-title without values counts as one sub page.
+				int valueCount = (subValues == null || subValues.Length == 0) ? 1 : subValues.Length;
+				if(page.Active == true && i <= (page.SubPageIndex / valueCount))
 					brush = Guide.White;
 				else
 				brush = Guide.Black;

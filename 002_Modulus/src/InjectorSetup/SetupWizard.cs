@@ -1,0 +1,69 @@
+namespace Modulus.InjectorSetup
+{
+	using System;
+	using System.Resources;
+	using System.Windows.Forms;
+	using Modulus96.Instrument;
+
+	/// <summary>
+	/// The injector maintenance wizard: the action (prime, flush or reverse purge), the injector
+	/// and the volume; Finish runs the action on the instrument. Its strings are in SetupWizard.resx.
+	/// </summary>
+	public class SetupWizard : WizardFrame
+	{
+		private static ResourceManager resources = new ResourceManager(typeof(SetupWizard));
+		private static ActionOptions actions = ActionOptions.Prime;
+		private static InjectorOptions injectors = InjectorOptions.injector1;
+		private static float volume = 500;
+
+		private ActionPage actionPage;
+		private ChoicePage injectorPage;
+		private SettingsPage volumePage;
+
+		public SetupWizard(Control parent)
+			: base(parent)
+		{
+			actionPage = new ActionPage(this, GetResString("actionTitle"));
+			injectorPage = new ChoicePage(this, GetResString("injectorTitle"), GetResString("injectorMessage"),
+				new string[] { GetResString("injector1"), GetResString("injector2"), GetResString("bothInjectors") },
+				delegate { return (int)injectors; },
+				delegate(int i) { injectors = (InjectorOptions)i; });
+			volumePage = new SettingsPage(this, GetResString("volumeTitle"));
+			volumePage.AddSetting(GetResString("volumeTitle"), "µl", GetResString("volumeMessage"), 10, 5000, 10,
+				delegate { return volume; },
+				delegate(float ul) { volume = ul; });
+		}
+
+		/// <summary>
+		/// The maintenance action chosen.
+		/// </summary>
+		public static ActionOptions Actions
+		{
+			get { return actions; }
+			set { actions = value; }
+		}
+
+		public static string GetResString(string key)
+		{
+			return resources.GetString(key);
+		}
+
+		public void ShowWizard()
+		{
+			StartWizard();
+		}
+
+		protected override void BuildPages()
+		{
+			wizPages.Clear();
+			wizPages.Add(actionPage);
+			wizPages.Add(injectorPage);
+			wizPages.Add(volumePage);
+		}
+
+		protected override void Finish()
+		{
+			Instrument.InjectorAction(actions, injectors, volume);
+		}
+	}
+}

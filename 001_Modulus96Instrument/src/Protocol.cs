@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Xml.Serialization;
 
 namespace Modulus96.Instrument
@@ -22,6 +23,10 @@ namespace Modulus96.Instrument
       private List<ProtocolSerializable> protocolList = new List<ProtocolSerializable>();
 
       private string fileExtension = ".xml";
+
+      // The report queries are COMProtocol's, run over this protocol's ProtocolList
+      private static FieldInfo reportList = typeof(COMProtocol).GetField("pList", BindingFlags.NonPublic | BindingFlags.Instance);
+      private COMProtocol report = new COMProtocol();
 
       public Protocol()
       {
@@ -190,6 +195,119 @@ namespace Modulus96.Instrument
             msg = "Error reading file " + filename + ": " + ex.Message;
          }
       }
+
+      #region Report queries (COMProtocol over ProtocolList)
+
+      private COMProtocol Report
+      {
+         get
+         {
+            reportList.SetValue(report, protocolList);
+            report.LoadProperties();
+            return report;
+         }
+      }
+
+      public string GetProtocolType(int protocolId) { return Report.GetProtocolType(protocolId); }
+      public bool AreBothInjectorsSelected(int protocolId) { return Report.AreBothInjectorsSelected(protocolId); }
+      public string GetAvgMaxMinPerWell(int protocolId, string groupId) { return Report.GetAvgMaxMinPerWell(protocolId, groupId); }
+
+      /// <summary>
+      /// The group's average raw reading, 0 when the group is not found.
+      /// </summary>
+      public double GetAvgRawData(int protocolId, string groupId, string sampleGroupId)
+      {
+         string avg = Report.GetAvgRawData(protocolId, groupId, sampleGroupId);
+         return avg == "" ? 0 : double.Parse(avg);
+      }
+
+      /// <summary>
+      /// The group's coefficient of variation, 0 when the group is not found.
+      /// </summary>
+      public float GetCV(int protocolId, string groupId)
+      {
+         string cv = Report.GetCV(protocolId, groupId);
+         return cv == "" ? 0 : float.Parse(cv);
+      }
+
+      public string GetCoeff(int protocolId, int index, int coeffNum) { return Report.GetCoeff(protocolId, index, coeffNum); }
+      public int GetCoeffCount(int protocolId) { return Report.GetCoeffCount(protocolId); }
+      public string GetConcentration(int protocolId, string groupId, bool standard, bool dilution) { return Report.GetConcentration(protocolId, groupId, standard, dilution); }
+      public string GetCurveFit(int protocolId) { return Report.GetCurveFit(protocolId); }
+      public string GetExtCoeff(int protocolId, string groupId) { return Report.GetExtCoeff(protocolId, groupId); }
+      public string GetGroupEC50(int protocolId, string groupId) { return Report.GetGroupEC50(protocolId, groupId); }
+      public string GetIndividualWellConcentration(int protocolId, string label, int readNumber) { return Report.GetIndividualWellConcentration(protocolId, label, readNumber); }
+
+      /// <summary>
+      /// type is the step's type name (GetProtocolType), which the query finds for itself.
+      /// </summary>
+      public string GetIndividualWellData(int protocolId, string label, int readNumber, string type) { return Report.GetIndividualWellData(protocolId, label, readNumber); }
+      public string GetIndividualWellGroupId(int protocolId, string label) { return Report.GetIndividualWellGroupId(protocolId, label); }
+      public string GetIndividualWellMaxMinDiff(int protocolId, string label) { return Report.GetIndividualWellMaxMinDiff(protocolId, label); }
+      public string GetIndividualWellSampleGroupId(int protocolId, string label) { return Report.GetIndividualWellSampleGroupId(protocolId, label); }
+      public string GetPathLen(int protocolId, string groupId) { return Report.GetPathLen(protocolId, groupId); }
+      public int GetPlateCols(int protocolId) { return Report.GetPlateCols(protocolId); }
+      public int GetPlateRows(int protocolId) { return Report.GetPlateRows(protocolId); }
+      public string GetProtocolStartTime(int protocolId, int index) { return Report.GetProtocolStartTime(protocolId, index); }
+      public string GetR2Value(int protocolId, int index) { return Report.GetR2Value(protocolId, index); }
+      public int GetRepeats(int protocolId) { return Report.GetRepeats(protocolId); }
+      public string GetSampleGroupId(int protocolId, int index) { return Report.GetSampleGroupId(protocolId, index); }
+      public string GetSignalBlankRatio(int protocolId, string groupId) { return Report.GetSignalBlankRatio(protocolId, groupId); }
+      public string[] GetStartTime(int protocolId, int readNumber) { return Report.GetStartTime(protocolId, readNumber); }
+      public float GetStdDev(int protocolId, string groupId) { return Report.GetStdDev(protocolId, groupId); }
+      public string GetStdError(int protocolId, int index) { return Report.GetStdError(protocolId, index); }
+      public string GetUnits(int protocolId) { return Report.GetUnits(protocolId); }
+      public string GetWaveLength(int protocolId, int index) { return Report.GetWaveLength(protocolId, index); }
+      public int GetWaveLengthCount(int protocolId) { return Report.GetWaveLengthCount(protocolId); }
+      public bool IsKinetics(int protocolId) { return Report.IsKinetics(protocolId); }
+      public bool IsOutlier(int protocolId, string label) { return Report.IsOutlier(protocolId, label); }
+      public bool IsScanning(int protocolId) { return Report.IsScanning(protocolId); }
+      public bool IsUnknown(int protocolId, string groupId) { return Report.IsUnknown(protocolId, groupId); }
+      public bool ProtocolHasAnalysis(int protocolId) { return Report.ProtocolHasAnalysis(protocolId); }
+
+      /// <summary>
+      /// The well data of a step (see COMProtocol). A sample group id picks the replicate groups
+      /// of that sample (WellData.GroupIdForASample, without duplicates).
+      /// </summary>
+      public string[] GetWellData(int protocolId, int readNumber, WellData wellData, bool noDups, string sampleGroupId)
+      {
+         if (sampleGroupId != "" && noDups)
+         {
+            return Report.GetGroupsForASample(null, protocolId, wellData, sampleGroupId);
+         }
+         return Report.GetWellData(null, protocolId, readNumber, wellData, noDups);
+      }
+
+      public string[] GetWellSubGroup(int protocolId, string groupId, string sampleGroupId)
+      {
+         return Report.GetWellSubGroup(null, protocolId, groupId, sampleGroupId);
+      }
+
+      /// <summary>
+      /// The settings of a step in one line, by its type name (GetProtocolType).
+      /// </summary>
+      public string GetSummaryForProtocolType(int protocolId, string type)
+      {
+         switch (type)
+         {
+            case "Absorbance":
+               return Report.GetAbsDetails(protocolId);
+            case "Luminescence":
+               return Report.GetLumiDetails(protocolId);
+            case "Fluorescence":
+               return Report.GetFluoDetails(protocolId);
+            case "Dispense":
+               return Report.GetDispenseDetails(protocolId);
+            case "Shaking":
+               return Report.GetShakingDetails(protocolId);
+            case "Incubation":
+               return Report.GetIncuabtionDetails(protocolId);
+            default:
+               return type;
+         }
+      }
+
+      #endregion
 
       private static string ToXml(ProtocolSerializable ps)
       {

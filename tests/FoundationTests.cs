@@ -183,6 +183,131 @@ public class FoundationTests
         Assert.Equal("SAT", com.GetIndividualWellData(1, "A2", 0));
     }
 
+    [Fact]
+    public void ProtocolFilesOpenSaveListDeleteAndArchive()
+    {
+        ProtocolFileManager files = new ProtocolFileManager();
+        files.DataPath = NewFolder("data");
+
+        // The factory default protocol shipped next to the program
+        ProtocolInfo factory = new ProtocolInfo();
+        factory.Category = ProtocolCat.Factory;
+        factory.Name = "Protocol";
+        files.OpenProtocol(factory);
+        Assert.Single(files.Script);
+        Assert.Equal("Protocol", files[0].GetCurrProtocolSerobj().Label);
+        Assert.Equal(OperationType.Luminescence, files[0].GetCurrProtocolSerobj().Type);
+        Assert.Equal(96, files[0].WellMapTotal(0));
+
+        // Saved as a user protocol under a new name, listed, read back and deleted
+        Protocol mine = files[0];
+        mine.GetCurrProtocolSerobj().Label = "My Read";
+        mine.GetCurrProtocolSerobj().Kinetics = true;
+        ProtocolInfo user = new ProtocolInfo();
+        user.Name = "My Read";
+        Assert.True(files.SaveNewProtocol(mine, user));
+        FileInfo[] listed = files.GetFiles(files.GetProtocolDirectory(user));
+        Assert.Equal(new string[] { "My Read.xml" }, Array.ConvertAll(listed, f => f.Name));
+        files.OpenProtocol(user);
+        Assert.Equal("My Read", files[0].GetCurrProtocolSerobj().Label);
+        Assert.True(files[0].GetCurrProtocolSerobj().Kinetics);
+        Assert.False(files[0].Edited);
+        files[0].GetCurrProtocolSerobj().KineticCount = 10;
+        Assert.True(files[0].Edited);
+        listed[0].Delete();
+        Assert.Empty(files.GetFiles(files.GetProtocolDirectory(user)));
+
+        // Result folder limit: below 50 files nothing moves; at 50 the oldest goes to the archive
+        DirectoryInfo data = files.GetDataDirectory();
+        for (int i = 0; i < 50; i++)
+        {
+            string name = Path.Combine(data.FullName, "Run" + i + ".xml");
+            File.WriteAllText(name, "");
+            DateTime made = new DateTime(2024, 1, 1).AddHours(i == 7 ? -1 : i);
+            File.SetCreationTime(name, made);
+            File.SetLastWriteTime(name, made);
+        }
+        Results results = new Results();
+        FileInfo[] sorted = results.GetDateSortedFiles(data.GetFiles("*.xml"));
+        Assert.Equal("Run49.xml", sorted[0].Name);
+        Assert.False(files.TestResultFileLimit(sorted.Take(49).ToArray()));
+        Assert.Equal(50, files.GetDataFiles().Length);
+        Assert.True(files.TestResultFileLimit(sorted));
+        Assert.Equal(49, files.GetDataFiles().Length);
+        Assert.Equal(new string[] { "Run7.xml" }, Array.ConvertAll(files.GetArchiveFiles(), f => f.Name));
+    }
+
+    [Fact]
+    public void DataLimitsClampLuminescenceOnly()
+    {
+        ConfigSettings.ConfigPath = NewFolder("instrument");
+        ConfigSettings.Application.Load();
+        ConfigSettings.Application.SetValue("Communications", "SerialPort", "COM1");
+        ConfigSettings.Application.Save();
+        Instrument.Initialize();
+        try
+        {
+            Protocol protocol = new Protocol();
+            Results results = new Results();
+            results.CopyDataSet(protocol);
+            // The read is stamped with the connected instrument's serial number
+            Assert.Equal("SN: " + Instrument.Config.Instrument.sn, results.InstrumentSN);
+            Assert.Equal(protocol.GetCurrProtocolSerobj().DateRead, results.DateRead);
+
+            Assert.Equal(1f, results.DataLimits(0f));
+            Assert.Equal(6e7f, results.DataLimits(6e7f));
+            protocol.GetCurrProtocolSerobj().Kinetics = true;
+            results.CopyDataSet(protocol);
+            Assert.Equal(5e7f, results.DataLimits(6e7f));
+            Assert.Equal(1f, results.DataLimits(-3f));
+            protocol.GetCurrProtocolSerobj().Type = OperationType.Absorbance;
+            results.CopyDataSet(protocol);
+            Assert.Equal(0f, results.DataLimits(0f));
+            Assert.Equal(6e7f, results.DataLimits(6e7f));
+        }
+        finally
+        {
+            Instrument.Dispose();
+        }
+    }
+
+    [Fact]
+    public void ReadTimingEstimates()
+    {
+        ReadTiming timing = new ReadTiming();
+        Assert.Equal(40, timing.TotalSeconds(5, 2.5f, 30));
+        float period = 10;
+        Assert.True(timing.Warning(ref period, 20));
+        Assert.Equal(22f, period, 3);
+        period = 30;
+        Assert.False(timing.Warning(ref period, 20));
+        Assert.Equal(30f, period);
+        Assert.Equal(" 1h 2m 5s", timing.TimeString(3725));
+        Assert.Equal(" 25h", timing.TimeString(90000));
+        Assert.Equal(" <1s", timing.TimeString(0));
+
+        // One well (A1) read: moves from the home position (row 0, column 11) and back
+        Protocol protocol = new Protocol();
+        ProtocolSerializable ps = protocol.GetCurrProtocolSerobj();
+        ps.WellMap = "1" + new string('0', 95);
+        ps.IntegrationTime[0] = 1;
+        Assert.Equal(10, timing.PlateTime(protocol, true));   // 2.5 + 2.75 + 2.5 + 2.75
+        Assert.Equal(11, timing.PlateTime(protocol, false));  // + 1.1 s read
+        ps.Type = OperationType.Fluorescence;
+        Assert.Equal(14, timing.PlateTime(protocol, false));  // 2.5 + 4.8 + 1.75 + 2.5 + 2.75 + 0.25
+
+        // Kinetic well time: readings times interval, plus 2 s, 1 s per 100 µl and the delay per injection
+        ps.Type = OperationType.Luminescence;
+        ps.KineticCount = 10;
+        ps.KineticIntTime = 0.5f;
+        Assert.Equal(5f, timing.WellTime(protocol), 3);
+        ps.Inject[0] = true;
+        ps.Volume[0] = 100;
+        ps.Delay[0] = 1;
+        Assert.Equal(9f, timing.WellTime(protocol), 3);
+        Assert.Equal(9 + 10, timing.KinPlateTime(protocol));
+    }
+
     // ReadResultFile reports a failure in a modal message box; a timer on the same thread closes it.
     private static int WithMessageBoxesClosed(Func<int> call)
     {

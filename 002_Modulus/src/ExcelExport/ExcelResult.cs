@@ -645,7 +645,7 @@ namespace ExcelExport
 
                             exArray[x, y + 1] = tmpRawData;
 
-                            Excel.Range eRange = (ws as Excel.Worksheet).get_Range((row + 1).ToString() + ":" + col.ToString(), missing);
+                            Excel.Range eRange = (Excel.Range)ws.Cells[row + 1, col];
                             if (prot.IsOutlier(protocolId, Alphabet + (y + 1)))
                             {
                                 eRange.Font.Italic = true;
@@ -1233,8 +1233,8 @@ namespace ExcelExport
                 ColRepeats = ColRepeats + 1;
                 
                 // The well label column is written once per consolidated sheet: for the first loop
-                // group (i / loopCount == 0), or always on a normal step sheet.
-                if (!consolidate || ((i / loopCount) == 0))
+                // group (step number i + 1), or always on a normal step sheet.
+                if (!consolidate || (GetProtocolNum(i, protocolCount) == i + 1))
                 {
                     actualresults = prot.GetWellData(i, 0, WellData.WelllabelsforWritingresults, false, "");
                     WriteResults(actualresults, tableRow, tblcolstart, Rowrepeats, 
@@ -1325,7 +1325,7 @@ namespace ExcelExport
                 string[,] array = new string[obj.Length, 1];
                 for (int i = 0; i < obj.Length; i++)
                 {
-                    wellPos = this.ws.Cells[row, 1].ToString();
+                    wellPos = Convert.ToString(((Excel.Range)this.ws.Cells[row, 1]).Value2);
                     array[i, 0] = obj[i];
                     colFindCell = "A" + row + ":" + ColumnLetter(colStart) + row;
                     RangeStyle(colFindCell, "Arial", false, false, 8, XlHAlign.xlHAlignRight);
@@ -1982,7 +1982,7 @@ namespace ExcelExport
                                 {
                                     exArray[x, y + 1] = prot.GetIndividualWellConcentration(protocolId, Alphabet + (y + 1), readNumber);
                                 
-                                    Excel.Range eRange = (ws as Excel.Worksheet).get_Range((row + 1).ToString() + ":" + col.ToString(), missing);
+                                    Excel.Range eRange = (Excel.Range)ws.Cells[row + 1, col];
                                     if (prot.IsOutlier(protocolId, Alphabet + (y + 1)))
                                     {
                                         eRange.Font.Italic = true;
@@ -2003,7 +2003,7 @@ namespace ExcelExport
                             else
                             {
                                 exArray[x, y + 1] = prot.GetIndividualWellConcentration(protocolId, Alphabet + (y + 1), readNumber);
-                                Excel.Range eRange = (ws as Excel.Worksheet).get_Range((row + 1).ToString() + ":" + col.ToString(), missing);
+                                Excel.Range eRange = (Excel.Range)ws.Cells[row + 1, col];
                                 if (prot.IsOutlier(protocolId, Alphabet + (y + 1)))
                                 {
                                     eRange.Font.Italic = true;
@@ -2383,12 +2383,12 @@ namespace ExcelExport
                         double tmpval = Convert.ToDouble((double)Instrument.CFAnalysis.SolutionVector[i]);
                         if (tmpval < 10000)
                         {
-                            ws.Cells[row, col] = loopvalueColString[i];
+                            ws.Cells[row, col] = i < loopvalueColString.Length ? loopvalueColString[i] : ColumnLetter(i + 1);
                             ws.Cells[row, col + 1] = tmpval.ToString("0.000");
                         }
                         else
                         {
-                            ws.Cells[row, col] = loopvalueColString[i];
+                            ws.Cells[row, col] = i < loopvalueColString.Length ? loopvalueColString[i] : ColumnLetter(i + 1);
                             ws.Cells[row, col + 1] = tmpval.ToString("0.##0 e-0");
                         }
                         row = row + 1;

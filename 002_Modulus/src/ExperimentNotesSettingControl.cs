@@ -115,9 +115,8 @@ namespace Modulus
                     list[0].ExperimentNotes = editDlg.EditText;
                     Instrument.CurrentStatus.ExperimentNotes = editDlg.EditText;
                     ((ResultsHeader)this.Parent).Protocol.SetExperimentNotes(editDlg.EditText);
-                }
 
-                // The list is written back even when it is empty.
+                // The list is written back only when it was read.
                 XMLUtility.SerializeData(filename, list);
 
                 // When a flash drive is present, the same data is also written to the USB data
@@ -130,6 +129,7 @@ namespace Modulus
                         + "\\" + Instrument.CurrentStatus.AddProtocolFileName + fileExtension, 
                         list);
                 } 
+                }
             }
 
             this.State = false;

@@ -158,15 +158,13 @@ namespace Modulus
                 this.EnablePad(true);
                 if (confirmDlg.DialogResult == DialogResult.OK)
                 {
-                    // Checked items are matched to files by position. This relies on
-                    // GetDateSortedFiles returning the same order that CreateFileList used to fill
-                    // the list box.
-                    FileInfo[] fileList = GetDateSortedFiles();
+                    // Checked items are matched to files by the name the list shows, in the
+                    // folder CreateFileList listed.
                     for (int i = 0; i < fileListBox.Items.Count; i++)
                     {
                         if (fileListBox.Items[i].Checked)
                         {
-                            fileList[i].Delete();
+                            new FileInfo(Path.Combine(directory.FullName, fileListBox.Items[i].Name + (CSVformat ? ".csv" : fileExtension))).Delete();
                         }
                     }
                     CreateFileList(-1);

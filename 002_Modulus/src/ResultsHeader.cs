@@ -315,13 +315,13 @@ namespace Modulus
             MouseCursor.Visible = true;
             Cursor.Current = Cursors.WaitCursor;
 
-            // Only quantitation and generic runs have an analysis view. Other types only get the
+            // Only measuring steps have an analysis view. Other types only get the
             // wait cursor shown and then hidden.
             switch (protocol.GetMultiplexProtocol(resultPanel.RunIndex).Type)
             {
-                case OperationType.AbsoluteQuantitation:
-                case OperationType.RelativeQuantitation:
-                case OperationType.Generic:
+                case OperationType.Absorbance:
+                case OperationType.Luminescence:
+                case OperationType.Fluorescence:
                     ProcessAnalysisAction();
                     break;
                 default:
@@ -368,7 +368,7 @@ namespace Modulus
                 ((ResultsTabPanel)Parent).cfGraphPanel.Hide();
                 Instrument.CurrentStatus.ResultMode = ResultMode.CurveFit;
                 ((PlainButton)cmdAnalysis).Art = new TouchButtonArt("CalcNormal.png", "CalcDown.png");
-                ((ResultsTabPanel)Parent).DisplayConcentration(Instrument.Status.ResultMode);
+                ((ResultsTabPanel)Parent).DisplayConcentration(Instrument.CurrentStatus.ResultMode);
             }
             else if (Instrument.CurrentStatus.ResultMode == ResultMode.CurveFit)
             {

@@ -17,7 +17,7 @@ namespace Modulus96.Instrument
    /// of StartForm once it is set (a run-state change waits until it has been handled, so every
    /// state is seen in order).
    /// </summary>
-   public static class Instrument
+   public static partial class Instrument
    {
       public delegate void HeaterActivationChangeHandler();
 

@@ -22,8 +22,8 @@ namespace Modulus
             Size = new Size(graphWidth, graphHeight);
             BackColor = Color.Silver;
             graph = new GraphControl();
-            graph.Location = new Point(0, 0);
             graph.Size = Size;
+            graph.Dock = DockStyle.Fill;
             Controls.Add(graph);
         }
 

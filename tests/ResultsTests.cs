@@ -142,6 +142,13 @@ public class ResultsTests
                 step.WellList.Add(wd);
             }
         }
+        WellDetails blank = new WellDetails();
+        blank.WellLabel = "H12";
+        blank.IsAssigned = true;
+        blank.SelectState = SelectState.BLANK;
+        blank.StandardReplicateGroupId = "blank";
+        blank.Result = new ArrayList { 0f };
+        step.WellList.Add(blank);
         Instrument.CalculateDoseResponseData(result, 0, 0);
 
         Assert.Equal(2, Instrument.DoseResponseCoeff.Count);

@@ -166,6 +166,15 @@ namespace Modulus96.Instrument
       }
 
       /// <summary>
+      /// The four-parameter logistic with the coefficients {B, T, EC50, S} at x.
+      /// </summary>
+      public static double LogisticValue(ArrayList coefficients, double x)
+      {
+         return Logistic.Value(Convert.ToDouble(coefficients[0]), Convert.ToDouble(coefficients[1]),
+                               Convert.ToDouble(coefficients[2]), Convert.ToDouble(coefficients[3]), x);
+      }
+
+      /// <summary>
       /// The concentration whose fitted signal is y; NaN when the curve never gives y.
       /// </summary>
       public double Concentration(double y)

@@ -130,6 +130,8 @@ namespace Modulus96.Instrument
          if (groups.Count == 0)
             throw new InvalidOperationException(CurveFitAnalysis.InsufficientPoints);
 
+         foreach (WellDetails wd in step.WellList)
+            SetAnalyzed(wd, read, double.NaN);
          ArrayList coeff = new ArrayList(), r2 = new ArrayList();
          double[] ecX = new double[groups.Count], ecY = new double[groups.Count];
          CurveFitAnalysis first = null;
@@ -157,7 +159,6 @@ namespace Modulus96.Instrument
                if (wd.SampleGroupId == groups[g])
                {
                   wd.EC50Value = (float)ecX[g];
-                  SetAnalyzed(wd, read, double.NaN);
                }
             }
          }
@@ -381,7 +382,7 @@ namespace Modulus96.Instrument
                   continue;
                signals.Add(s);
                raw += Value(step, wd, read, 0);
-               float a = Convert.ToSingle(wd.AnalyzedValue[read]);
+               float a = read < wd.AnalyzedValue.Count ? Convert.ToSingle(wd.AnalyzedValue[read]) : -999f;
                if (a != -999f)
                   analysed.Add(a);
             }

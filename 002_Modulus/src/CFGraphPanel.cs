@@ -94,6 +94,20 @@ namespace Modulus
             graph.CurveX = cx.ToArray();
             graph.CurveY = cy.ToArray();
 
+            // A dose-response draws the curve of every sample group, one per EC50 point.
+            List<double[]> groupCurves = new List<double[]>();
+            if (analysis.CurveFit == "Dose-Response" && Instrument.DoseResponseCoeff.Count == ec50X.Length)
+            {
+                foreach (System.Collections.ArrayList coeff in Instrument.DoseResponseCoeff)
+                {
+                    double[] gy = new double[graph.CurveX.Length];
+                    for (int i = 0; i < gy.Length; i++)
+                        gy[i] = CurveFitAnalysis.LogisticValue(coeff, graph.CurveX[i]);
+                    groupCurves.Add(gy);
+                }
+            }
+            graph.GroupCurves = groupCurves;
+
             double minY = double.MaxValue, maxY = double.MinValue;
             foreach (double y in Concat(Concat(ys, ec50Y), graph.CurveY))
             {
@@ -134,6 +148,7 @@ namespace Modulus
             public double[] SymbolX = new double[0], SymbolY = new double[0];
             public double[] EC50X = new double[0], EC50Y = new double[0];
             public double[] CurveX = new double[0], CurveY = new double[0];
+            public List<double[]> GroupCurves = new List<double[]>();
             public bool LogX;
             private double minX, maxX, minY, maxY;
 
@@ -213,6 +228,13 @@ namespace Modulus
                         points[i] = new PointF(PX(CurveX[i]), PY(CurveY[i]));
                     using (Pen curvePen = new Pen(Color.Blue, 2))
                         g.DrawLines(curvePen, points);
+                    foreach (double[] gy in GroupCurves)
+                    {
+                        for (int i = 0; i < CurveX.Length; i++)
+                            points[i] = new PointF(PX(CurveX[i]), PY(gy[i]));
+                        using (Pen curvePen = new Pen(Color.Blue, 2))
+                            g.DrawLines(curvePen, points);
+                    }
                 }
                 for (int i = 0; i < SymbolX.Length && i < SymbolY.Length; i++)
                 {

@@ -308,6 +308,38 @@ public class FoundationTests
         Assert.Equal(9 + 10, timing.KinPlateTime(protocol));
     }
 
+    [Fact]
+    public void LocaleChoiceAndSeparators()
+    {
+        // App.Main takes both Spanish sort orders; the Tools tab saves the LCID of the chosen name
+        Assert.True(RegionalSettings.IsLocaleSupported(1034));
+        Assert.False(RegionalSettings.IsLocaleSupported(1041));
+        Assert.Equal(3082, RegionalSettings.GetKey("Español"));
+        Assert.Contains(RegionalSettings.GetApplicationDefaultLocaleLCID, RegionalSettings.AppLocales.Keys);
+
+        ProtocolSerializable ps = new ProtocolSerializable();
+        ps.Type = OperationType.Shaking;
+        ps.ShakeTime = 30;
+        ps.WellList.Add(Well("A1", SelectState.STANDARD, "STD01", 1, 1, 1));
+        ps.WellList[0].ExtCoeff = "0.05";
+        string file = Path.Combine(NewFolder("locale"), "Shake.xml");
+        XMLUtility.SerializeData(file, new List<ProtocolSerializable> { ps });
+        ICOMProtocol com = new COMProtocol();
+        com.ReadResultFile(file);
+        try
+        {
+            RegionalSettings.SetLoacleVariables(1031);
+            Assert.Equal(1031, RegionalSettings.ApplicationCurrentLocaleLCID);
+            Assert.Equal("Shaking; 30secs; Low; Linear", com.GetShakingDetails(0));
+            Assert.Equal("0,05", com.GetExtCoeff(0, "STD01"));
+        }
+        finally
+        {
+            RegionalSettings.SetLoacleVariables(1033);
+        }
+        Assert.Equal("Shaking, 30secs, Low, Linear", com.GetShakingDetails(0));
+    }
+
     // ReadResultFile reports a failure in a modal message box; a timer on the same thread closes it.
     private static int WithMessageBoxesClosed(Func<int> call)
     {

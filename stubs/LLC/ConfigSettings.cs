@@ -92,7 +92,9 @@ namespace Modulus96.LLC.Client
             if (!changed && !force)
                return;
             string file = fileName();
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            string folder = Path.GetDirectoryName(file);
+            if (folder.Length > 0)
+               Directory.CreateDirectory(folder);
             XmlDocument doc = new XmlDocument();
             doc.AppendChild(doc.CreateXmlDeclaration("1.0", "utf-8", null));
             XmlElement root = doc.CreateElement("ConfigSettings");

@@ -108,11 +108,19 @@ namespace Modulus96.Instrument
       }
 
       /// <summary>
-      /// The form whose thread gets the instrument's events.
+      /// The form whose thread gets the instrument's events. Its window is made at once, so that
+      /// events raised before it is shown wait for its thread too.
       /// </summary>
       public static Form StartForm
       {
-         set { startForm = value; }
+         set
+         {
+            startForm = value;
+            if (value != null && !value.IsHandleCreated)
+            {
+               IntPtr handle = value.Handle;
+            }
+         }
       }
 
       /// <summary>

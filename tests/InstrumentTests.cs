@@ -151,7 +151,7 @@ public class InstrumentTests
     }
 
     [Fact]
-    public void PortNoneLeavesTheInstrumentIdleWithNoPortSelected()
+    public void PortNoneLeavesTheInstrumentIdleUnlessTheSimulatorIsOn()
     {
         Connect(null, port: "None");
         Assert.Equal(RunState.Idle, Instrument.Status.RunState);
@@ -159,6 +159,25 @@ public class InstrumentTests
         Assert.Equal("No port selected", Instrument.Status.Error.Message);
         Assert.False(Instrument.CheckConnected());
         Assert.Null(Instrument.Config);
+
+        // With the Simulator switch of the Advanced panel on (Form1.chkSimulator_CheckStateChanged)
+        // the simulated instrument connects whatever the port
+        string stick = Path.Combine(Path.GetTempPath(), "instrument-stick-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(stick);
+        ConfigSettings.Application.SetValue("UserInterface", "FlashDrive", stick);
+        FlashSettings.Advanced.Load();
+        FlashSettings.Advanced.SetValue("Advanced", "Simulator", true);
+        FlashSettings.Advanced.Save();
+        try
+        {
+            Instrument.Initialize();
+            WaitFor(() => Instrument.Status.RunState == RunState.Connected);
+            Assert.Equal("M96-4711", Instrument.Config.Instrument.sn);
+        }
+        finally
+        {
+            Directory.Delete(stick, true);
+        }
     }
 
     [Fact]

@@ -146,7 +146,14 @@ namespace Modulus96.Instrument
       public static void Initialize()
       {
          if (client != null)
+         {
+            // The old connection reports nothing more
+            client.StateChanged -= new EventHandler(client_StateChanged);
+            client.StatusChanged -= new EventHandler(client_StatusChanged);
+            client.Reading -= new ReadingEventHandler(client_Reading);
+            client.Failed -= new EventHandler<FailedEventArgs>(client_Failed);
             client.Dispose();
+         }
          pmt.StopTimer();
          status.Error = null;
 

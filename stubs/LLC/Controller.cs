@@ -184,7 +184,6 @@ namespace Modulus96.LLC.Client
          Write("SetTemperature " + celsius.ToString(CultureInfo.InvariantCulture));
          lock (sync)
          {
-            status.setPoint = celsius;
             status.heaterOn = celsius > 0;
          }
          RaiseStatus();
@@ -385,7 +384,6 @@ namespace Modulus96.LLC.Client
          lock (sync)
          {
             status.step = work.step;
-            status.operation = work.def.operation;
             status.reading = work.def.operation == HD_OPERATION.READ;
             status.dispensing = work.well >= 0 && (work.def.operation == HD_OPERATION.DISPENSE || Injects(work.def, 0) || Injects(work.def, 1));
             status.shaking = work.def.operation == HD_OPERATION.SHAKE;
@@ -412,7 +410,6 @@ namespace Modulus96.LLC.Client
                   if (work.done == 0)
                   {
                      Write("Prompt: " + work.def.text);
-                     status.promptText = work.def.text;
                      status.doorClosed = false;
                      work.done = 1;
                   }
@@ -430,7 +427,7 @@ namespace Modulus96.LLC.Client
                   Write(string.Format("{0} {1} s{2}", work.def.operation, work.def.seconds,
                      work.def.operation == HD_OPERATION.INCUBATE ? " at " + work.def.temperature.ToString(CultureInfo.InvariantCulture) + " °C" : ""));
                   if (work.def.operation == HD_OPERATION.INCUBATE)
-                     lock (sync) { status.setPoint = work.def.temperature; status.heaterOn = work.def.temperature > 0; }
+                     lock (sync) { status.heaterOn = work.def.temperature > 0; }
                }
                int step = Math.Min(secondsPerTick, work.seconds - work.done);
                work.done += step;

@@ -109,7 +109,6 @@ namespace Modulus96.LLC.Structures
    {
       public HD_STATE state;
       public int step;
-      public HD_OPERATION operation;
       public int row;
       public int column;
       public int timeRemaining;
@@ -117,14 +116,12 @@ namespace Modulus96.LLC.Structures
       public bool doorClosed;
       public bool plate;
       public bool heaterOn;
-      public float setPoint;
       public bool pmtOn;
       public bool reading;
       public bool shaking;
       public bool incubating;
       public bool dispensing;
       public bool prompt;
-      public string promptText;
       /// <summary>Instrument error code of the run, 0 for none.</summary>
       public int error;
       /// <summary>The run was stopped before its end.</summary>

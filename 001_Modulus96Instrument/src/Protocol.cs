@@ -309,6 +309,22 @@ namespace Modulus96.Instrument
 
       #endregion
 
+      /// <summary>
+      /// Writes the result steps (or the current step when there are none) to the run's result
+      /// file, Status.ResultsFilename in the results folder.
+      /// </summary>
+      public void WriteDataFile()
+      {
+         List<ProtocolSerializable> prots = protocolList;
+         if (prots.Count == 0)
+         {
+            prots = new List<ProtocolSerializable>();
+            prots.Add(currProtocol);
+         }
+         string filename = Path.Combine(Instrument.ProtocolFiles.GetDataDirectory().FullName, Instrument.Status.ResultsFilename + fileExtension);
+         XMLUtility.SerializeData(filename, prots);
+      }
+
       private static string ToXml(ProtocolSerializable ps)
       {
          StringWriter writer = new StringWriter();

@@ -10,7 +10,11 @@ namespace Modulus96.Instrument
       /// </summary>
       public enum Keys
       {
-         HELP_MICROPLATE
+         HELP_MICROPLATE,
+         HELP_CONTENTS,
+         HELP_READ,
+         HELP_RESULTS,
+         HELP_TOOLS
       }
    }
 }

@@ -1,15 +1,26 @@
 using System;
+using System.Drawing;
 using System.Windows.Forms;
+using Modulus96.Instrument;
 
 namespace Modulus
 {
 	/// <summary>
-	/// The incubation settings on the Read tab; filled in by the read workflow.
+	/// The heater on the Read tab: whether it is on, and its set point. The heater is switched
+	/// and set on the Tools tab.
 	/// </summary>
 	public class IncubationPanel : Panel
 	{
+		private Label heaterLabel;
+
 		public IncubationPanel()
 		{
+			heaterLabel = new Label();
+			heaterLabel.Font = new Font("Tahoma", 12, FontStyle.Regular);
+			heaterLabel.TextAlign = ContentAlignment.MiddleLeft;
+			heaterLabel.Dock = DockStyle.Fill;
+			Controls.Add(heaterLabel);
+			UpdateDisplay();
 		}
 
 		/// <summary>
@@ -17,6 +28,13 @@ namespace Modulus
 		/// </summary>
 		public void UpdateDisplay()
 		{
+			InstrumentStatus status = Instrument.Status;
+			if (!status.HeaterAvailable)
+				heaterLabel.Text = "";
+			else if (status.HeaterState == HeaterState.Active)
+				heaterLabel.Text = string.Format("Heater {0:0.0} °C", status.TargetTempearature);
+			else
+				heaterLabel.Text = "Heater off";
 		}
 	}
 }

@@ -15,6 +15,7 @@ namespace Modulus.InjectorSetup
 		private static ActionOptions actions = ActionOptions.Prime;
 		private static InjectorOptions injectors = InjectorOptions.injector1;
 		private static float volume = 500;
+		private static readonly string[] actionKeys = { "prime", "flush", "reversePurge" };
 
 		private ActionPage actionPage;
 		private ChoicePage injectorPage;
@@ -61,9 +62,22 @@ namespace Modulus.InjectorSetup
 			wizPages.Add(volumePage);
 		}
 
+		/// <summary>
+		/// The name of the chosen action, as its radio shows it.
+		/// </summary>
+		public static string ActionName
+		{
+			get { return GetResString(actionKeys[(int)actions]); }
+		}
+
+		/// <summary>
+		/// Runs the action on the instrument; a refusal is shown at once.
+		/// </summary>
 		protected override void Finish()
 		{
 			Instrument.InjectorAction(actions, injectors, volume);
+			if (Instrument.Status.PumpError != null)
+				Instrument.MsgBox.MessageDialog(GetResString("title"), Instrument.Status.PumpError.Message, MessageBoxIcon.Error);
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -46,6 +47,26 @@ public class UIControlsTests
         Later(() => Press(Button(form.DialogControl, "Save")));
         form.Show("Open", "Save changes?", 16, DialogButtons.YesNoCancel, null);
         Assert.Equal(DialogResult.Yes, form.DialogResult);
+    }
+
+    [Fact]
+    public void MessageDialogsCloseOnTheButtonPressedAndErrorsShowTheirDetails()
+    {
+        Later(() => Press(Button(Application.OpenForms.OfType<DialogFrm>().Last().DialogControl, "OK")));
+        new Modulus96.Instrument.MessageDialogDisplay().MessageDialog("Data File Path", "Could not found path: /x", MessageBoxIcon.Error);
+        Assert.DoesNotContain(Application.OpenForms.OfType<DialogFrm>(), f => f.Visible);
+
+        string details = null;
+        Later(() =>
+        {
+            var dialog = Application.OpenForms.OfType<DialogFrm>().Last().DialogControl;
+            details = dialog.Controls.OfType<TextBox>().Single().Text;
+            Press(Button(dialog, "OK"));
+        });
+        new Modulus96.Instrument.MessageDialogDisplay().ErrorDialog("Results Save Error", "Could not save",
+            new IOException("disk full", new UnauthorizedAccessException("read-only")));
+        Assert.Contains("System.IO.IOException: disk full", details);
+        Assert.Contains("System.UnauthorizedAccessException: read-only", details);
     }
 
     [Fact]
@@ -223,5 +244,41 @@ public class UIControlsTests
         Assert.True(Sleep.EndSleepMode());
         Assert.Null(blank());
         Assert.False(Sleep.EndSleepMode());
+    }
+
+    [Fact]
+    public void ResultsFilePadListsAFolderNewestFirstAndDeletesTheCheckedFiles()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "ui4-results-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        foreach (string name in new[] { "old.xml", "mid.xml", "new.xml", "notes.txt" })
+        {
+            File.WriteAllText(Path.Combine(dir, name), "<r/>");
+            System.Threading.Thread.Sleep(30);
+        }
+        Modulus96.Instrument.Instrument.ProtocolFiles.BrowsedPath = dir;
+        var form = new Form { ClientSize = new Size(640, 480) };
+        var pad = new Modulus.ResultsFilePad();
+        pad.SetParent(form);
+        form.Show();
+        pad.ShowPad();
+
+        var list = pad.Controls.OfType<FileListBox>().Single();
+        Assert.Equal(new[] { "new", "mid", "old" }, Enumerable.Range(0, list.Items.Count).Select(i => list.Items[i].Name));
+        Assert.Equal("new", pad.SelectedProtocol);
+
+        foreach (int row in new[] { 1, 2 })
+            typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(list, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 10, row * 30 + 10, 0) });
+        Assert.Equal(2, list.GetCheckedItemsCount());
+        Assert.True(pad.CmdOK.InActive);
+
+        Press(pad.Controls.OfType<PlainButton>().Single(b => b.Top == 112));
+        Press(Button(form.Controls.OfType<Dialog>().Single(d => d.Visible), "OK"));
+        Assert.Equal(new[] { "new.xml", "notes.txt" }, Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(n => n));
+        Assert.Equal(1, list.Items.Count);
+        Assert.False(pad.CmdOK.InActive);
+        form.Dispose();
+        Directory.Delete(dir, true);
     }
 }

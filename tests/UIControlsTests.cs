@@ -281,4 +281,25 @@ public class UIControlsTests
         form.Dispose();
         Directory.Delete(dir, true);
     }
+
+    [Fact]
+    public void PromptTypedOnTheKeyPadBecomesTheProtocolPromptUpToFiveLines()
+    {
+        var factory = new Modulus96.Instrument.ProtocolInfo();
+        factory.Category = Modulus96.Instrument.ProtocolCat.Factory;
+        factory.Name = "Protocol";
+        Modulus96.Instrument.Instrument.ProtocolFiles.OpenProtocol(factory);
+        var form = new Form { ClientSize = new Size(640, 480) };
+        var page = new Panel { Size = new Size(600, 300) };
+        form.Controls.Add(page);
+        var panel = new Modulus.UserPromptPanel(page, 10, 10);
+        form.Show();
+        var pad = form.Controls.OfType<KeyPad>().Single();
+
+        Press(panel.Controls.OfType<KeySettingControl>().Single());
+        Keys(pad, "A", "d", "d", "Space", "d", "y", "e", "Enter", "m", "i", "x", "Enter", "Enter", "Enter", "Enter", "Enter", "OK");
+        Assert.Equal("Add dye\nmix\n\n\n", Modulus96.Instrument.Instrument.CurrentProtocol.GetCurrProtocolSerobj().PromptText);
+        Assert.False(pad.Visible);
+        form.Dispose();
+    }
 }

@@ -337,7 +337,8 @@ namespace UIControls
                 g.DrawRectangle(Pens.DimGray, face.X, face.Y, face.Width - 1, face.Height - 1);
             }
 
-            Color textColor = inActive ? Color.Gray : (down ? downTextColor : ForeColor);
+            // A down button keeps its down colour when inactive (the selected tab).
+            Color textColor = down ? downTextColor : (inActive ? Color.Gray : ForeColor);
             Rectangle textBounds = face;
             if (down)
                 textBounds.Offset(textDownOffset);

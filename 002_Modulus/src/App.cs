@@ -53,6 +53,8 @@ namespace Modulus
             // it. It is kept in a static field so it stays reachable, and the name stays held,
             // until the process exits.
             applicationMutex = new Mutex(true, appName, out createdNew);
+            // Under mono a named mutex does not reach other processes; a lock on a file does.
+            createdNew = createdNew && LockInstance(appName);
             if (!createdNew)
             {
                 MessageBox.Show(appName + " is already running", "Startup Warning", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -170,6 +172,26 @@ namespace Modulus
             // This runs after a normal exit and after a caught fatal exception alike.
             LogManager.Shutdown();
             QuitExcelApp();
+        }
+
+        private static FileStream instanceLock;
+
+        /// <summary>
+        /// Locks a file named after the program for as long as the process runs; false when
+        /// another process holds it.
+        /// </summary>
+        private static bool LockInstance(string appName)
+        {
+            instanceLock = new FileStream(Path.Combine(Path.GetTempPath(), appName + ".lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+            try
+            {
+                instanceLock.Lock(0, 1);
+                return true;
+            }
+            catch (IOException)
+            {
+                return false;
+            }
         }
 
         private static void QuitExcelApp()

@@ -41,6 +41,7 @@ public class ReadTabFixture : IDisposable
         {
             try
             {
+                FreshProgram();
                 ConfigSettings.ConfigPath = Folder;
                 ConfigSettings.Application.Load();
                 ConfigSettings.Application.SetValue("Communications", "SerialPort", "USB");
@@ -93,7 +94,21 @@ public class ReadTabFixture : IDisposable
     public void Dispose()
     {
         Run(() => Instrument.Dispose());
-        marshal.BeginInvoke((MethodInvoker)(() => Application.ExitThread()));
+        marshal.Invoke((MethodInvoker)(() => Application.ExitThread()));
+        FreshProgram();
+    }
+
+    /// <summary>
+    /// Other test classes start the program too, each on a thread that ends with them: the
+    /// singletons that hold its windows start afresh.
+    /// </summary>
+    static void FreshProgram()
+    {
+        BindingFlags statics = BindingFlags.NonPublic | BindingFlags.Static;
+        typeof(UIManager).GetField("instance", statics).SetValue(null, null);
+        typeof(Guide).GetField("guideNumPad", statics).SetValue(null, null);
+        typeof(Instrument).GetField("RunStateChanged", statics).SetValue(null, null);
+        typeof(Instrument).GetField("StatusChanged", statics).SetValue(null, null);
     }
 }
 

@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
+using System.Text;
 using System.Windows.Forms;
 using UIControls;
 using Modulus96.LLC.Client;
@@ -414,5 +416,110 @@ public class ResultsTests
         typeof(ResultsFilePad).GetMethod("DeleteFile", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(pad, new object[] { null, EventArgs.Empty });
         Assert.False(File.Exists(Path.Combine(dir, "Second.xml")));
         Assert.True(File.Exists(Path.Combine(dir, "Assay.xml")));
+    }
+
+    // The plate file of a linear assay: blanks A1-A2 read 5; standards of 0.5 to 16 ng/ml in
+    // duplicate (A3-B2) read 5 + 100 + 200 c; unknowns of 3, 5, 10 and 12 ng/ml (B3-B10) likewise.
+    private static string LinearPlate()
+    {
+        double[] conc = { 0.5, 0.5, 1, 1, 2, 2, 4, 4, 8, 8, 16, 16, 3, 3, 5, 5, 10, 10, 12, 12 };
+        StringBuilder plate = new StringBuilder("# linear assay\n");
+        for (int n = 0; n < 24; n++)
+        {
+            double lum = n < 2 ? 5 : n < 22 ? 105 + 200 * conc[n - 2] : 7;
+            plate.AppendFormat("{0}{1} LUM={2}\n", (char)('A' + n / 12), n % 12 + 1, lum);
+        }
+        return plate.ToString();
+    }
+
+    // The protocol's plate layout: blanks, standards with their concentrations, unknowns with
+    // their dilutions (the 5 ng/ml pair diluted 1:2).
+    private static ProtocolSerializable LinearAssay()
+    {
+        ProtocolSerializable ps = new ProtocolSerializable();
+        ps.Label = "LinearAssay";
+        ps.Type = OperationType.Luminescence;
+        ps.CurveFit = "Linear";
+        ps.Units = "ng/ml";
+        ps.WellMap = new string('1', 24) + new string('0', 72);
+        double[] conc = { 0.5, 1, 2, 4, 8, 16 };
+        for (int n = 0; n < 22; n++)
+        {
+            WellDetails wd = new WellDetails();
+            wd.WellLabel = "" + (char)('A' + n / 12) + (n % 12 + 1);
+            wd.IsAssigned = true;
+            if (n < 2)
+            {
+                wd.SelectState = SelectState.BLANK;
+                wd.StandardReplicateGroupId = "blank";
+            }
+            else if (n < 14)
+            {
+                wd.SelectState = SelectState.STANDARD;
+                wd.StandardReplicateGroupId = "STD0" + ((n - 2) / 2 + 1);
+                wd.ConcDil = (float)conc[(n - 2) / 2];
+            }
+            else
+            {
+                wd.SelectState = SelectState.UNKNOWN;
+                wd.StandardReplicateGroupId = "UNK0" + ((n - 14) / 2 + 1);
+                wd.ConcDil = n == 16 || n == 17 ? 2 : 1;
+            }
+            ps.WellList.Add(wd);
+        }
+        return ps;
+    }
+
+    [Fact]
+    public void AResultReadFromThePlateFileGivesTheUnknownsConcentrations()
+    {
+        string config = Path.Combine(Path.GetTempPath(), "results-sim-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(config, "Simulator"));
+        File.WriteAllText(Path.Combine(Path.Combine(config, "Simulator"), "Simulator.xml"),
+            "<Simulator><Instrument sn=\"1\" calibrated=\"true\" /><Luminescence installed=\"true\" sn=\"1\" />" +
+            "<Timing tick_ms=\"1\" seconds_per_tick=\"30\" pmt_warmup_s=\"1\" /></Simulator>");
+        File.WriteAllText(Path.Combine(Path.Combine(config, "Simulator"), "Plate.txt"), LinearPlate());
+        ConfigSettings.ConfigPath = config;
+        ConfigSettings.Application.Load();
+        ConfigSettings.Application.SetValue("Communications", "SerialPort", "USB");
+        ManualResetEvent complete = new ManualResetEvent(false);
+        EventHandler changed = delegate { if (Instrument.Status.RunState == RunState.Complete) complete.Set(); };
+        Instrument.RunStateChanged += changed;
+        try
+        {
+            Instrument.Initialize();
+            for (int i = 0; i < 2000 && Instrument.Status.RunState != RunState.Connected; i++)
+                Thread.Sleep(10);
+            Protocol protocol = new Protocol();
+            protocol.SetCurrProtocolSerobj(LinearAssay());
+            Instrument.ProtocolFiles.Script.Clear();
+            Instrument.ProtocolFiles.Script.Add(protocol);
+            Instrument.CurrentInfo.ProtocolIndex = 0;
+            Instrument.StartRun();
+            Assert.True(complete.WaitOne(20000), "run did not complete");
+        }
+        finally
+        {
+            Instrument.RunStateChanged -= changed;
+        }
+
+        // Saved as the main form saves a finished run, then analysed on the Results tab.
+        string dir = ResultsFolder();
+        XMLUtility.SerializeData(Path.Combine(dir, Instrument.Status.ResultsFilename + ".xml"), Instrument.PList);
+        ResultsTabPanel tab = new ResultsTabPanel(new Form());
+        tab.DisplayFirstFile(true);
+        ResultsHeader header = Field<ResultsHeader>(tab, "header");
+        Assert.Equal("LinearAssay", header.Protocol.GetCurrProtocolSerobj().Label);
+        Instrument.CurrentStatus.RunState = RunState.Ready;
+        Press(header, "cmdAnalysis_Action");
+
+        Assert.Equal(200.0, (double)Instrument.CFAnalysis.SolutionVector[1], 3);
+        Assert.Equal(100.0, (double)Instrument.CFAnalysis.SolutionVector[0], 3);
+        float[] expected = { 3, 3, 10, 10, 10, 10, 12, 12 };
+        ProtocolSerializable step = header.Protocol.GetCurrProtocolSerobj();
+        for (int i = 0; i < expected.Length; i++)
+            Assert.Equal(expected[i], Convert.ToSingle(step.WellList.Find(w => w.WellLabel == "B" + (i + 3)).AnalyzedValue[0]), 3);
+        Press(header, "cmdAnalysis_Action");
+        Press(header, "cmdAnalysis_Action");
     }
 }

@@ -296,7 +296,8 @@ namespace Modulus
 		/// </summary>
 		public void InstrumentRunStateChanged(InstrumentStatus status)
 		{
-			if (status.RunState == RunState.Running && liveProtocol == null && Instrument.PList != null && Instrument.PList.Count > 0)
+			if (status.RunState == RunState.Running && Instrument.PList != null && Instrument.PList.Count > 0
+				&& (liveProtocol == null || liveProtocol.ProtocolList[0] != Instrument.PList[0]))
 			{
 				liveProtocol = new Protocol();
 				liveProtocol.SetProtocolSerializable(Instrument.PList[0]);

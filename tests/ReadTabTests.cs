@@ -23,6 +23,7 @@ public class ReadTabFixture : IDisposable
     public string Folder;
     public UIManager UI;
     private Control marshal;
+    private Thread uiThread;
 
     public ReadTabFixture()
     {
@@ -37,7 +38,7 @@ public class ReadTabFixture : IDisposable
 
         ManualResetEvent ready = new ManualResetEvent(false);
         Exception failed = null;
-        Thread ui = new Thread(() =>
+        uiThread = new Thread(() =>
         {
             try
             {
@@ -68,9 +69,9 @@ public class ReadTabFixture : IDisposable
             ready.Set();
             Application.Run();
         });
-        ui.SetApartmentState(ApartmentState.STA);
-        ui.IsBackground = true;
-        ui.Start();
+        uiThread.SetApartmentState(ApartmentState.STA);
+        uiThread.IsBackground = true;
+        uiThread.Start();
         ready.WaitOne();
         if (failed != null)
             ExceptionDispatchInfo.Capture(failed).Throw();
@@ -93,8 +94,17 @@ public class ReadTabFixture : IDisposable
 
     public void Dispose()
     {
-        Run(() => Instrument.Dispose());
-        marshal.Invoke((MethodInvoker)(() => Application.ExitThread()));
+        Run(() =>
+        {
+            Instrument.Dispose();
+            Instrument.StartForm = null;
+            // This thread's windows go with it
+            foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired).ToList())
+                form.Dispose();
+        });
+        marshal.BeginInvoke((MethodInvoker)(() => Application.ExitThread()));
+        // The next tests' windows wait until this thread's are gone
+        uiThread.Join(10000);
         FreshProgram();
     }
 
@@ -167,6 +177,7 @@ public class ReadTabTests : IClassFixture<ReadTabFixture>
     static List<string> Dialogs(Action action)
     {
         var seen = new List<string>();
+        var forms = new List<DialogFrm>();
         var timer = new System.Windows.Forms.Timer { Interval = 50 };
         timer.Tick += (s, e) =>
         {
@@ -174,17 +185,20 @@ public class ReadTabTests : IClassFixture<ReadTabFixture>
             {
                 seen.Add(form.DialogControl.MessageLabel.Text);
                 form.DialogControl.ForceClose();
+                forms.Add(form);
             }
         };
         timer.Start();
         action();
         timer.Stop();
+        forms.ForEach(form => form.Dispose());
         return seen;
     }
 
-    /// <summary>The factory protocol open, as the Read tab shows it first.</summary>
+    /// <summary>The Read tab with the factory protocol open, as it shows first.</summary>
     void OpenFactoryProtocol()
     {
+        ui.ActivateTab(TabSelector.Tabs.Read);
         ui.RestoreAllProtocols();
         ui.DisplayCurrentProtocol();
     }
@@ -309,7 +323,7 @@ public class ReadTabTests : IClassFixture<ReadTabFixture>
     }
 
     [Fact]
-    public void ReadSavesItsResultLocallyAndOnTheStickAndArchivesTheOldestOfFifty()
+    public void ReadWithItsNotesIsSavedLocallyAndOnTheStickAndTheOldestOfFiftyArchived()
     {
         string results = null;
         string oldest = "old0.xml";
@@ -327,6 +341,11 @@ public class ReadTabTests : IClassFixture<ReadTabFixture>
             }
             // The Results tab lists the results folder on its file pad
             ui.ResultsFilePad.CreateFileList(-1);
+            // Experiment notes for the next run
+            Press(Field<ExperimentNotesSettingControl>(read, "cmdNotes"));
+            Assert.Equal("", ui.EditExperimentNotesDialog.EditText);
+            ui.EditExperimentNotesDialog.EditText = "Plate 7\nBuffer B";
+            Press(ui.EditExperimentNotesDialog, "Save");
             WaitFor(() => !Field<PlainButton>(read, "cmdStart").InActive);
             Press(read, "Start");
             name = Instrument.Status.ResultsFilename + ".xml";
@@ -337,6 +356,7 @@ public class ReadTabTests : IClassFixture<ReadTabFixture>
             var steps = new List<ProtocolSerializable>();
             XMLUtility.DeserializeData(Path.Combine(results, name), ref steps);
             Assert.Equal(96, steps[0].WellList.Count);
+            Assert.Equal("Plate 7\nBuffer B", steps[0].ExperimentNotes);
             Assert.Equal(1012f, (float)steps[0].WellList.Single(w => w.WellLabel == "A12").Result[0]);
             Assert.True(File.Exists(Path.Combine(Folder("Stick"), "Valvabex", "Data", name)));
             Assert.True(File.Exists(Path.Combine(Instrument.ProtocolFiles.GetArchivePath(), oldest)));

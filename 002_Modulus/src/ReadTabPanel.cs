@@ -26,6 +26,7 @@ namespace Modulus
 		public IncubationPanel incubationPanel;
 
 		private ProtocolSettingControl cmdProtocol;
+		private ExperimentNotesSettingControl cmdNotes;
 		private PlainButton cmdStart;
 		private TouchButton cmdNewStep;
 		private TouchButton cmdEditStep;
@@ -48,6 +49,9 @@ namespace Modulus
 			cmdProtocol.Size = new Size(330, 43);
 			cmdProtocol.EditedAction += new SettingControl.EditedEventHandler(cmdProtocol_Action);
 			Controls.Add(cmdProtocol);
+
+			cmdNotes = new ExperimentNotesSettingControl(null, new Point(350, 8), "", "Notes", "NotepadNormal.png", "NotepadDown.png", false);
+			Controls.Add(cmdNotes);
 
 			cmdStart = new PlainButton(new Point(470, 6), "BodyBtnNormal.png", "BodyBtnDown.png", "Start", new EventHandler(cmdStart_Action));
 			Controls.Add(cmdStart);
@@ -162,6 +166,7 @@ namespace Modulus
 			cmdDeleteStep.InActive = running || Instrument.ProtocolFiles.Script.Count < 2;
 			cmdInjectors.InActive = !idle || !(status.Injector1Available || status.Injector2Available) || status.PumpState == RunState.Running;
 			cmdProtocol.InActive = running;
+			cmdNotes.InActive = running;
 			userPromptPanel.InActive = running;
 		}
 

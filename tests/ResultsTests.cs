@@ -2,6 +2,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Text;
+using System.Windows.Forms;
+using UIControls;
+using Modulus96.LLC.Client;
 using Modulus;
 using Modulus96.Instrument;
 using Xunit;
@@ -196,5 +202,324 @@ public class ResultsTests
         // A one-wavelength read has no 260/280 ratio.
         step.WaveLengthCount = new int[] { 1, 1 };
         Assert.Throws<InvalidOperationException>(() => Instrument.CalculateOD260Data(result, 0, 0));
+    }
+
+    // A results folder of its own with the given results, each a second newer than the one before.
+    private static string ResultsFolder(params Protocol[] results)
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "results-tab-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        DateTime time = DateTime.Now.AddMinutes(-10);
+        foreach (Protocol result in results)
+        {
+            string file = Path.Combine(dir, result.ProtocolList[0].Label + ".xml");
+            XMLUtility.SerializeData(file, result.ProtocolList);
+            time = time.AddSeconds(1);
+            File.SetCreationTime(file, time);
+            File.SetLastWriteTime(file, time);
+        }
+        Instrument.ProtocolFiles.BrowsedPath = dir;
+        return dir;
+    }
+
+    private static T Field<T>(object target, string name)
+    {
+        return (T)target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+    }
+
+    private static void Press(ResultsHeader header, string handler)
+    {
+        typeof(ResultsHeader).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(header, new object[] { null, EventArgs.Empty });
+    }
+
+    private static Protocol TwoReads(string label)
+    {
+        Protocol result = MakeResult("Linear", c => 10 + 3 * c);
+        result.ProtocolList[0].Label = label;
+        result.ProtocolList[0].RunCount = 2;
+        foreach (WellDetails wd in result.ProtocolList[0].WellList)
+            wd.Result.Add(2 * (float)wd.Result[0]);
+        return result;
+    }
+
+    [Fact]
+    public void ViewResultsStepsThroughFilesNewestFirstAndThroughRuns()
+    {
+        Protocol older = TwoReads("Older");
+        Protocol newer = MakeResult("Linear", c => c);
+        newer.ProtocolList[0].Label = "Newer";
+        ResultsFolder(older, newer);
+        ResultsTabPanel tab = new ResultsTabPanel(new Form());
+        ResultsHeader header = Field<ResultsHeader>(tab, "header");
+        ResultPanel grid = Field<ResultPanel>(tab, "resultPanel");
+
+        tab.DisplayFirstFile(true);
+        Assert.Equal("Newer", header.Protocol.GetCurrProtocolSerobj().Label);
+        Assert.Equal(0, tab.ResultsFileIndex);
+        Assert.Equal("Newer", Instrument.CurrentStatus.AddProtocolFileName);
+
+        Press(header, "cmdNextResults_Action");
+        Assert.Equal("Older", header.Protocol.GetCurrProtocolSerobj().Label);
+        Assert.Equal(1, tab.LastOpenedResultsFileIndex);
+        Assert.Equal(2, grid.TotalRunCount());
+        Assert.True(grid.PrevRunLimit());
+        grid.NextRun();
+        Assert.Equal(1, grid.RunIndex);
+        Assert.True(grid.NextRunLimit());
+        // The second read's reading of well A3 (1 ng/ml: 5 + 13, doubled)
+        Assert.Equal("36", grid.CellText(older.ProtocolList[0], older.ProtocolList[0].WellList[2], 1));
+
+        Press(header, "cmdPrevResults_Action");
+        Assert.Equal("Newer", header.Protocol.GetCurrProtocolSerobj().Label);
+        Assert.Equal(0, grid.RunIndex);
+    }
+
+    [Fact]
+    public void AnalysisGoesRawCurveFitGraphRawAndIsSavedToTheFile()
+    {
+        ResultsFolder(MakeResult("Quadratic Fit", c => 2 + 0.5 * c + 0.25 * c * c));
+        Form form = new Form();
+        ResultsTabPanel tab = new ResultsTabPanel(form);
+        form.Show();
+        ResultsHeader header = Field<ResultsHeader>(tab, "header");
+        ResultPanel grid = Field<ResultPanel>(tab, "resultPanel");
+        tab.DisplayFirstFile(true);
+        Instrument.CurrentStatus.RunState = RunState.Ready;
+
+        Press(header, "cmdAnalysis_Action");
+        Assert.Equal(ResultMode.CurveFit, Instrument.CurrentStatus.ResultMode);
+        ProtocolSerializable step = header.Protocol.GetCurrProtocolSerobj();
+        Assert.Equal("12", grid.CellText(step, step.WellList[13], 0));   // unknown of 6, diluted 1:2
+        Assert.Equal("Blank", grid.CellText(step, step.WellList[0], 0));
+
+        Press(header, "cmdAnalysis_Action");
+        Assert.Equal(ResultMode.Graph, Instrument.CurrentStatus.ResultMode);
+        Assert.False(grid.Visible);
+        Assert.True(tab.cfGraphPanel.Visible);
+        Assert.Equal(0.25, (double)Instrument.CFAnalysis.SolutionVector[2], 3);
+
+        Press(header, "cmdAnalysis_Action");
+        Assert.Equal(ResultMode.Raw, Instrument.CurrentStatus.ResultMode);
+        Assert.True(grid.Visible);
+        Assert.False(tab.cfGraphPanel.Visible);
+        form.Close();
+
+        Protocol saved = new Protocol();
+        saved.DeserializeData(tab.CurrentOpenedResultFile);
+        Assert.Equal(12f, Analysed(saved, 13), 2);
+        Assert.Equal(1.0, Convert.ToDouble(saved.ProtocolList[0].r2Value[0]), 4);
+    }
+
+    [Fact]
+    public void ARatioOfTheTwoWavelengthsIsAnalysed()
+    {
+        // (W1 - blank) / (W2 - blank) = 0.2 c
+        Protocol result = MakeResult("Linear", c => 0);
+        ProtocolSerializable step = result.ProtocolList[0];
+        step.Type = OperationType.Absorbance;
+        step.WaveLengthCount = new int[] { 2, 1 };
+        float[] conc = { 0, 0, 1, 1, 2, 2, 4, 4, 8, 8, 16, 16, 3, 3 };
+        for (int i = 0; i < step.WellList.Count; i++)
+        {
+            WellDetails wd = step.WellList[i];
+            double w2 = 0.5 + 0.01 * i;
+            double w1 = wd.SelectState == SelectState.BLANK ? 0.05 : 0.05 + (w2 - 0.04) * 0.2 * conc[i] * (wd.SelectState == SelectState.UNKNOWN ? 1 / wd.ConcDil : 1);
+            wd.OD = new ArrayList { (float)(wd.SelectState == SelectState.BLANK ? 0.05 : w1), (float)(wd.SelectState == SelectState.BLANK ? 0.04 : w2) };
+        }
+        ResultsFolder(result);
+        ResultsTabPanel tab = new ResultsTabPanel(new Form());
+        ResultsHeader header = Field<ResultsHeader>(tab, "header");
+        ResultPanel grid = Field<ResultPanel>(tab, "resultPanel");
+        tab.DisplayFirstFile(true);
+        Assert.Equal(2, grid.getValuesPerWell());
+        Assert.Equal("Both Readings", tab.RatioType);
+
+        RadioBtnPad ratioPad = Field<RadioBtnPad>(tab, "ratioPad");
+        ratioPad.ActivateRadio(1);
+        ratioPad.Close();
+        Assert.Equal("Read1 / Read2", tab.RatioType);
+
+        Instrument.CurrentStatus.RunState = RunState.Ready;
+        Press(header, "cmdAnalysis_Action");
+        step = header.Protocol.GetCurrProtocolSerobj();
+        Assert.Equal(3f, Convert.ToSingle(step.WellList[12].AnalyzedValue[0]), 3);
+        Assert.Equal(0.2, (double)Instrument.CFAnalysis.SolutionVector[1], 4);
+        Press(header, "cmdAnalysis_Action");
+        Press(header, "cmdAnalysis_Action");
+    }
+
+    [Fact]
+    public void NotesOfASavedResultAreWrittenLocallyAndOnTheStick()
+    {
+        string dir = ResultsFolder(MakeResult("Linear", c => c));
+        string stick = Path.Combine(Path.GetTempPath(), "stick-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(stick);
+        ConfigSettings.Application.SetValue("UserInterface", "FlashDrive", stick);
+        try
+        {
+            ResultsTabPanel tab = new ResultsTabPanel(new Form());
+            ResultsHeader header = Field<ResultsHeader>(tab, "header");
+            tab.DisplayFirstFile(true);
+
+            EditDialog notes = UIManager.Instance().EditExperimentNotesDialog;
+            notes.EditText = "second plate";
+            typeof(Dialog).GetMethod("ButtonPressed", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(notes, new object[] { DialogResult.OK });
+            header.cmdExperimentNotes.cmdEditNotes_Action(null, EventArgs.Empty);
+
+            Protocol local = new Protocol();
+            local.DeserializeData(Path.Combine(dir, "Assay.xml"));
+            Assert.Equal("second plate", local.GetExperimentNotes());
+            Protocol copy = new Protocol();
+            copy.DeserializeData(Path.Combine(Path.Combine(Path.Combine(stick, "Valvabex"), "Data"), "Assay.xml"));
+            Assert.Equal("second plate", copy.GetExperimentNotes());
+            Assert.Equal("second plate", header.Protocol.GetExperimentNotes());
+
+            // A local file left with no steps does not blank the stick's copy.
+            XMLUtility.SerializeData(Path.Combine(dir, "Assay.xml"), new List<ProtocolSerializable>());
+            header.cmdExperimentNotes.cmdEditNotes_Action(null, EventArgs.Empty);
+            copy.DeserializeData(Path.Combine(Path.Combine(Path.Combine(stick, "Valvabex"), "Data"), "Assay.xml"));
+            Assert.Single(copy.ProtocolList);
+        }
+        finally
+        {
+            ConfigSettings.Application.SetValue("UserInterface", "FlashDrive", "");
+        }
+    }
+
+    [Fact]
+    public void CopyResultsPutsTheResultAndItsCsvOnTheDriveAndDeleteTakesTheCheckedFile()
+    {
+        string dir = ResultsFolder(MakeResult("Linear", c => c), TwoReads("Second"));
+        string stick = Path.Combine(Path.GetTempPath(), "stick-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(stick);
+        ResultsTabPanel tab = new ResultsTabPanel(new Form());
+        tab.DisplayFirstFile(true);
+
+        // As RemovableDrive does with the drive found or chosen
+        FlashDrive.Root = stick;
+        tab.CopyResults();
+        string data = Path.Combine(Path.Combine(stick, "Valvabex"), "Data");
+        Assert.True(File.Exists(Path.Combine(data, "Second.xml")));
+        string[] csv = File.ReadAllLines(Path.Combine(data, "Second.csv"));
+        Assert.Contains("Read 2", csv[1]);
+        Assert.StartsWith("A3", csv[4]);
+
+        // The file pad deletes the checked file by its name.
+        ResultsFilePad pad = UIManager.Instance().ResultsFilePad;
+        pad.CreateFileList(-1);
+        FileListBox list = Field<FileListBox>(pad, "fileListBox");
+        int second = list.ItemsList.IndexOf("Second");
+        list.Items[second].check = true;
+        Dialog confirm = new Dialog("DialogLarge.png");
+        typeof(ResultsFilePad).GetField("confirmDlg", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(pad, confirm);
+        typeof(Dialog).GetMethod("ButtonPressed", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(confirm, new object[] { DialogResult.OK });
+        typeof(ResultsFilePad).GetMethod("DeleteFile", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(pad, new object[] { null, EventArgs.Empty });
+        Assert.False(File.Exists(Path.Combine(dir, "Second.xml")));
+        Assert.True(File.Exists(Path.Combine(dir, "Assay.xml")));
+    }
+
+    // The plate file of a linear assay: blanks A1-A2 read 5; standards of 0.5 to 16 ng/ml in
+    // duplicate (A3-B2) read 5 + 100 + 200 c; unknowns of 3, 5, 10 and 12 ng/ml (B3-B10) likewise.
+    private static string LinearPlate()
+    {
+        double[] conc = { 0.5, 0.5, 1, 1, 2, 2, 4, 4, 8, 8, 16, 16, 3, 3, 5, 5, 10, 10, 12, 12 };
+        StringBuilder plate = new StringBuilder("# linear assay\n");
+        for (int n = 0; n < 24; n++)
+        {
+            double lum = n < 2 ? 5 : n < 22 ? 105 + 200 * conc[n - 2] : 7;
+            plate.AppendFormat("{0}{1} LUM={2}\n", (char)('A' + n / 12), n % 12 + 1, lum);
+        }
+        return plate.ToString();
+    }
+
+    // The protocol's plate layout: blanks, standards with their concentrations, unknowns with
+    // their dilutions (the 5 ng/ml pair diluted 1:2).
+    private static ProtocolSerializable LinearAssay()
+    {
+        ProtocolSerializable ps = new ProtocolSerializable();
+        ps.Label = "LinearAssay";
+        ps.Type = OperationType.Luminescence;
+        ps.CurveFit = "Linear";
+        ps.Units = "ng/ml";
+        ps.WellMap = new string('1', 24) + new string('0', 72);
+        double[] conc = { 0.5, 1, 2, 4, 8, 16 };
+        for (int n = 0; n < 22; n++)
+        {
+            WellDetails wd = new WellDetails();
+            wd.WellLabel = "" + (char)('A' + n / 12) + (n % 12 + 1);
+            wd.IsAssigned = true;
+            if (n < 2)
+            {
+                wd.SelectState = SelectState.BLANK;
+                wd.StandardReplicateGroupId = "blank";
+            }
+            else if (n < 14)
+            {
+                wd.SelectState = SelectState.STANDARD;
+                wd.StandardReplicateGroupId = "STD0" + ((n - 2) / 2 + 1);
+                wd.ConcDil = (float)conc[(n - 2) / 2];
+            }
+            else
+            {
+                wd.SelectState = SelectState.UNKNOWN;
+                wd.StandardReplicateGroupId = "UNK0" + ((n - 14) / 2 + 1);
+                wd.ConcDil = n == 16 || n == 17 ? 2 : 1;
+            }
+            ps.WellList.Add(wd);
+        }
+        return ps;
+    }
+
+    [Fact]
+    public void AResultReadFromThePlateFileGivesTheUnknownsConcentrations()
+    {
+        string config = Path.Combine(Path.GetTempPath(), "results-sim-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(config, "Simulator"));
+        File.WriteAllText(Path.Combine(Path.Combine(config, "Simulator"), "Simulator.xml"),
+            "<Simulator><Instrument sn=\"1\" calibrated=\"true\" /><Luminescence installed=\"true\" sn=\"1\" />" +
+            "<Timing tick_ms=\"1\" seconds_per_tick=\"30\" pmt_warmup_s=\"1\" /></Simulator>");
+        File.WriteAllText(Path.Combine(Path.Combine(config, "Simulator"), "Plate.txt"), LinearPlate());
+        ConfigSettings.ConfigPath = config;
+        ConfigSettings.Application.Load();
+        ConfigSettings.Application.SetValue("Communications", "SerialPort", "USB");
+        ManualResetEvent complete = new ManualResetEvent(false);
+        EventHandler changed = delegate { if (Instrument.Status.RunState == RunState.Complete) complete.Set(); };
+        Instrument.RunStateChanged += changed;
+        try
+        {
+            Instrument.Initialize();
+            for (int i = 0; i < 2000 && Instrument.Status.RunState != RunState.Connected; i++)
+                Thread.Sleep(10);
+            Protocol protocol = new Protocol();
+            protocol.SetCurrProtocolSerobj(LinearAssay());
+            Instrument.ProtocolFiles.Script.Clear();
+            Instrument.ProtocolFiles.Script.Add(protocol);
+            Instrument.CurrentInfo.ProtocolIndex = 0;
+            Instrument.StartRun();
+            Assert.True(complete.WaitOne(20000), "run did not complete");
+        }
+        finally
+        {
+            Instrument.RunStateChanged -= changed;
+        }
+
+        // Saved as the main form saves a finished run, then analysed on the Results tab.
+        string dir = ResultsFolder();
+        XMLUtility.SerializeData(Path.Combine(dir, Instrument.Status.ResultsFilename + ".xml"), Instrument.PList);
+        ResultsTabPanel tab = new ResultsTabPanel(new Form());
+        tab.DisplayFirstFile(true);
+        ResultsHeader header = Field<ResultsHeader>(tab, "header");
+        Assert.Equal("LinearAssay", header.Protocol.GetCurrProtocolSerobj().Label);
+        Instrument.CurrentStatus.RunState = RunState.Ready;
+        Press(header, "cmdAnalysis_Action");
+
+        Assert.Equal(200.0, (double)Instrument.CFAnalysis.SolutionVector[1], 3);
+        Assert.Equal(100.0, (double)Instrument.CFAnalysis.SolutionVector[0], 3);
+        float[] expected = { 3, 3, 10, 10, 10, 10, 12, 12 };
+        ProtocolSerializable step = header.Protocol.GetCurrProtocolSerobj();
+        for (int i = 0; i < expected.Length; i++)
+            Assert.Equal(expected[i], Convert.ToSingle(step.WellList.Find(w => w.WellLabel == "B" + (i + 3)).AnalyzedValue[0]), 3);
+        Press(header, "cmdAnalysis_Action");
+        Press(header, "cmdAnalysis_Action");
     }
 }

@@ -2,8 +2,14 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using ExcelExport;
+using Modulus;
 using Modulus96.Instrument;
+using UIControls;
 using Xunit;
 using Excel = Microsoft.Office.Interop.Excel;
 
@@ -130,5 +136,39 @@ public class ExcelTests
         // A1: (0.51 - 0.1) - (0.1275 - 0.025)
         Assert.Equal(0.3075, double.Parse((string)Cell(wb, "Plate", 37, 3)), 5);
         Assert.Equal("0", Cell(wb, "Plate", 44, 13));
+    }
+
+    [Fact]
+    public void ExportWithoutExcelInstalledShowsTheProgramsMessage()
+    {
+        // Mono keeps the registry's classes root in its machine store: an empty one has no
+        // Excel.Application key (the stand-in's install step is what adds it).
+        string registry = Path.Combine(Path.GetTempPath(), "excel-registry-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(registry);
+        Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", registry);
+        ResultsTabPanel tab = new ResultsTabPanel(new Form());
+        ResultsHeader header = (ResultsHeader)typeof(ResultsTabPanel).GetField("header", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tab);
+
+        List<string> seen = new List<string>();
+        System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer();
+        closer.Interval = 100;
+        closer.Tick += delegate
+        {
+            foreach (DialogFrm dialog in Application.OpenForms.OfType<DialogFrm>().Where(f => f.Visible).ToList())
+            {
+                seen.Add(dialog.DialogControl.MessageLabel.Text);
+                dialog.DialogControl.ForceClose();
+            }
+        };
+        closer.Start();
+        typeof(ResultsHeader).GetMethod("cmdExcelReport_Action", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(header, new object[] { null, EventArgs.Empty });
+        for (int i = 0; i < 40; i++)
+        {
+            Application.DoEvents();
+            Thread.Sleep(10);
+        }
+        closer.Stop();
+
+        Assert.Equal(new string[] { "Microsoft Excel has to be installed to use this feature." }, seen);
     }
 }

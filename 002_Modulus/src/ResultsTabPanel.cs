@@ -384,6 +384,9 @@ namespace Modulus
 			UpdateCFSettingControl();
 			UpdateAbsMethod();
 			cmdCopy.InActive = currentOpenedResultFile.Length == 0;
+			// Without a result there is nothing to analyse or export.
+			header.cmdAnalysis.InActive = protocol == null;
+			header.cmdExcelReport.InActive = protocol == null;
 		}
 
 		/// <summary>
@@ -447,6 +450,7 @@ namespace Modulus
 				return;
 			ratioType = ratioTypes[ratioPad.ActiveIndex];
 			resultPanel.RatioType = ratioType;
+			Instrument.AnalysisRatioType = ratioType;
 			if (Instrument.CurrentStatus.ResultMode == ResultMode.CurveFit)
 				DisplayConcentration(ResultMode.CurveFit);
 			UpdateControls();

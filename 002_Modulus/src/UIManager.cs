@@ -124,8 +124,16 @@ namespace Modulus
 			flashTimer.Start();
 
 			ActivateTab(TabSelector.Tabs.Read);
-			// The instrument may have changed state before anything listened.
+			// The instrument may have changed state before anything listened; an error it
+			// reported then is shown once the screen is up.
 			Instrument_RunStateChanged(this, EventArgs.Empty);
+			startForm.Shown += new EventHandler(startForm_Shown);
+		}
+
+		private void startForm_Shown(object sender, EventArgs e)
+		{
+			if (Instrument.Status.Error != null)
+				Instrument_StatusChanged(this, EventArgs.Empty);
 		}
 
 		/// <summary>

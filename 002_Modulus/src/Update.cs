@@ -64,6 +64,7 @@ namespace Modulus
 		{
 			Dialog dialog = (Dialog)sender;
 			dialog.Modal = false;
+			dialog.MessageIcon = MessageBoxIcon.None;
 			if (dialog.DialogResult == DialogResult.Yes)
 			{
 				StartUpdate();

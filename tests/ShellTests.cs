@@ -271,6 +271,30 @@ public class ShellTests : IClassFixture<ShellFixture>
     }
 
     [Fact]
+    public void HeaterGoesOnAtTheSetPointAndOffAgain()
+    {
+        shell.Run(() =>
+        {
+            TouchButton heater = Field<TouchButton>(main.serviceTabPanel, "cmdHeater");
+            NumberSettingControl target = Field<NumberSettingControl>(main.serviceTabPanel, "cmdTargetTemp");
+            // The heater takes presses when the instrument is neither connecting nor connected
+            InstrumentStatus ready = new InstrumentStatus(Instrument.Status);
+            ready.RunState = RunState.Complete;
+            main.serviceTabPanel.InstrumentRunStateChanged(ready);
+            target.Text = "37.5";
+            Press(heater);
+            Assert.True(heater.State);
+            Assert.Equal(HeaterState.Active, Instrument.Status.HeaterState);
+            Assert.Equal(37.5f, Instrument.Status.TargetTempearature);
+            Press(heater);
+            Assert.False(heater.State);
+            Assert.Equal(HeaterState.Inactive, Instrument.Status.HeaterState);
+            target.Text = "20";
+            main.serviceTabPanel.InstrumentRunStateChanged(Instrument.Status);
+        });
+    }
+
+    [Fact]
     public void HeaterSetPointOutsideFiveToFortyFiveIsReplacedAndReported()
     {
         shell.Run(() =>

@@ -38,7 +38,7 @@ namespace Modulus96.Instrument
 		/// <summary>
 		/// Protocol List retrieved from results file
 		/// </summary>
-		private List<ProtocolSerializable> pList = new List<ProtocolSerializable>();
+		internal List<ProtocolSerializable> pList = new List<ProtocolSerializable>();
 
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Xml.Serialization;
 
 namespace Modulus96.Instrument
@@ -25,7 +24,6 @@ namespace Modulus96.Instrument
       private string fileExtension = ".xml";
 
       // The report queries are COMProtocol's, run over this protocol's ProtocolList
-      private static FieldInfo reportList = typeof(COMProtocol).GetField("pList", BindingFlags.NonPublic | BindingFlags.Instance);
       private COMProtocol report = new COMProtocol();
 
       public Protocol()
@@ -202,7 +200,7 @@ namespace Modulus96.Instrument
       {
          get
          {
-            reportList.SetValue(report, protocolList);
+            report.pList = protocolList;
             report.LoadProperties();
             return report;
          }

@@ -105,6 +105,7 @@ public class ShellFixture : IDisposable
             Instrument.StartForm = null;
             Instrument.RunStateChanged -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), UI, "Instrument_RunStateChanged");
             Instrument.StatusChanged -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), UI, "Instrument_StatusChanged");
+            UI.StartForm.Dispose();
         });
         marshal.BeginInvoke((MethodInvoker)(() => Application.ExitThread()));
     }
@@ -314,6 +315,7 @@ public class ShellTests : IClassFixture<ShellFixture>
             Assert.Equal(45f, Convert.ToSingle(target.Text));
             Assert.Single(messages);
             Assert.StartsWith("Changed 50 to 45", messages[0]);
+            pad.Close();
             main.serviceTabPanel.InstrumentRunStateChanged(Instrument.Status);
         });
     }

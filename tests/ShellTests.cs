@@ -222,14 +222,14 @@ public class ShellTests : IClassFixture<ShellFixture>
             Help help = Field<Help>(shell.UI, "helpForm");
             Press(strip.Controls.OfType<PlainButton>().Single());
             Assert.True(help.Visible);
-            Assert.Equal("Tools", help.TopicHeader);
+            Assert.Equal("Tools", Field<Label>(help, "headerLabel").Text);
             help.Hide();
 
             Press(Button(strip, "Results"));
             Assert.True(Tab("resultsTabPanel").Visible);
             typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, new object[] { new KeyEventArgs(Keys.F1) });
             Assert.True(help.Visible);
-            Assert.Equal("Results", help.TopicHeader);
+            Assert.Equal("Results", Field<Label>(help, "headerLabel").Text);
             help.Hide();
         });
     }

@@ -14,7 +14,7 @@ namespace Modulus96.Instrument
       /// <summary>
       /// The plain-text help file next to the program.
       /// </summary>
-      public const string HelpFileName = "Help.txt";
+      private const string HelpFileName = "Help.txt";
 
       private ArrayList topics = new ArrayList();
       private Label headerLabel;
@@ -48,14 +48,6 @@ namespace Modulus96.Instrument
 
          HelpReader reader = new HelpReader();
          reader.ReadFile(topics, HelpFileName);
-      }
-
-      /// <summary>
-      /// The header of the topic on screen.
-      /// </summary>
-      public string TopicHeader
-      {
-         get { return headerLabel.Text; }
       }
 
       /// <summary>

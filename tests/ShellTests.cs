@@ -105,6 +105,7 @@ public class ShellFixture : IDisposable
             Instrument.StartForm = null;
             Instrument.RunStateChanged -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), UI, "Instrument_RunStateChanged");
             Instrument.StatusChanged -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), UI, "Instrument_StatusChanged");
+            UI.StartForm.Dispose();
         });
         marshal.BeginInvoke((MethodInvoker)(() => Application.ExitThread()));
     }
@@ -221,14 +222,14 @@ public class ShellTests : IClassFixture<ShellFixture>
             Help help = Field<Help>(shell.UI, "helpForm");
             Press(strip.Controls.OfType<PlainButton>().Single());
             Assert.True(help.Visible);
-            Assert.Equal("Tools", help.TopicHeader);
+            Assert.Equal("Tools", Field<Label>(help, "headerLabel").Text);
             help.Hide();
 
             Press(Button(strip, "Results"));
             Assert.True(Tab("resultsTabPanel").Visible);
             typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, new object[] { new KeyEventArgs(Keys.F1) });
             Assert.True(help.Visible);
-            Assert.Equal("Results", help.TopicHeader);
+            Assert.Equal("Results", Field<Label>(help, "headerLabel").Text);
             help.Hide();
         });
     }
@@ -314,6 +315,7 @@ public class ShellTests : IClassFixture<ShellFixture>
             Assert.Equal(45f, Convert.ToSingle(target.Text));
             Assert.Single(messages);
             Assert.StartsWith("Changed 50 to 45", messages[0]);
+            pad.Close();
             main.serviceTabPanel.InstrumentRunStateChanged(Instrument.Status);
         });
     }

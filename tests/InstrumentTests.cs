@@ -68,7 +68,7 @@ public class InstrumentTests
         ConfigSettings.Application.Save();
         Instrument.Initialize();
         if (port != "None")
-            WaitFor(() => Instrument.Status.RunState == RunState.Connected);
+            WaitFor(() => Instrument.Status.RunState == RunState.Ready);
         return config;
     }
 
@@ -125,7 +125,7 @@ public class InstrumentTests
         using (Recorder recorder = new Recorder())
         {
             Connect(null);
-            Assert.Equal(new[] { RunState.Initializing, RunState.Connected }, recorder.States.ToArray());
+            Assert.Equal(new[] { RunState.Initializing, RunState.Connected, RunState.Ready }, recorder.States.ToArray());
         }
         Assert.True(Instrument.CheckConnected());
         Assert.Null(Instrument.Status.Error);
@@ -171,7 +171,7 @@ public class InstrumentTests
         try
         {
             Instrument.Initialize();
-            WaitFor(() => Instrument.Status.RunState == RunState.Connected);
+            WaitFor(() => Instrument.Status.RunState == RunState.Ready);
             Assert.Equal("M96-4711", Instrument.Config.Instrument.sn);
         }
         finally
@@ -299,7 +299,7 @@ public class InstrumentTests
             Assert.Empty(recorder.States);
         }
         Assert.Equal("No plate detected", Instrument.Status.Error.Message);
-        Assert.Equal(RunState.Connected, Instrument.Status.RunState);
+        Assert.Equal(RunState.Ready, Instrument.Status.RunState);
         Assert.False(Instrument.Status.Plate);
 
         // A plate without a reading for a well in the map: the run ends with the instrument's

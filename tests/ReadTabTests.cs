@@ -59,7 +59,7 @@ public class ReadTabFixture : IDisposable
                 UI.StartForm.Show();
                 marshal = new Control();
                 marshal.CreateControl();
-                ReadTabTests.WaitFor(() => Instrument.Status.RunState == RunState.Connected);
+                ReadTabTests.WaitFor(() => Instrument.Status.RunState == RunState.Ready);
             }
             catch (Exception ex)
             {

@@ -488,7 +488,7 @@ public class ResultsTests
         try
         {
             Instrument.Initialize();
-            for (int i = 0; i < 2000 && Instrument.Status.RunState != RunState.Connected; i++)
+            for (int i = 0; i < 2000 && Instrument.Status.RunState != RunState.Ready; i++)
                 Thread.Sleep(10);
             Protocol protocol = new Protocol();
             protocol.SetCurrProtocolSerobj(LinearAssay());

@@ -278,10 +278,7 @@ public class ShellTests : IClassFixture<ShellFixture>
         {
             TouchButton heater = Field<TouchButton>(main.serviceTabPanel, "cmdHeater");
             NumberSettingControl target = Field<NumberSettingControl>(main.serviceTabPanel, "cmdTargetTemp");
-            // The heater takes presses when the instrument is neither connecting nor connected
-            InstrumentStatus ready = new InstrumentStatus(Instrument.Status);
-            ready.RunState = RunState.Complete;
-            main.serviceTabPanel.InstrumentRunStateChanged(ready);
+            Assert.False(heater.InActive);
             target.Text = "37.5";
             Press(heater);
             Assert.True(heater.State);
@@ -291,7 +288,6 @@ public class ShellTests : IClassFixture<ShellFixture>
             Assert.False(heater.State);
             Assert.Equal(HeaterState.Inactive, Instrument.Status.HeaterState);
             target.Text = "20";
-            main.serviceTabPanel.InstrumentRunStateChanged(Instrument.Status);
         });
     }
 

@@ -117,8 +117,9 @@ namespace Modulus96.Instrument
         RunComplete,
         // The run wizard is open on the screen
         Wizard,
+        // Just connected to the instrument, before it reports Ready
+        Connected,
         Idle = NotDetected,
-        Connected = Ready,
         UpdateMode = UpdateComplete,
         STARTUP = StartingRun,
         RUN_IN_PROGRESS = Running,

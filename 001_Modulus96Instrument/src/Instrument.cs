@@ -553,6 +553,7 @@ namespace Modulus96.Instrument
                status.HeaterAvailable = device.heater;
                status.PMTState = !device.lumo ? PMTState.Unsupported : device.pmtOn ? PMTState.Activated : PMTState.Deactivated;
                SetRunState(RunState.Connected);
+               SetRunState(RunState.Ready);
                if ((bool)ConfigSettings.Application.GetValue("UserInterface", "LDFUpdate", false))
                   ReportError(new Exception("Update Required"));
                break;

@@ -106,7 +106,7 @@ namespace Modulus
 					statusLabel.Text = "Ready";
 					completeLabel.Text = (status.RunError == (int)RunError.Success) ? "Run complete" : "Run stopped";
 					break;
-				case RunState.Connected:
+				case RunState.Ready:
 					statusLabel.Text = "Ready";
 					break;
 				case RunState.Initializing:

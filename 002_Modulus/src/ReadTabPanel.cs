@@ -154,7 +154,7 @@ namespace Modulus
 		public void UpdateStartButton()
 		{
 			InstrumentStatus status = Instrument.Status;
-			bool idle = (status.RunState == RunState.Connected || status.RunState == RunState.Complete);
+			bool idle = (status.RunState == RunState.Ready || status.RunState == RunState.Complete);
 			cmdStart.InActive = !idle || Instrument.ProtocolFiles.Script.Count == 0 || status.PMTState == PMTState.Activating || status.PumpState == RunState.Running;
 			bool running = (status.RunState == RunState.Running || status.RunState == RunState.Finishing);
 			cmdNewStep.InActive = running;

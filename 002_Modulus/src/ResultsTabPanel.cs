@@ -296,7 +296,8 @@ namespace Modulus
 		/// </summary>
 		public void InstrumentRunStateChanged(InstrumentStatus status)
 		{
-			if (status.RunState == RunState.Running && liveProtocol == null && Instrument.PList != null && Instrument.PList.Count > 0)
+			if (status.RunState == RunState.Running && Instrument.PList != null && Instrument.PList.Count > 0
+				&& (liveProtocol == null || liveProtocol.ProtocolList[0] != Instrument.PList[0]))
 			{
 				liveProtocol = new Protocol();
 				liveProtocol.SetProtocolSerializable(Instrument.PList[0]);
@@ -383,6 +384,9 @@ namespace Modulus
 			UpdateCFSettingControl();
 			UpdateAbsMethod();
 			cmdCopy.InActive = currentOpenedResultFile.Length == 0;
+			// Without a result there is nothing to analyse or export.
+			header.cmdAnalysis.InActive = protocol == null;
+			header.cmdExcelReport.InActive = protocol == null;
 		}
 
 		/// <summary>
@@ -446,6 +450,7 @@ namespace Modulus
 				return;
 			ratioType = ratioTypes[ratioPad.ActiveIndex];
 			resultPanel.RatioType = ratioType;
+			Instrument.AnalysisRatioType = ratioType;
 			if (Instrument.CurrentStatus.ResultMode == ResultMode.CurveFit)
 				DisplayConcentration(ResultMode.CurveFit);
 			UpdateControls();

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using ExcelExport;
 using Modulus;
@@ -149,26 +148,21 @@ public class ExcelTests
         ResultsTabPanel tab = new ResultsTabPanel(new Form());
         ResultsHeader header = (ResultsHeader)typeof(ResultsTabPanel).GetField("header", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tab);
 
-        List<string> seen = new List<string>();
-        System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer();
-        closer.Interval = 100;
-        closer.Tick += delegate
+        // The message dialog is modal: its loop goes idle once the dialog shows, and the idle
+        // handler reads and closes it.
+        List<DialogFrm> shown = new List<DialogFrm>();
+        EventHandler closer = delegate
         {
-            foreach (DialogFrm dialog in Application.OpenForms.OfType<DialogFrm>().Where(f => f.Visible).ToList())
+            foreach (DialogFrm dialog in Application.OpenForms.OfType<DialogFrm>().Where(f => f.Visible && !shown.Contains(f)).ToList())
             {
-                seen.Add(dialog.DialogControl.MessageLabel.Text);
+                shown.Add(dialog);
                 dialog.DialogControl.ForceClose();
             }
         };
-        closer.Start();
+        Application.Idle += closer;
         typeof(ResultsHeader).GetMethod("cmdExcelReport_Action", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(header, new object[] { null, EventArgs.Empty });
-        for (int i = 0; i < 40; i++)
-        {
-            Application.DoEvents();
-            Thread.Sleep(10);
-        }
-        closer.Stop();
+        Application.Idle -= closer;
 
-        Assert.Equal(new string[] { "Microsoft Excel has to be installed to use this feature." }, seen);
+        Assert.Equal(new string[] { "Microsoft Excel has to be installed to use this feature." }, shown.Select(f => f.DialogControl.MessageLabel.Text));
     }
 }

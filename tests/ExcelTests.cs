@@ -2,8 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using ExcelExport;
+using Modulus;
 using Modulus96.Instrument;
+using UIControls;
 using Xunit;
 using Excel = Microsoft.Office.Interop.Excel;
 
@@ -130,5 +135,34 @@ public class ExcelTests
         // A1: (0.51 - 0.1) - (0.1275 - 0.025)
         Assert.Equal(0.3075, double.Parse((string)Cell(wb, "Plate", 37, 3)), 5);
         Assert.Equal("0", Cell(wb, "Plate", 44, 13));
+    }
+
+    [Fact]
+    public void ExportWithoutExcelInstalledShowsTheProgramsMessage()
+    {
+        // Mono keeps the registry's classes root in its machine store: an empty one has no
+        // Excel.Application key (the stand-in's install step is what adds it).
+        string registry = Path.Combine(Path.GetTempPath(), "excel-registry-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(registry);
+        Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", registry);
+        ResultsTabPanel tab = new ResultsTabPanel(new Form());
+        ResultsHeader header = (ResultsHeader)typeof(ResultsTabPanel).GetField("header", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tab);
+
+        // The message dialog is modal: its loop goes idle once the dialog shows, and the idle
+        // handler reads and closes it.
+        List<DialogFrm> shown = new List<DialogFrm>();
+        EventHandler closer = delegate
+        {
+            foreach (DialogFrm dialog in Application.OpenForms.OfType<DialogFrm>().Where(f => f.Visible && !shown.Contains(f)).ToList())
+            {
+                shown.Add(dialog);
+                dialog.DialogControl.ForceClose();
+            }
+        };
+        Application.Idle += closer;
+        typeof(ResultsHeader).GetMethod("cmdExcelReport_Action", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(header, new object[] { null, EventArgs.Empty });
+        Application.Idle -= closer;
+
+        Assert.Equal(new string[] { "Microsoft Excel has to be installed to use this feature." }, shown.Select(f => f.DialogControl.MessageLabel.Text));
     }
 }

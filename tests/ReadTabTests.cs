@@ -23,7 +23,6 @@ public class ReadTabFixture : IDisposable
     public string Folder;
     public UIManager UI;
     private Control marshal;
-    private Thread uiThread;
 
     public ReadTabFixture()
     {
@@ -38,7 +37,7 @@ public class ReadTabFixture : IDisposable
 
         ManualResetEvent ready = new ManualResetEvent(false);
         Exception failed = null;
-        uiThread = new Thread(() =>
+        Thread uiThread = new Thread(() =>
         {
             try
             {
@@ -98,18 +97,17 @@ public class ReadTabFixture : IDisposable
         {
             Instrument.Dispose();
             Instrument.StartForm = null;
-            // This thread's windows go with it
+            // The windows of this program go
             foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired).ToList())
                 form.Dispose();
         });
-        marshal.BeginInvoke((MethodInvoker)(() => Application.ExitThread()));
-        // The next tests' windows wait until this thread's are gone
-        uiThread.Join(10000);
+        // The thread stays, idle, for the rest of the run: ending a thread of windows while
+        // other tests start theirs upsets mono's windowing
         FreshProgram();
     }
 
     /// <summary>
-    /// Other test classes start the program too, each on a thread that ends with them: the
+    /// Other test classes start the program too, each on a thread of its own: the
     /// singletons that hold its windows start afresh.
     /// </summary>
     static void FreshProgram()

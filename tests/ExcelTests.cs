@@ -138,6 +138,45 @@ public class ExcelTests
     }
 
     [Fact]
+    public void TwoWavelengthReadOfTheInstrumentIsExportedWithEachColumnsTime()
+    {
+        ProtocolSerializable ps = new ProtocolSerializable();
+        ps.Label = "Excel test";
+        ps.Type = OperationType.Absorbance;
+        ps.WellMap = "11" + new string('0', 94);
+        ps.WaveLengthCount[0] = 2;
+        ps.WaveLength1 = new[] { "405", "" };
+        ps.WaveLength2 = new[] { "B", "620" };
+        ResultsTests.RunOnSimulator("A1 ABS405=0.512 ABS620=0.047\nA2 ABS405=1.25 ABS620=0.1\n", ps);
+        Excel.Workbook wb = Export(Instrument.PList, "Both Readings");
+
+        // Both wavelengths' columns of read 1, each under its start time
+        Assert.Equal("0.512", Cell(wb, "Step1", 7, 2));
+        Assert.Equal("0.047", Cell(wb, "Step1", 7, 3));
+        Assert.NotNull(Cell(wb, "Step1", 6, 3));
+    }
+
+    [Fact]
+    public void LinearFitIsExportedWithItsCoefficientsAndTheGroupsCV()
+    {
+        Protocol result = ResultsTests.MakeResult("Linear Fit", c => 10 + 3 * c);
+        // The 16 ng/ml pair reads 2 either side of its mean (5 + 58)
+        result.ProtocolList[0].WellList[10].Result[0] = 61f;
+        result.ProtocolList[0].WellList[11].Result[0] = 65f;
+        foreach (WellDetails wd in result.ProtocolList[0].WellList)
+            wd.StartTime.Add("10:00:00");
+        Instrument.CalculateCFData(result, 0, 0);
+        Excel.Workbook wb = Export(result.ProtocolList, "Both Readings");
+
+        Assert.Equal("y = A*x + B", Cell(wb, "Analysis", 2, 5));
+        Assert.Equal(3.0, double.Parse((string)Cell(wb, "Analysis", 3, 5)), 6);
+        Assert.Equal(10.0, double.Parse((string)Cell(wb, "Analysis", 4, 5)), 6);
+        // 2.83 over 58, shown in percent
+        Assert.Equal("STD16", Cell(wb, "Step1_average", 10, 2));
+        Assert.Equal(string.Format("{0:p2}", 0.0488f), Cell(wb, "Step1_average", 10, 7));
+    }
+
+    [Fact]
     public void ExportWithoutExcelInstalledShowsTheProgramsMessage()
     {
         // Mono keeps the registry's classes root in its machine store: an empty one has no

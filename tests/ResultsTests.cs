@@ -59,11 +59,12 @@ public class ResultsTests
     [Fact]
     public void LinearFitGivesItsCoefficientsAndTheUnknownsAndIsSavedWithTheResult()
     {
-        Protocol result = MakeResult("Linear", c => 10 + 3 * c);
+        Protocol result = MakeResult("Linear Fit", c => 10 + 3 * c);
         Instrument.CalculateCFData(result, 0, 0);
 
-        Assert.Equal(10.0, (double)Instrument.CFAnalysis.SolutionVector[0], 3);
-        Assert.Equal(3.0, (double)Instrument.CFAnalysis.SolutionVector[1], 3);
+        // y = A*x + B, as the report's equation reads
+        Assert.Equal(3.0, (double)Instrument.CFAnalysis.SolutionVector[0], 3);
+        Assert.Equal(10.0, (double)Instrument.CFAnalysis.SolutionVector[1], 3);
         Assert.Equal(1.0, Instrument.CFAnalysis.R2, 6);
         Assert.Equal(3f, Analysed(result, 12), 3);
         Assert.Equal(12f, Analysed(result, 13), 3);   // 6 times the dilution
@@ -78,14 +79,16 @@ public class ResultsTests
         back.DeserializeData(file);
         File.Delete(file);
         Assert.Equal(12f, Analysed(back, 13), 3);
-        Assert.Equal(3.0, Convert.ToDouble(((ArrayList)back.ProtocolList[0].CFCoeff[0])[1]), 3);
+        // One flat list of coefficients, as the report reads a single fit's (index -1)
+        Assert.Equal(3.0, Convert.ToDouble(back.GetCoeff(0, -1, 0)), 3);
+        Assert.Equal(10.0, Convert.ToDouble(back.GetCoeff(0, -1, 1)), 3);
         Assert.Equal(1.0, Convert.ToDouble(back.ProtocolList[0].r2Value[0]), 6);
     }
 
     [Theory]
-    [InlineData("Quadratic Fit", new double[] { 2, 0.5, 0.25 })]
-    [InlineData("Cubic Fit", new double[] { 1, 2, 0.3, 0.02 })]
-    [InlineData("2 Parameters", new double[] { 0.5, 1.2 })]
+    [InlineData("Quadratic Fit", new double[] { 0.25, 0.5, 2 })]
+    [InlineData("Cubic Fit", new double[] { 0.02, 0.3, 2, 1 })]
+    [InlineData("2 Parameters", new double[] { 1.2, 0.5 })]
     [InlineData("4 Parameters", new double[] { 100, 5000, 4, 1.5 })]
     [InlineData("Cubic Spline", new double[0])]
     [InlineData("Point to Point", new double[0])]
@@ -97,7 +100,7 @@ public class ResultsTests
         else if (curveFit == "4 Parameters")
             curve = c => 100 + 4900 / (1 + Math.Pow(4 / c, 1.5));
         else if (coefficients.Length > 0)
-            curve = c => { double y = 0; for (int i = coefficients.Length - 1; i >= 0; i--) y = y * c + coefficients[i]; return y; };
+            curve = c => { double y = 0; for (int i = 0; i < coefficients.Length; i++) y = y * c + coefficients[i]; return y; };
         else
             curve = c => 10 + 3 * c;   // the interpolating fits reproduce a line exactly
 
@@ -165,6 +168,11 @@ public class ResultsTests
         Assert.Equal(1.0, Convert.ToDouble(Instrument.DoseResponseR2[1]), 4);
         Assert.Equal(20f, step.WellList[15].EC50Value, 1);
         Assert.Equal(16, Instrument.GetXSymbolPoints(result, 0).Length);
+        // The step keeps each group's coefficients, R2 and standard error, as the report reads them
+        Assert.Equal(2, result.GetCoeffCount(0));
+        Assert.Equal(20.0, Convert.ToDouble(result.GetCoeff(0, 1, 2)), 1);
+        Assert.Equal(1.0, Convert.ToDouble(result.GetR2Value(0, 1)), 4);
+        Assert.Equal("S2", result.GetSampleGroupId(0, 1));
     }
 
     [Fact]
@@ -234,7 +242,7 @@ public class ResultsTests
 
     private static Protocol TwoReads(string label)
     {
-        Protocol result = MakeResult("Linear", c => 10 + 3 * c);
+        Protocol result = MakeResult("Linear Fit", c => 10 + 3 * c);
         result.ProtocolList[0].Label = label;
         result.ProtocolList[0].RunCount = 2;
         foreach (WellDetails wd in result.ProtocolList[0].WellList)
@@ -246,7 +254,7 @@ public class ResultsTests
     public void ViewResultsStepsThroughFilesNewestFirstAndThroughRuns()
     {
         Protocol older = TwoReads("Older");
-        Protocol newer = MakeResult("Linear", c => c);
+        Protocol newer = MakeResult("Linear Fit", c => c);
         newer.ProtocolList[0].Label = "Newer";
         ResultsFolder(older, newer);
         ResultsTabPanel tab = new ResultsTabPanel(new Form());
@@ -296,7 +304,7 @@ public class ResultsTests
         Assert.Equal(ResultMode.Graph, Instrument.CurrentStatus.ResultMode);
         Assert.False(grid.Visible);
         Assert.True(tab.cfGraphPanel.Visible);
-        Assert.Equal(0.25, (double)Instrument.CFAnalysis.SolutionVector[2], 3);
+        Assert.Equal(0.25, (double)Instrument.CFAnalysis.SolutionVector[0], 3);
 
         Press(header, "cmdAnalysis_Action");
         Assert.Equal(ResultMode.Raw, Instrument.CurrentStatus.ResultMode);
@@ -314,7 +322,7 @@ public class ResultsTests
     public void ARatioOfTheTwoWavelengthsIsAnalysed()
     {
         // (W1 - blank) / (W2 - blank) = 0.2 c
-        Protocol result = MakeResult("Linear", c => 0);
+        Protocol result = MakeResult("Linear Fit", c => 0);
         ProtocolSerializable step = result.ProtocolList[0];
         step.Type = OperationType.Absorbance;
         step.WaveLengthCount = new int[] { 2, 1 };
@@ -343,7 +351,7 @@ public class ResultsTests
         Press(header, "cmdAnalysis_Action");
         step = header.Protocol.GetCurrProtocolSerobj();
         Assert.Equal(3f, Convert.ToSingle(step.WellList[12].AnalyzedValue[0]), 3);
-        Assert.Equal(0.2, (double)Instrument.CFAnalysis.SolutionVector[1], 4);
+        Assert.Equal(0.2, (double)Instrument.CFAnalysis.SolutionVector[0], 4);
         Press(header, "cmdAnalysis_Action");
         Press(header, "cmdAnalysis_Action");
     }
@@ -351,7 +359,7 @@ public class ResultsTests
     [Fact]
     public void NotesOfASavedResultAreWrittenLocallyAndOnTheStick()
     {
-        string dir = ResultsFolder(MakeResult("Linear", c => c));
+        string dir = ResultsFolder(MakeResult("Linear Fit", c => c));
         string stick = Path.Combine(Path.GetTempPath(), "stick-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(stick);
         ConfigSettings.Application.SetValue("UserInterface", "FlashDrive", stick);
@@ -389,7 +397,7 @@ public class ResultsTests
     [Fact]
     public void CopyResultsPutsTheResultAndItsCsvOnTheDriveAndDeleteTakesTheCheckedFile()
     {
-        string dir = ResultsFolder(MakeResult("Linear", c => c), TwoReads("Second"));
+        string dir = ResultsFolder(MakeResult("Linear Fit", c => c), TwoReads("Second"));
         string stick = Path.Combine(Path.GetTempPath(), "stick-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(stick);
         ResultsTabPanel tab = new ResultsTabPanel(new Form());
@@ -439,7 +447,7 @@ public class ResultsTests
         ProtocolSerializable ps = new ProtocolSerializable();
         ps.Label = "LinearAssay";
         ps.Type = OperationType.Luminescence;
-        ps.CurveFit = "Linear";
+        ps.CurveFit = "Linear Fit";
         ps.Units = "ng/ml";
         ps.WellMap = new string('1', 24) + new string('0', 72);
         double[] conc = { 0.5, 1, 2, 4, 8, 16 };
@@ -470,15 +478,16 @@ public class ResultsTests
         return ps;
     }
 
-    [Fact]
-    public void AResultReadFromThePlateFileGivesTheUnknownsConcentrations()
+    // Runs the step on the simulated instrument reading the plate file; the result is in Instrument.PList.
+    internal static void RunOnSimulator(string plate, ProtocolSerializable ps)
     {
         string config = Path.Combine(Path.GetTempPath(), "results-sim-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Path.Combine(config, "Simulator"));
         File.WriteAllText(Path.Combine(Path.Combine(config, "Simulator"), "Simulator.xml"),
             "<Simulator><Instrument sn=\"1\" calibrated=\"true\" /><Luminescence installed=\"true\" sn=\"1\" />" +
+            "<Absorbance installed=\"true\" sn=\"1\" filters=\"405,620\" />" +
             "<Timing tick_ms=\"1\" seconds_per_tick=\"30\" pmt_warmup_s=\"1\" /></Simulator>");
-        File.WriteAllText(Path.Combine(Path.Combine(config, "Simulator"), "Plate.txt"), LinearPlate());
+        File.WriteAllText(Path.Combine(Path.Combine(config, "Simulator"), "Plate.txt"), plate);
         ConfigSettings.ConfigPath = config;
         ConfigSettings.Application.Load();
         ConfigSettings.Application.SetValue("Communications", "SerialPort", "USB");
@@ -491,7 +500,7 @@ public class ResultsTests
             for (int i = 0; i < 2000 && Instrument.Status.RunState != RunState.Ready; i++)
                 Thread.Sleep(10);
             Protocol protocol = new Protocol();
-            protocol.SetCurrProtocolSerobj(LinearAssay());
+            protocol.SetCurrProtocolSerobj(ps);
             Instrument.ProtocolFiles.Script.Clear();
             Instrument.ProtocolFiles.Script.Add(protocol);
             Instrument.CurrentInfo.ProtocolIndex = 0;
@@ -502,6 +511,12 @@ public class ResultsTests
         {
             Instrument.RunStateChanged -= changed;
         }
+    }
+
+    [Fact]
+    public void AResultReadFromThePlateFileGivesTheUnknownsConcentrations()
+    {
+        RunOnSimulator(LinearPlate(), LinearAssay());
 
         // Saved as the main form saves a finished run, then analysed on the Results tab.
         string dir = ResultsFolder();
@@ -513,8 +528,8 @@ public class ResultsTests
         Instrument.CurrentStatus.RunState = RunState.Ready;
         Press(header, "cmdAnalysis_Action");
 
-        Assert.Equal(200.0, (double)Instrument.CFAnalysis.SolutionVector[1], 3);
-        Assert.Equal(100.0, (double)Instrument.CFAnalysis.SolutionVector[0], 3);
+        Assert.Equal(200.0, (double)Instrument.CFAnalysis.SolutionVector[0], 3);
+        Assert.Equal(100.0, (double)Instrument.CFAnalysis.SolutionVector[1], 3);
         float[] expected = { 3, 3, 10, 10, 10, 10, 12, 12 };
         ProtocolSerializable step = header.Protocol.GetCurrProtocolSerobj();
         for (int i = 0; i < expected.Length; i++)

@@ -6,7 +6,7 @@ namespace Modulus96.Instrument
 {
    /// <summary>
    /// A curve fitted to the standards of one read: signal as a function of concentration (or dose).
-   /// SolutionVector holds the coefficients (A, B, C, D from the constant term up for the polynomial
+   /// SolutionVector holds the coefficients (A, B, C, D from the highest power down for the polynomial
    /// fits; B, T, EC50, S for the logistic fits; none for the interpolating fits), R2 the coefficient
    /// of determination on the standards and StandardDeviationValue the standard error of the fit.
    /// Concentration turns a signal back into a concentration.
@@ -49,7 +49,7 @@ namespace Modulus96.Instrument
          int parameters;
          switch (curveFit)
          {
-            case "Linear":
+            case "Linear Fit":
                parameters = FitPolynomial(x, y, 1, knotX.Length);
                break;
             case "Quadratic Fit":
@@ -146,15 +146,15 @@ namespace Modulus96.Instrument
       {
          switch (curveFit)
          {
-            case "Linear":
+            case "Linear Fit":
             case "Quadratic Fit":
             case "Cubic Fit":
                double y = 0;
-               for (int i = solutionVector.Count - 1; i >= 0; i--)
+               for (int i = 0; i < solutionVector.Count; i++)
                   y = y * x + Coeff(i);
                return y;
             case "2 Parameters":
-               return Math.Pow(10, Coeff(0) + Coeff(1) * Math.Log10(x));
+               return Math.Pow(10, Coeff(0) * Math.Log10(x) + Coeff(1));
             case "4 Parameters":
             case "Dose-Response":
                return Logistic.Value(Coeff(0), Coeff(1), Coeff(2), Coeff(3), x);
@@ -181,10 +181,10 @@ namespace Modulus96.Instrument
       {
          switch (curveFit)
          {
-            case "Linear":
-               return Coeff(1) == 0 ? double.NaN : (y - Coeff(0)) / Coeff(1);
+            case "Linear Fit":
+               return Coeff(0) == 0 ? double.NaN : (y - Coeff(1)) / Coeff(0);
             case "2 Parameters":
-               return y > 0 && Coeff(1) != 0 ? Math.Pow(10, (Math.Log10(y) - Coeff(0)) / Coeff(1)) : double.NaN;
+               return y > 0 && Coeff(0) != 0 ? Math.Pow(10, (Math.Log10(y) - Coeff(1)) / Coeff(0)) : double.NaN;
             case "4 Parameters":
             case "Dose-Response":
                double b = Coeff(0), t = Coeff(1), ec50 = Coeff(2), s = Coeff(3);
@@ -275,7 +275,7 @@ namespace Modulus96.Instrument
          }
       }
 
-      // Least squares polynomial of the given degree; coefficients from the constant term up.
+      // Least squares polynomial of the given degree; coefficients from the highest power down.
       private int FitPolynomial(double[] x, double[] y, int degree, int distinct)
       {
          if (distinct < degree + 1)
@@ -291,12 +291,12 @@ namespace Modulus96.Instrument
             }
          }
          DoubleLeastSquares ls = new DoubleLeastSquares(a, new DoubleVector(y));
-         for (int j = 0; j <= degree; j++)
+         for (int j = degree; j >= 0; j--)
             solutionVector.Add(ls.X[j]);
          return degree + 1;
       }
 
-      // Straight line through the logarithms: log10(y) = A + B log10(x).
+      // Straight line through the logarithms: log10(y) = A log10(x) + B.
       private int FitLogLog(double[] x, double[] y, int distinct)
       {
          if (distinct < 2)

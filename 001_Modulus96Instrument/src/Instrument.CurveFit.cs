@@ -68,10 +68,10 @@ namespace Modulus96.Instrument
       }
 
       /// <summary>
-      /// Fits the curve the step names (Linear, Quadratic Fit, Cubic Fit, 2 Parameters, 4 Parameters,
+      /// Fits the curve the step names (Linear Fit, Quadratic Fit, Cubic Fit, 2 Parameters, 4 Parameters,
       /// Cubic Spline, Point to Point) to the standards of the read at runIndex (counted over the steps
-      /// from protocolId), and stores the unknowns' concentrations. Measurement stores each measured
-      /// well's signal less the blanks.
+      /// from protocolId), and stores the unknowns' concentrations and the fit's coefficients (one flat
+      /// list in CFCoeff). Measurement stores each measured well's signal less the blanks.
       /// </summary>
       public static void CalculateCFData(Protocol protocol, int protocolId, int runIndex)
       {
@@ -112,13 +112,13 @@ namespace Modulus96.Instrument
 
          SetAt(step.r2Value, read, fit.R2, 0.0);
          SetAt(step.CFStdDev, read, fit.StandardDeviationValue, 0.0);
-         SetAt(step.CFCoeff, read, new ArrayList(fit.SolutionVector), new ArrayList());
+         step.CFCoeff = new ArrayList(fit.SolutionVector);
       }
 
       /// <summary>
       /// Fits a four-parameter logistic to each sample group of the read (dose = the wells'
-      /// concentration, response = their signal) and stores each group's EC50. CFAnalysis is the
-      /// first group's fit.
+      /// concentration, response = their signal) and stores each group's EC50, and its coefficients,
+      /// R2 and standard error in the step (one entry per group). CFAnalysis is the first group's fit.
       /// </summary>
       public static void CalculateDoseResponseData(Protocol protocol, int protocolId, int runIndex)
       {
@@ -132,7 +132,7 @@ namespace Modulus96.Instrument
 
          foreach (WellDetails wd in step.WellList)
             SetAnalyzed(wd, read, double.NaN);
-         ArrayList coeff = new ArrayList(), r2 = new ArrayList();
+         ArrayList coeff = new ArrayList(), r2 = new ArrayList(), stdDev = new ArrayList();
          double[] ecX = new double[groups.Count], ecY = new double[groups.Count];
          CurveFitAnalysis first = null;
          for (int g = 0; g < groups.Count; g++)
@@ -152,6 +152,7 @@ namespace Modulus96.Instrument
                first = fit;
             coeff.Add(new ArrayList(fit.SolutionVector));
             r2.Add(fit.R2);
+            stdDev.Add(fit.StandardDeviationValue);
             ecX[g] = (double)fit.SolutionVector[2];
             ecY[g] = fit.Evaluate(ecX[g]);
             foreach (WellDetails wd in step.WellList)
@@ -170,9 +171,9 @@ namespace Modulus96.Instrument
          ec50XValues = ecX;
          ec50YValues = ecY;
          step.DoseResponseGroupID = new ArrayList(groups);
-         SetAt(step.r2Value, read, first.R2, 0.0);
-         SetAt(step.CFStdDev, read, first.StandardDeviationValue, 0.0);
-         SetAt(step.CFCoeff, read, new ArrayList(first.SolutionVector), new ArrayList());
+         step.r2Value = new ArrayList(r2);
+         step.CFStdDev = stdDev;
+         step.CFCoeff = new ArrayList(coeff);
       }
 
       /// <summary>
@@ -357,7 +358,7 @@ namespace Modulus96.Instrument
       }
 
       /// <summary>
-      /// Per replicate group: mean signal, standard deviation, CV (%), signal over blank and the mean
+      /// Per replicate group: mean signal, standard deviation, CV (a fraction), signal over blank and the mean
       /// analysed value, written to each well of the group.
       /// </summary>
       private static void GroupStatistics(ProtocolSerializable step, int read, float[] blanks)
@@ -395,7 +396,7 @@ namespace Modulus96.Instrument
             {
                wd.AvgRawData = (float)mean;
                wd.StDev = (float)sd;
-               wd.CVValue = mean != 0 ? (float)(100 * sd / Math.Abs(mean)) : 0f;
+               wd.CVValue = mean != 0 ? (float)(sd / Math.Abs(mean)) : 0f;
                wd.SignalBlankRatio = blanks[0] != 0 ? (float)(rawMean / blanks[0]) : 0f;
                wd.AvgCalcConc = analysed.Count > 0 ? (float)Mean(analysed) : float.NaN;
             }
@@ -420,7 +421,7 @@ namespace Modulus96.Instrument
       private static void SetAt(ArrayList list, int index, object value, object filler)
       {
          while (list.Count <= index)
-            list.Add(filler is ArrayList ? new ArrayList() : filler);
+            list.Add(filler);
          list[index] = value;
       }
    }

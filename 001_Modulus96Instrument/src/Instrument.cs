@@ -521,12 +521,9 @@ namespace Modulus96.Instrument
          if (ps.Type == OperationType.Absorbance)
             well.OD.Add(value);
          well.Result.Add(value);
-         if (reading.wavelength == 0)
-         {
-            well.StartTime.Add(reading.time);
-            if (ps.StartTimes.Count == reading.read)
-               ps.StartTimes.Add(reading.time);
-         }
+         well.StartTime.Add(reading.time);
+         if (reading.wavelength == 0 && ps.StartTimes.Count == reading.read)
+            ps.StartTimes.Add(reading.time);
          status.IsValidResult = true;
          status.OperationType = ps.Type;
       }

@@ -27,7 +27,7 @@ namespace Modulus
 		private const int sideButtonHeight = 36;
 
 		private static readonly string[] ratioTypes = { "Both Readings", "Read1 / Read2", "Read2 / Read1", "Read1 - Read2", "Read2 - Read1" };
-		private static readonly string[] curveFits = { "Measurement", "Linear", "Quadratic Fit", "Cubic Fit", "2 Parameters", "4 Parameters", "Cubic Spline", "Point to Point", "OD 260/280", "Dose-Response" };
+		private static readonly string[] curveFits = { "Measurement", "Linear Fit", "Quadratic Fit", "Cubic Fit", "2 Parameters", "4 Parameters", "Cubic Spline", "Point to Point", "OD 260/280", "Dose-Response" };
 		private static readonly string[] absMethods = { "AB", "%T", "%A" };
 
 		/// <summary>

@@ -138,7 +138,7 @@ public class ExcelTests
     }
 
     [Fact]
-    public void TwoWavelengthReadOfTheInstrumentIsExportedWithEachColumnsTime()
+    public void TwoWavelengthReadOfTheInstrumentIsExportedBeforeItsAnalysis()
     {
         ProtocolSerializable ps = new ProtocolSerializable();
         ps.Label = "Excel test";
@@ -147,6 +147,12 @@ public class ExcelTests
         ps.WaveLengthCount[0] = 2;
         ps.WaveLength1 = new[] { "405", "" };
         ps.WaveLength2 = new[] { "B", "620" };
+        WellDetails unknown = new WellDetails();
+        unknown.WellLabel = "A1";
+        unknown.IsAssigned = true;
+        unknown.SelectState = SelectState.UNKNOWN;
+        unknown.StandardReplicateGroupId = "UNK01";
+        ps.WellList.Add(unknown);
         ResultsTests.RunOnSimulator("A1 ABS405=0.512 ABS620=0.047\nA2 ABS405=1.25 ABS620=0.1\n", ps);
         Excel.Workbook wb = Export(Instrument.PList, "Both Readings");
 
@@ -154,6 +160,9 @@ public class ExcelTests
         Assert.Equal("0.512", Cell(wb, "Step1", 7, 2));
         Assert.Equal("0.047", Cell(wb, "Step1", 7, 3));
         Assert.NotNull(Cell(wb, "Step1", 6, 3));
+        // The unknown, not analysed yet, has no concentration at either wavelength
+        Assert.Equal("n/a", Cell(wb, "Analysis", 22, 3));
+        Assert.Equal("n/a", Cell(wb, "Analysis", 33, 3));
     }
 
     [Fact]

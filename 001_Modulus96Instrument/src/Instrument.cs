@@ -501,6 +501,7 @@ namespace Modulus96.Instrument
             well.Result = new ArrayList();
             well.OD = new ArrayList();
             well.StartTime = new ArrayList();
+            well.AnalyzedValue = new ArrayList();
             well.RunNumber = command.reads;
             wells[i] = well;
          }
@@ -522,6 +523,7 @@ namespace Modulus96.Instrument
             well.OD.Add(value);
          well.Result.Add(value);
          well.StartTime.Add(reading.time);
+         well.AnalyzedValue.Add(-999f);   // no concentration until the result is analysed
          if (reading.wavelength == 0 && ps.StartTimes.Count == reading.read)
             ps.StartTimes.Add(reading.time);
          status.IsValidResult = true;

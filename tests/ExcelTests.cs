@@ -182,6 +182,10 @@ public class ExcelTests
         Assert.Equal(10.0, double.Parse((string)Cell(wb, "Analysis", 4, 5)), 6);
         // 2.83 over 58, shown in percent
         Assert.Equal("STD16", Cell(wb, "Step1_average", 10, 2));
+        // The averaged raw reading (blank included), and the blank's own average
+        Assert.Equal("63", Cell(wb, "Step1_average", 10, 3));
+        Assert.Equal("blank", Cell(wb, "Step1_average", 16, 2));
+        Assert.Equal("5", Cell(wb, "Step1_average", 16, 3));
         Assert.Equal(string.Format("{0:p2}", 0.0488f), Cell(wb, "Step1_average", 10, 7));
     }
 

@@ -358,8 +358,8 @@ namespace Modulus96.Instrument
       }
 
       /// <summary>
-      /// Per replicate group: mean signal, standard deviation, CV (a fraction), signal over blank and the mean
-      /// analysed value, written to each well of the group.
+      /// Per replicate group: mean raw reading, standard deviation and CV (a fraction) of the signal,
+      /// signal over blank and the mean analysed value, written to each well of the group.
       /// </summary>
       private static void GroupStatistics(ProtocolSerializable step, int read, float[] blanks)
       {
@@ -394,7 +394,7 @@ namespace Modulus96.Instrument
             double rawMean = signals.Count > 0 ? raw / signals.Count : double.NaN;
             foreach (WellDetails wd in members)
             {
-               wd.AvgRawData = (float)mean;
+               wd.AvgRawData = (float)rawMean;
                wd.StDev = (float)sd;
                wd.CVValue = mean != 0 ? (float)(sd / Math.Abs(mean)) : 0f;
                wd.SignalBlankRatio = blanks[0] != 0 ? (float)(rawMean / blanks[0]) : 0f;

@@ -251,9 +251,12 @@ public class ReadTabTests : IClassFixture<ReadTabFixture>
         program.Run(() =>
         {
             OpenFactoryProtocol();
+            RunState before = Instrument.Status.RunState;
             Press(read, "New Step");
             RunWizard wizard = Field<RunWizard>(read, "runWizard");
             Assert.True(wizard.Visible);
+            Assert.True(ui.IsNewProtocolPageVisible);
+            Assert.Equal(RunState.Wizard, Instrument.CurrentStatus.RunState);
 
             Press(Field<ChoicePage>(wizard, "typePage"), "Absorbance");
             Press(wizard, "Next");
@@ -275,11 +278,20 @@ public class ReadTabTests : IClassFixture<ReadTabFixture>
             // The interval sub page shows ReadTiming's estimates: 250 readings of 1 s over 96 wells
             Assert.Contains("Well read time:  4m 10s", Field<Label>(wizard, "titleMessage").Text);
             Assert.Contains("Plate read time:  6h 40m", Field<Label>(wizard, "titleMessage").Text);
+            // Absorbance intervals are whole seconds, and the message says so
+            messages = Dialogs(() =>
+            {
+                foreach (string key in new[] { "Clear", "0", ".", "5", "Enter" })
+                    Press(Guide.GuideNumPad, key);
+            });
+            Assert.Contains("Range 1-60 seconds, in steps of 1 seconds", messages.Single());
             Press(wizard, "Next");
             Press(Field<WellMapPage>(wizard, "wellMapPage"), "H");
             Press(wizard, "Finish");
 
             Assert.False(wizard.Visible);
+            Assert.False(ui.IsNewProtocolPageVisible);
+            Assert.Equal(before, Instrument.CurrentStatus.RunState);
             ProtocolSerializable step = Instrument.CurrentProtocol.GetCurrProtocolSerobj();
             Assert.Equal(2, Instrument.ProtocolFiles.Script.Count);
             Assert.Equal(OperationType.Absorbance, step.Type);
@@ -385,10 +397,18 @@ public class ReadTabTests : IClassFixture<ReadTabFixture>
             Application.DoEvents();
             Assert.Equal(RunState.Running, Instrument.Status.RunState);
             Assert.StartsWith("Add substrate\nPress the instrument's button", Field<TouchLabel>(read, "runMessage").Text);
+            Assert.True(DoorDialog().Visible); // the plate is out with the detector on
             Instrument.StopAction();
         });
         WaitFor(() => Instrument.Status.RunState == RunState.Complete);
         Assert.Equal((int)RunError.UserStop, Instrument.Status.RunError);
+        // Stopped at the prompt, the instrument closes its door as at the prompt's end
+        program.Run(() => Assert.False(DoorDialog().Visible));
+    }
+
+    Dialog DoorDialog()
+    {
+        return Field<Dialog>(Field<PMTDoorMonitor>(ui.mainForm, "pmtDoorMonitor"), "doorDialog");
     }
 
     [Fact]

@@ -205,6 +205,11 @@ public class ShellTests : IClassFixture<ShellFixture>
             // SoundOff was saved as true before the start
             Assert.True(Sounds.SoundsOff);
             Assert.True(Field<TouchButton>(main.serviceTabPanel, "cmdSound").State);
+            // The results pad lists the results folder from the start: the first run's archive limit counts it
+            string result = Path.Combine(Instrument.ProtocolFiles.GetResultPath(), "start-" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(result, "");
+            try { Assert.Contains(shell.UI.ResultsFilePad.GetDateSortedFiles(), f => f.FullName == result); }
+            finally { File.Delete(result); }
         });
     }
 

@@ -38,6 +38,7 @@ namespace Modulus
 		private bool newStep;
 		private int previousIndex;
 		private ProtocolSerializable original;
+		private RunState runState;
 
 		public RunWizard(Control parent)
 			: base(parent)
@@ -105,6 +106,7 @@ namespace Modulus
 				delegate(float min) { Step.IncubateTime = (int)Math.Round(min * 60); });
 
 			wellMapPage = new WellMapPage(this, Res("wellMapTitle"), 8, 12);
+			WizardClosed += new EventHandler(RunWizard_Closed);
 		}
 
 		/// <summary>
@@ -158,7 +160,19 @@ namespace Modulus
 			}
 			protocol = Instrument.CurrentProtocol;
 			original = protocol.CopyProtocolSerobj;
+			// The run state is Wizard while the wizard is open (the Results tab's analysis waits)
+			runState = Instrument.CurrentStatus.RunState;
+			Instrument.CurrentStatus.RunState = RunState.Wizard;
 			StartWizard();
+		}
+
+		/// <summary>
+		/// The instrument's run state comes back, unless the instrument reported a new one meanwhile.
+		/// </summary>
+		private void RunWizard_Closed(object sender, EventArgs e)
+		{
+			if (Instrument.CurrentStatus.RunState == RunState.Wizard)
+				Instrument.CurrentStatus.RunState = runState;
 		}
 
 		protected override void BuildPages()

@@ -92,6 +92,9 @@ namespace Modulus
 			numPad.SetParent(mainForm);
 			filePad.SetParent(mainForm);
 			resultsFilePad.SetParent(mainForm);
+			// The results pad lists the results folder (made if missing) from the start, so the
+			// archive limit of the first run counts its files.
+			resultsFilePad.Directory = Instrument.ProtocolFiles.GetDataDirectory();
 
 			helpForm = new Help();
 			if (Environment.OSVersion.Platform == PlatformID.WinCE)
@@ -188,11 +191,12 @@ namespace Modulus
 		}
 
 		/// <summary>
-		/// True while the new-protocol page (the run wizard) is on screen.
+		/// True while the new-protocol page (the run wizard) is on screen: the run state is
+		/// Wizard then.
 		/// </summary>
 		public bool IsNewProtocolPageVisible
 		{
-			get { return guideForm != null && guideForm.Visible; }
+			get { return Instrument.CurrentStatus.RunState == RunState.Wizard; }
 		}
 
 		public void ActivateTab(TabSelector.Tabs tab)
@@ -280,13 +284,14 @@ namespace Modulus
 		}
 
 		/// <summary>
-		/// Tells the user a kinetic interval was replaced by the nearest allowed one.
+		/// Tells the user a kinetic interval was replaced by the nearest allowed one, with the
+		/// limits the interval setting holds to (they depend on the read mode).
 		/// </summary>
 		public void kineticIntLimitMessage(SettingControl.LimitsEventArgs le)
 		{
 			if (le.OutOfLimits)
 			{
-				Instrument.MsgBox.MessageDialog("Interval Error", string.Format("Changed {0} to {1} \r\n\r\nRange 0.1-60 seconds, in steps of " + 0.1.ToString() + " seconds", le.EditValue, le.ReplaceValue), MessageBoxIcon.Warning);
+				Instrument.MsgBox.MessageDialog("Interval Error", string.Format("Changed {0} to {1} \r\n\r\nRange {2}-{3} seconds, in steps of {4} seconds", le.EditValue, le.ReplaceValue, le.MinValue, le.MaxValue, le.StepValue), MessageBoxIcon.Warning);
 			}
 		}
 

@@ -79,7 +79,7 @@ namespace UIControls
             CurrentValue = replaceValue;
             if (outOfLimits)
                 editPad.Edit(this); // the pad starts again from the value taken
-            OnEdited(new LimitsEventArgs(editValue, replaceValue, outOfLimits));
+            OnEdited(new LimitsEventArgs(editValue, replaceValue, outOfLimits, minValue, maxValue, stepValue));
             return !outOfLimits;
         }
 

@@ -22,17 +22,29 @@ namespace UIControls
             private float editValue;
             private float replaceValue;
             private bool outOfLimits;
+            private float minValue;
+            private float maxValue;
+            private float stepValue;
 
-            public LimitsEventArgs(float editValue, float replaceValue, bool outOfLimits)
+            /// <summary>
+            /// A number setting gives the limits the value was held to (none: all 0).
+            /// </summary>
+            public LimitsEventArgs(float editValue, float replaceValue, bool outOfLimits, float minValue, float maxValue, float stepValue)
             {
                 this.editValue = editValue;
                 this.replaceValue = replaceValue;
                 this.outOfLimits = outOfLimits;
+                this.minValue = minValue;
+                this.maxValue = maxValue;
+                this.stepValue = stepValue;
             }
 
             public float EditValue { get { return editValue; } }
             public float ReplaceValue { get { return replaceValue; } }
             public bool OutOfLimits { get { return outOfLimits; } }
+            public float MinValue { get { return minValue; } }
+            public float MaxValue { get { return maxValue; } }
+            public float StepValue { get { return stepValue; } }
         }
 
         /// <summary>
@@ -145,7 +157,7 @@ namespace UIControls
             if (editPad != null && editPad.Owner == this && editPad.EntryText != null)
                 Text = editPad.EntryText;
             State = false;
-            OnEdited(new LimitsEventArgs(0, 0, false));
+            OnEdited(new LimitsEventArgs(0, 0, false, 0, 0, 0));
             return true;
         }
 

@@ -510,7 +510,8 @@ namespace Modulus96.LLC.Client
       }
 
       /// <summary>
-      /// Plate out, then complete on the next tick.
+      /// Plate out, then complete on the next tick. The door closes as at the end of a prompt,
+      /// also when the run stopped at one.
       /// </summary>
       private void Finish(bool stopped)
       {
@@ -518,7 +519,9 @@ namespace Modulus96.LLC.Client
          {
             status.stopped = stopped;
             status.reading = status.shaking = status.incubating = status.dispensing = status.prompt = false;
+            status.doorClosed = true;
          }
+         RaiseStatus();
          SetState(HD_STATE.FINISHING);
          Schedule(delegate
          {

@@ -110,7 +110,7 @@ public class ReadTabFixture : IDisposable
     /// Other test classes start the program too, each on a thread of its own: the
     /// singletons that hold its windows start afresh.
     /// </summary>
-    static void FreshProgram()
+    internal static void FreshProgram()
     {
         BindingFlags statics = BindingFlags.NonPublic | BindingFlags.Static;
         typeof(UIManager).GetField("instance", statics).SetValue(null, null);

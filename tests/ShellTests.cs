@@ -106,8 +106,12 @@ public class ShellFixture : IDisposable
             Instrument.RunStateChanged -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), UI, "Instrument_RunStateChanged");
             Instrument.StatusChanged -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), UI, "Instrument_StatusChanged");
             UI.StartForm.Dispose();
+            foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired).ToList())
+                form.Dispose();
         });
-        marshal.BeginInvoke((MethodInvoker)(() => Application.ExitThread()));
+        // The thread stays, idle, to the end of the run, as the read tab's does: a thread of
+        // windows that ends while the next tests show theirs upsets mono's windowing.
+        ReadTabFixture.FreshProgram();
     }
 }
 

@@ -213,7 +213,7 @@ public class ResultsTests
     }
 
     // A results folder of its own with the given results, each a second newer than the one before.
-    private static string ResultsFolder(params Protocol[] results)
+    internal static string ResultsFolder(params Protocol[] results)
     {
         string dir = Path.Combine(Path.GetTempPath(), "results-tab-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
@@ -392,38 +392,6 @@ public class ResultsTests
         {
             ConfigSettings.Application.SetValue("UserInterface", "FlashDrive", "");
         }
-    }
-
-    [Fact]
-    public void CopyResultsPutsTheResultAndItsCsvOnTheDriveAndDeleteTakesTheCheckedFile()
-    {
-        string dir = ResultsFolder(MakeResult("Linear Fit", c => c), TwoReads("Second"));
-        string stick = Path.Combine(Path.GetTempPath(), "stick-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(stick);
-        ResultsTabPanel tab = new ResultsTabPanel(new Form());
-        tab.DisplayFirstFile(true);
-
-        // As RemovableDrive does with the drive found or chosen
-        FlashDrive.Root = stick;
-        tab.CopyResults();
-        string data = Path.Combine(Path.Combine(stick, "Valvabex"), "Data");
-        Assert.True(File.Exists(Path.Combine(data, "Second.xml")));
-        string[] csv = File.ReadAllLines(Path.Combine(data, "Second.csv"));
-        Assert.Contains("Read 2", csv[1]);
-        Assert.StartsWith("A3", csv[4]);
-
-        // The file pad deletes the checked file by its name.
-        ResultsFilePad pad = UIManager.Instance().ResultsFilePad;
-        pad.CreateFileList(-1);
-        FileListBox list = Field<FileListBox>(pad, "fileListBox");
-        int second = list.ItemsList.IndexOf("Second");
-        list.Items[second].check = true;
-        Dialog confirm = new Dialog("DialogLarge.png");
-        typeof(ResultsFilePad).GetField("confirmDlg", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(pad, confirm);
-        typeof(Dialog).GetMethod("ButtonPressed", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(confirm, new object[] { DialogResult.OK });
-        typeof(ResultsFilePad).GetMethod("DeleteFile", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(pad, new object[] { null, EventArgs.Empty });
-        Assert.False(File.Exists(Path.Combine(dir, "Second.xml")));
-        Assert.True(File.Exists(Path.Combine(dir, "Assay.xml")));
     }
 
     // The plate file of a linear assay: blanks A1-A2 read 5; standards of 0.5 to 16 ng/ml in

@@ -396,6 +396,40 @@ public class ShellTests : IClassFixture<ShellFixture>
     }
 
     [Fact]
+    public void CopyToUSBCopiesTheOpenResultAndItsCsvToTheStickFolder()
+    {
+        shell.Run(() =>
+        {
+            string browsed = Instrument.ProtocolFiles.BrowsedPath;
+            ResultsTests.ResultsFolder(ResultsTests.MakeResult("Linear Fit", c => c));
+            Directory.CreateDirectory(shell.Stick);
+            try
+            {
+                ResultsTabPanel results = Field<ResultsTabPanel>(main, "resultsTabPanel");
+                results.DisplayFirstFile(true);
+                Press(Button(results, "Copy to USB"));
+                string data = Path.Combine(shell.Stick, "Valvabex", "Data");
+                Assert.Equal("1 result file(s) copied to " + data, shell.UI.Dialog.MessageLabel.Text);
+                Assert.True(File.Exists(Path.Combine(data, "Assay.xml")));
+                Assert.StartsWith("A3", File.ReadAllLines(Path.Combine(data, "Assay.csv"))[4]);
+
+                // Without the folder (and no removable drive here) nothing is copied
+                Directory.Delete(shell.Stick, true);
+                Press(Button(results, "Copy to USB"));
+                Assert.Equal("There is no USB drive connected.", shell.UI.Dialog.MessageLabel.Text);
+                Assert.False(Directory.Exists(shell.Stick));
+            }
+            finally
+            {
+                shell.UI.Dialog.ForceClose();
+                if (Directory.Exists(shell.Stick))
+                    Directory.Delete(shell.Stick, true);
+                Instrument.ProtocolFiles.BrowsedPath = browsed;
+            }
+        });
+    }
+
+    [Fact]
     public void InstrumentErrorsShowTheDialogsForm1RoutesThemTo()
     {
         shell.Run(() =>

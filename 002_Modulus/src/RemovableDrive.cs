@@ -2,6 +2,7 @@ using System.Collections;
 using System.IO;
 using UIControls;
 using Modulus96.Instrument;
+using Modulus96.LLC.Client;
 
 namespace Modulus
 {
@@ -20,9 +21,9 @@ namespace Modulus
 
             Initialize("FilterPad.png", "", true);
             ArrayList removeDrives = GetAvailableFlashDrives();
-            foreach (DriveInfo removableDrive in removeDrives)
+            foreach (string removableDrive in removeDrives)
             {
-                AddRadio(removableDrive.Name);
+                AddRadio(removableDrive);
             }
             ActivateRadio(0);
 
@@ -33,7 +34,7 @@ namespace Modulus
             }
             else if (removeDrives.Count == 1)
             {
-                FlashDrive.Root = ((DriveInfo)removeDrives[0]).Name;
+                FlashDrive.Root = (string)removeDrives[0];
                 UIManager.Instance().mainForm.CopySelectedFiles();
             }
             else
@@ -62,7 +63,7 @@ namespace Modulus
                 // This assumes the drive list has the same order and length as when the radios
                 // were added.
                 int activeIndex = this.ActiveIndex;
-                return ((DriveInfo)removeDrives[activeIndex]).Name;
+                return (string)removeDrives[activeIndex];
             }
             
             // With no drives, the previous root is kept.
@@ -70,18 +71,25 @@ namespace Modulus
         }
 
         /// <summary>
-        /// Prepare list of removable drives
+        /// Prepare list of removable drives; a folder the settings name plays the one drive
         /// </summary>
         private ArrayList GetAvailableFlashDrives()
         {
             ArrayList removeDrives = new ArrayList();
+
+            string folder = (string)ConfigSettings.Application.GetValue("UserInterface", "FlashDrive", "");
+            if (folder.Length > 0 && Directory.Exists(folder))
+            {
+                removeDrives.Add(folder);
+                return removeDrives;
+            }
 
             DriveInfo[] drives = DriveInfo.GetDrives();
             foreach (DriveInfo drive in drives)
             {
                 if (drive.DriveType == DriveType.Removable)
                 {
-                    removeDrives.Add(drive);
+                    removeDrives.Add(drive.Name);
                 }
             }
 

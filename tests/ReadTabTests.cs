@@ -117,6 +117,7 @@ public class ReadTabFixture : IDisposable
         typeof(Guide).GetField("guideNumPad", statics).SetValue(null, null);
         typeof(Instrument).GetField("RunStateChanged", statics).SetValue(null, null);
         typeof(Instrument).GetField("StatusChanged", statics).SetValue(null, null);
+        typeof(Instrument).GetField("HeaterActivationChange", statics).SetValue(null, null);
     }
 }
 

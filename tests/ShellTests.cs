@@ -281,21 +281,24 @@ public class ShellTests : IClassFixture<ShellFixture>
     }
 
     [Fact]
-    public void HeaterGoesOnAtTheSetPointAndOffAgain()
+    public void HeaterGoesOnAtTheSetPointAndOffAgainAndTheReadTabFollows()
     {
         shell.Run(() =>
         {
             TouchButton heater = Field<TouchButton>(main.serviceTabPanel, "cmdHeater");
             NumberSettingControl target = Field<NumberSettingControl>(main.serviceTabPanel, "cmdTargetTemp");
+            Label readTabHeater = Field<ReadTabPanel>(main, "readTabPanel").incubationPanel.Controls.OfType<Label>().Single();
             Assert.False(heater.InActive);
+            Assert.Equal("Heater off", readTabHeater.Text);
             target.Text = "37.5";
             Press(heater);
             Assert.True(heater.State);
             Assert.Equal(HeaterState.Active, Instrument.Status.HeaterState);
-            Assert.Equal(37.5f, Instrument.Status.TargetTempearature);
+            Assert.Equal("Heater 37.5 °C", readTabHeater.Text);
             Press(heater);
             Assert.False(heater.State);
             Assert.Equal(HeaterState.Inactive, Instrument.Status.HeaterState);
+            Assert.Equal("Heater off", readTabHeater.Text);
             target.Text = "20";
         });
     }

@@ -619,6 +619,7 @@ namespace Modulus96.Instrument
          status.IsIncubating = device.incubating;
          status.IsDispensing = device.dispensing;
          status.IsUserPrompt = device.prompt;
+         status.TargetTempearature = device.temperature;
          if (device.heaterOn != deviceHeaterOn)
          {
             deviceHeaterOn = device.heaterOn;

@@ -120,6 +120,7 @@ namespace Modulus
 
 			Instrument.RunStateChanged += new EventHandler(Instrument_RunStateChanged);
 			Instrument.StatusChanged += new EventHandler(Instrument_StatusChanged);
+			Instrument.HeaterActivationChange += new Instrument.HeaterActivationChangeHandler(Instrument_HeaterActivationChange);
 
 			flashTimer = new Timer();
 			flashTimer.Interval = flashPollInterval_ms;
@@ -297,7 +298,14 @@ namespace Modulus
 
 		private void Instrument_RunStateChanged(object sender, EventArgs e)
 		{
+			// The heater's controls follow the modules the instrument reports once connected.
+			Instrument_HeaterActivationChange();
 			Raise(InstrumentRunStateChanged, true);
+		}
+
+		private void Instrument_HeaterActivationChange()
+		{
+			Raise(delegate { mainForm.UpdateHeaterRelatedControls(); }, false);
 		}
 
 		private void Instrument_StatusChanged(object sender, EventArgs e)

@@ -185,6 +185,7 @@ namespace Modulus96.LLC.Client
          lock (sync)
          {
             status.heaterOn = celsius > 0;
+            status.temperature = celsius;
          }
          RaiseStatus();
       }
@@ -427,7 +428,7 @@ namespace Modulus96.LLC.Client
                   Write(string.Format("{0} {1} s{2}", work.def.operation, work.def.seconds,
                      work.def.operation == HD_OPERATION.INCUBATE ? " at " + work.def.temperature.ToString(CultureInfo.InvariantCulture) + " °C" : ""));
                   if (work.def.operation == HD_OPERATION.INCUBATE)
-                     lock (sync) { status.heaterOn = work.def.temperature > 0; }
+                     lock (sync) { status.heaterOn = work.def.temperature > 0; status.temperature = work.def.temperature; }
                }
                int step = Math.Min(secondsPerTick, work.seconds - work.done);
                work.done += step;

@@ -116,6 +116,8 @@ namespace Modulus96.LLC.Structures
       public bool doorClosed;
       public bool plate;
       public bool heaterOn;
+      /// <summary>Heater set point in °C.</summary>
+      public float temperature;
       public bool pmtOn;
       public bool reading;
       public bool shaking;

@@ -159,7 +159,7 @@ public class ExcelTests
         // Both wavelengths' columns of read 1, each under its start time
         Assert.Equal("0.512", Cell(wb, "Step1", 7, 2));
         Assert.Equal("0.047", Cell(wb, "Step1", 7, 3));
-        Assert.NotNull(Cell(wb, "Step1", 6, 3));
+        Assert.Equal(Instrument.PList[0].WellList[0].StartTime[1].ToString(), Cell(wb, "Step1", 6, 3));
         // The unknown, not analysed yet, has no concentration at either wavelength
         Assert.Equal("n/a", Cell(wb, "Analysis", 22, 3));
         Assert.Equal("n/a", Cell(wb, "Analysis", 33, 3));

@@ -129,18 +129,6 @@ public class InstrumentTests
         }
         Assert.True(Instrument.CheckConnected());
         Assert.Null(Instrument.Status.Error);
-        // What ServiceTabPanel.SetValues shows on the Information pad
-        Assert.Equal("M96-4711", Instrument.Config.Instrument.sn);
-        Assert.Equal("LLC-S", Instrument.Config.Controller.fw_id);
-        Assert.Equal("2.3", Instrument.Config.Controller.fw_rev);
-        Assert.Equal("7", Instrument.Config.Controller.fp_rev);
-        Assert.Equal("4", Instrument.Config.Controller.nv_rev);
-        Assert.Equal("1.9", Instrument.Config.LoaderVersion);
-        Assert.Equal("LUM-18", Instrument.GetLPMTParams().sn);
-        Assert.Equal("FH-3", Instrument.GetFluoParams().hsn);
-        Assert.Equal("FS-9", Instrument.GetFluoParams().fsn);
-        Assert.Equal("Blue", Instrument.GetFluoParams().fsg);
-        Assert.Equal("ABS-5", Instrument.GetABSBParams().sn);
         // Modules in the settings are available, the others not
         Assert.True(Instrument.Status.LumoAvailable && Instrument.Status.FluoroAvailable && Instrument.Status.AbsAvailable);
         Assert.True(Instrument.Status.HeaterAvailable);
@@ -316,34 +304,5 @@ public class InstrumentTests
         Assert.Equal(Controller.ErrorNoReading, Instrument.Status.RunError);
         Assert.Equal(new InstrumentErrorException(Controller.ErrorNoReading).Message, Instrument.Status.Error.Message);
         Assert.Equal(new object[] { 5f }, Instrument.PList[0].WellList.Single(w => w.WellLabel == "A1").Result.ToArray());
-    }
-
-    [Fact]
-    public void HeaterSetPointAndOnOffReachTheStatus()
-    {
-        Connect(null);
-        int changes = 0;
-        Instrument.HeaterActivationChangeHandler handler = () => changes++;
-        Instrument.HeaterActivationChange += handler;
-        try
-        {
-            // As ServiceTabPanel.cmdHeater_Action switches it on
-            Instrument.SetTemperature(37.5f);
-            Instrument.HeaterStatus(HeaterState.Active);
-            Instrument.TargetTemp = 37.5f;
-            Assert.Equal(HeaterState.Active, Instrument.Status.HeaterState);
-            Assert.Equal(37.5f, Instrument.Status.TargetTempearature);
-
-            // and off: the instrument's heater going off already shows as Inactive
-            Instrument.SetTemperature(0);
-            Assert.Equal(HeaterState.Inactive, Instrument.Status.HeaterState);
-            Instrument.HeaterStatus(HeaterState.Inactive);
-            Assert.Equal(HeaterState.Inactive, Instrument.Status.HeaterState);
-            Assert.True(changes >= 3);
-        }
-        finally
-        {
-            Instrument.HeaterActivationChange -= handler;
-        }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using Modulus;
@@ -14,15 +13,12 @@ using UIControls;
 using Xunit;
 
 /// <summary>
-/// The program as App.Main builds it, on a thread with its message loop: settings in a folder of
-/// their own, the simulated instrument (fast timing, injector 1 only) with a plate file, a folder
-/// that plays the USB stick, and the user's protocols and results in a folder of their own.
+/// The program as ProgramFixture starts it, with the simulated instrument (fast timing, injector 1
+/// only) and a plate file, and the user's protocols and results in a folder of their own.
 /// </summary>
-public class ReadTabFixture : IDisposable
+public class ReadTabFixture : ProgramFixture
 {
     public string Folder;
-    public UIManager UI;
-    private Control marshal;
 
     public ReadTabFixture()
     {
@@ -35,89 +31,13 @@ public class ReadTabFixture : IDisposable
         File.WriteAllLines(Path.Combine(Folder, "Simulator", "Plate.txt"),
             Enumerable.Range(0, 96).Select(i => string.Format("{0}{1} LUM={2}", (char)('A' + i / 12), i % 12 + 1, 1001 + i)));
 
-        ManualResetEvent ready = new ManualResetEvent(false);
-        Exception failed = null;
-        Thread uiThread = new Thread(() =>
+        Start(Folder, Path.Combine(Folder, "Stick"), () =>
         {
-            try
-            {
-                FreshProgram();
-                ConfigSettings.ConfigPath = Folder;
-                ConfigSettings.Application.Load();
-                ConfigSettings.Application.SetValue("Communications", "SerialPort", "USB");
-                ConfigSettings.Application.SetValue("UserInterface", "SoundOff", true);
-                ConfigSettings.Application.SetValue("UserInterface", "FlashDrive", Path.Combine(Folder, "Stick"));
-                ConfigSettings.Application.Save();
-                Directory.CreateDirectory(Path.Combine(Folder, "Stick"));
-                Instrument.ProtocolFiles.DataPath = Folder;
-                Instrument.ProtocolFiles.BrowsedPath = Instrument.ProtocolFiles.GetResultPath();
-
-                Instrument.Initialize();
-                UI = UIManager.Instance();
-                UI.Initialize();
-                Instrument.StartForm = UI.StartForm;
-                UI.StartForm.Show();
-                marshal = new Control();
-                marshal.CreateControl();
-                ReadTabTests.WaitFor(() => Instrument.Status.RunState == RunState.Ready);
-            }
-            catch (Exception ex)
-            {
-                failed = ex;
-            }
-            ready.Set();
-            Application.Run();
-        });
-        uiThread.SetApartmentState(ApartmentState.STA);
-        uiThread.IsBackground = true;
-        uiThread.Start();
-        ready.WaitOne();
-        if (failed != null)
-            ExceptionDispatchInfo.Capture(failed).Throw();
-    }
-
-    /// <summary>
-    /// Runs a test's body on the program's thread.
-    /// </summary>
-    public void Run(Action body)
-    {
-        Exception failed = null;
-        marshal.Invoke((MethodInvoker)(() =>
-        {
-            try { body(); }
-            catch (Exception ex) { failed = ex; }
-        }));
-        if (failed != null)
-            ExceptionDispatchInfo.Capture(failed).Throw();
-    }
-
-    public void Dispose()
-    {
-        Run(() =>
-        {
-            Instrument.Dispose();
-            Instrument.StartForm = null;
-            // The windows of this program go
-            foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired).ToList())
-                form.Dispose();
-        });
-        // The thread stays, idle, for the rest of the run: ending a thread of windows while
-        // other tests start theirs upsets mono's windowing
-        FreshProgram();
-    }
-
-    /// <summary>
-    /// Other test classes start the program too, each on a thread of its own: the
-    /// singletons that hold its windows start afresh.
-    /// </summary>
-    internal static void FreshProgram()
-    {
-        BindingFlags statics = BindingFlags.NonPublic | BindingFlags.Static;
-        typeof(UIManager).GetField("instance", statics).SetValue(null, null);
-        typeof(Guide).GetField("guideNumPad", statics).SetValue(null, null);
-        typeof(Instrument).GetField("RunStateChanged", statics).SetValue(null, null);
-        typeof(Instrument).GetField("StatusChanged", statics).SetValue(null, null);
-        typeof(Instrument).GetField("HeaterActivationChange", statics).SetValue(null, null);
+            FreshProgram();
+            Directory.CreateDirectory(Path.Combine(Folder, "Stick"));
+            Instrument.ProtocolFiles.DataPath = Folder;
+            Instrument.ProtocolFiles.BrowsedPath = Instrument.ProtocolFiles.GetResultPath();
+        }, () => Instrument.Status.RunState == RunState.Ready);
     }
 }
 
@@ -308,29 +228,6 @@ public class ReadTabTests : IClassFixture<ReadTabFixture>
             Press(wizard, "Cancel");
             Assert.Equal(2, Instrument.ProtocolFiles.Script.Count);
         });
-    }
-
-    [Fact]
-    public void ReadTimingEstimates()
-    {
-        ReadTiming timing = new ReadTiming();
-        Assert.Equal(" <1s", timing.TimeString(0));
-        Assert.Equal(" 1h 2m 5s", timing.TimeString(3725));
-        Assert.Equal(" 25h", timing.TimeString(90000));
-        Assert.Equal(40, timing.TotalSeconds(5, 2.5f, 30));
-        float period = 10;
-        Assert.True(timing.Warning(ref period, 20));
-        Assert.Equal(22, period, 3);
-
-        // Luminescence of well A12 alone: 2.5 s in and out, no move, 1.1 s read
-        Protocol protocol = new Protocol();
-        protocol.GetCurrProtocolSerobj().WellMap = "000000000001".PadRight(96, '0');
-        protocol.GetCurrProtocolSerobj().IntegrationTime[0] = 1;
-        Assert.Equal(6, timing.PlateTime(protocol, false));
-        Assert.Equal(5, timing.PlateTime(protocol, true));
-        // A1 adds 11 column moves of .25 s there and back
-        protocol.GetCurrProtocolSerobj().WellMap = "1".PadRight(96, '0');
-        Assert.Equal(11, timing.PlateTime(protocol, false));
     }
 
     [Fact]

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using Modulus;
@@ -16,17 +15,13 @@ using Xunit;
 using Help = Modulus96.Instrument.Help;
 
 /// <summary>
-/// The program as App.Main builds it: the settings in a folder of their own, the simulated
-/// instrument on port USB, a folder that plays the USB stick, then UIManager and its start form.
-/// UIManager and Instrument are static, so every test shares this one start.
+/// The program as ProgramFixture starts it, with the simulated instrument of a Simulator.xml of
+/// its own.
 /// </summary>
-public class ShellFixture : IDisposable
+public class ShellFixture : ProgramFixture
 {
     public string Config;
     public string Stick;
-    public UIManager UI;
-    private Thread uiThread;
-    private Control marshal;
 
     public ShellFixture()
     {
@@ -42,76 +37,7 @@ public class ShellFixture : IDisposable
             "  <Heater />\n" +
             "  <Timing tick_ms=\"1\" seconds_per_tick=\"30\" pmt_warmup_s=\"1\" />\n" +
             "</Simulator>\n");
-
-        // The program's windows live on a thread of their own with its message loop, as in App.Main.
-        ManualResetEvent ready = new ManualResetEvent(false);
-        Exception failed = null;
-        uiThread = new Thread(() =>
-        {
-            try
-            {
-                ConfigSettings.ConfigPath = Config;
-                ConfigSettings.Application.Load();
-                ConfigSettings.Application.SetValue("Communications", "SerialPort", "USB");
-                ConfigSettings.Application.SetValue("UserInterface", "SoundOff", true);
-                ConfigSettings.Application.SetValue("UserInterface", "FlashDrive", Stick);
-                ConfigSettings.Application.Save();
-
-                Instrument.Initialize();
-                UI = UIManager.Instance();
-                UI.Initialize();
-                Instrument.StartForm = UI.StartForm;
-                UI.StartForm.Show();
-                marshal = new Control();
-                marshal.CreateControl();
-                ShellTests.WaitFor(() => Instrument.CheckConnected());
-            }
-            catch (Exception ex)
-            {
-                failed = ex;
-            }
-            ready.Set();
-            Application.Run();
-        });
-        uiThread.SetApartmentState(ApartmentState.STA);
-        uiThread.IsBackground = true;
-        uiThread.Start();
-        ready.WaitOne();
-        if (failed != null)
-            ExceptionDispatchInfo.Capture(failed).Throw();
-    }
-
-    /// <summary>
-    /// Runs a test's body on the program's thread.
-    /// </summary>
-    public void Run(Action body)
-    {
-        Exception failed = null;
-        marshal.Invoke((MethodInvoker)(() =>
-        {
-            try { body(); }
-            catch (Exception ex) { failed = ex; }
-        }));
-        if (failed != null)
-            ExceptionDispatchInfo.Capture(failed).Throw();
-    }
-
-    public void Dispose()
-    {
-        // The instrument stays for other tests; its events no longer go to this thread.
-        Run(() =>
-        {
-            Instrument.Dispose();
-            Instrument.StartForm = null;
-            Instrument.RunStateChanged -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), UI, "Instrument_RunStateChanged");
-            Instrument.StatusChanged -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), UI, "Instrument_StatusChanged");
-            UI.StartForm.Dispose();
-            foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired).ToList())
-                form.Dispose();
-        });
-        // The thread stays, idle, to the end of the run, as the read tab's does: a thread of
-        // windows that ends while the next tests show theirs upsets mono's windowing.
-        ReadTabFixture.FreshProgram();
+        Start(Config, Stick, () => { }, () => Instrument.CheckConnected());
     }
 }
 

@@ -4,9 +4,8 @@ using CenterSpace.NMath.Core;
 using CenterSpace.NMath.Stats;
 using Xunit;
 
-// Jobs of the Stats foundation (issue 10): descriptive statistics, special functions,
-// distributions and data frames, with the rules and error paths they rest on. Expected values
-// are worked out by hand in the comments.
+// Descriptive statistics, special functions, distributions and data frames, with the rules and
+// error paths they rest on. Expected values are worked out by hand in the comments.
 public class StatsFoundationTests
 {
   const int P = 9; // decimal places compared

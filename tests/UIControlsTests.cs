@@ -249,7 +249,7 @@ public class UIControlsTests
     [Fact]
     public void ResultsFilePadListsAFolderNewestFirstAndDeletesTheCheckedFiles()
     {
-        string dir = Path.Combine(Path.GetTempPath(), "ui4-results-" + Guid.NewGuid().ToString("N"));
+        string dir = Path.Combine(Path.GetTempPath(), "results-pad-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         foreach (string name in new[] { "old.xml", "mid.xml", "new.xml", "notes.txt" })
         {

@@ -22,6 +22,12 @@ namespace Modulus96.Instrument
 
     public enum OperationType
     {
+        // Other names the screens use for the measuring steps. Declared first and left out of the
+        // XML, so that a step's type is written (ToString, and in the files) under its own name.
+        [System.Xml.Serialization.XmlIgnore]
+        AbsMeasure = Absorbance,
+        [System.Xml.Serialization.XmlIgnore]
+        FluoMeasure = Fluorescence,
         /// <summary>
         /// The explicit values fix each operation's integer code, so reordering or inserting
         /// members would change existing codes.
@@ -32,13 +38,7 @@ namespace Modulus96.Instrument
         Shaking = 3,
         Incubation = 4,
         Dispense = 5,
-        UserPrompt = 6,
-        AbsoluteQuantitation = 7,
-        RelativeQuantitation = 8,
-        Generic = 9,
-        // Other names the screens use for the measuring steps
-        AbsMeasure = Absorbance,
-        FluoMeasure = Fluorescence
+        UserPrompt = 6
     }
 
     public enum ShakeIntensities

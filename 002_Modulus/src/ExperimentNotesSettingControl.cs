@@ -116,19 +116,19 @@ namespace Modulus
                     Instrument.CurrentStatus.ExperimentNotes = editDlg.EditText;
                     ((ResultsHeader)this.Parent).Protocol.SetExperimentNotes(editDlg.EditText);
 
-                // The list is written back only when it was read.
-                XMLUtility.SerializeData(filename, list);
+                    // The list is written back only when it was read.
+                    XMLUtility.SerializeData(filename, list);
 
-                // When a flash drive is present, the same data is also written to the USB data
-                // folder.
-                if (FlashDrive.Detected)
-                {
-                    // save the results to usb drive
-                    XMLUtility.SerializeData(
-                        Instrument.ProtocolFiles.GetFlashDataDirectory()
-                        + "\\" + Instrument.CurrentStatus.AddProtocolFileName + fileExtension, 
-                        list);
-                } 
+                    // When a flash drive is present, the same data is also written to the USB data
+                    // folder.
+                    if (FlashDrive.Detected)
+                    {
+                        // save the results to usb drive
+                        XMLUtility.SerializeData(
+                            Instrument.ProtocolFiles.GetFlashDataDirectory()
+                            + "\\" + Instrument.CurrentStatus.AddProtocolFileName + fileExtension, 
+                            list);
+                    } 
                 }
             }
 

@@ -368,7 +368,7 @@ namespace Modulus
                 ((ResultsTabPanel)Parent).cfGraphPanel.Hide();
                 Instrument.CurrentStatus.ResultMode = ResultMode.CurveFit;
                 ((PlainButton)cmdAnalysis).Art = new TouchButtonArt("CalcNormal.png", "CalcDown.png");
-                ((ResultsTabPanel)Parent).DisplayConcentration(Instrument.CurrentStatus.ResultMode);
+                ((ResultsTabPanel)Parent).DisplayConcentration(Instrument.Status.ResultMode);
             }
             else if (Instrument.CurrentStatus.ResultMode == ResultMode.CurveFit)
             {

@@ -120,7 +120,7 @@ public class AnovaRegressionInteractionParam :
   /// <summary>
   /// Store the information we need to reinstantiate this object
   /// </summary>
-  public new void GetObjectData(SerializationInfo si, StreamingContext ctx) 
+  public void GetObjectData(SerializationInfo si, StreamingContext ctx) 
   {
     base.GetObjectData(si, ctx);
     si.AddValue(factorANameName_, factorAName_);

@@ -33,7 +33,7 @@ namespace CenterSpace.NMath.Stats
    /// <seealso cref="DataFrame"/>
    /// <seealso cref="DFBoolColumn"/>
    /// <seealso cref="DFColumn"/>
-   /// <seealso cref="DFNumericColumn"/>
+   /// <seealso cref="DFDoubleColumn"/>
    /// <seealso cref="DFIntColumn"/>
    /// <seealso cref="DFStringColumn"/>
    /// <seealso cref="StatsSettings"/>
@@ -374,7 +374,7 @@ namespace CenterSpace.NMath.Stats
       /// to populate with data.</param>
       /// <param name="context">The <see cref="StreamingContext"/> for the
       /// stream.</param>
-      public override void GetObjectData( SerializationInfo info, 
+      public void GetObjectData( SerializationInfo info, 
                                  StreamingContext context )
       {
          base.GetObjectData( info, context );

@@ -66,9 +66,9 @@ namespace CenterSpace.NMath.Stats {
 ///     "six", "seven", "eight", "nine", "ten" }, "string" ),
 ///   new DFIntColumn( new int[] { 20, 21, 43, 34, 67, 78, 23, 56, 87, 1 },
 ///     "Count", "IntCount" ),
-///   new DFNumericColumn( new double[] { 39.36, 99, 55.93, 0, 10.3, 42, 1234.1234, 934, 12, 98 },
+///   new DFDoubleColumn( new double[] { 39.36, 99, 55.93, 0, 10.3, 42, 1234.1234, 934, 12, 98 },
 ///     "Weight", "Double Weight" ),
-///   new DFBoolColumn( new bool[] { true, false, true, true, false, false, true, true, true, true },
+///   new DFLogicalColumn( new bool[] { true, false, true, true, false, false, true, true, true, true },
 ///     "Logical", "This is the Logical column." ),
 ///   new DFStringColumn( new string[] { "Testing", "1", "2", "3", "4",
 ///     "5", "Check", "String", "With", "Spaces" }, "String", "Test strings" )

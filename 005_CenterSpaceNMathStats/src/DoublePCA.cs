@@ -318,7 +318,7 @@ namespace CenterSpace.NMath.Stats
 
       /// <include file='Developer/Statistics/code-doc/DoublePCA.xml'
       /// path='CodeDoc/Method[@name="Clone"]/*'/>
-      public virtual object Clone()
+      public object Clone()
       {
          DoublePCA that = new DoublePCA();
 

@@ -13,7 +13,7 @@ namespace CenterSpace.NMath.Stats
    /// <seealso cref="DFBoolColumn"/>
    /// <seealso cref="DFDateTimeColumn"/>
    /// <seealso cref="DFColumn"/>
-   /// <seealso cref="DFNumericColumn"/>
+   /// <seealso cref="DFDoubleColumn"/>
    /// <seealso cref="DFIntColumn"/>
    /// <seealso cref="DFStringColumn"/>
    public interface IDFColumn : ICloneable, ICollection, ISerializable
@@ -23,7 +23,7 @@ namespace CenterSpace.NMath.Stats
       /// <para>
       /// This determines the type of data contained in the column,
       /// for example a <see cref="System.Double"/> is used in the
-      /// <see cref="DFNumericColumn"/> class.
+      /// <see cref="DFDoubleColumn"/> class.
       /// </para>
       /// <para>
       /// This can be used to determine the type of data contained in

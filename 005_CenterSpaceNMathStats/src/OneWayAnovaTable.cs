@@ -232,7 +232,7 @@ public class OneWayAnovaTable : DataFrame, ICloneable, ISerializable {
   /// Context information describing the destination of the 
   /// serialized stream.
   /// </param>
-  public override void GetObjectData(SerializationInfo si, StreamingContext ctx) {
+  public void GetObjectData(SerializationInfo si, StreamingContext ctx) {
     base.GetObjectData(si, ctx);
   }
 
@@ -247,7 +247,7 @@ public class OneWayAnovaTable : DataFrame, ICloneable, ISerializable {
   /// To make an independent copy the Clone method creates a new table
   /// and copies every value of the ANOVA OneWayAnovaTable into it.
   /// </remarks>
-  public override object Clone() {
+  public object Clone() {
     // The new table already has the same rows and columns, so values can be copied cell by cell by
     // position.
     OneWayAnovaTable clone = new OneWayAnovaTable();

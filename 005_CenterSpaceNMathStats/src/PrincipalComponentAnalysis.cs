@@ -161,7 +161,7 @@ namespace CenterSpace.NMath.Stats
         /// throws NullReferenceException. Any field added to DoublePCA must also be copied here, or
         /// the copy will leave it unset.
         /// </summary>
-        public override object Clone()
+        public object Clone()
         {
             PrincipalComponentAnalysis copy = new PrincipalComponentAnalysis();
 

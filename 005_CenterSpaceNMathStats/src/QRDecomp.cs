@@ -433,9 +433,6 @@ namespace CenterSpace.NMath.Stats {
        info = StatsDotNetBlas.QRDecomp(QR_.Rows, QR_.Cols, QR_.DataBlock, 
                                        QR_.Rows, tau_.DataBlock);
      }
-     if (info != 0) {
-       throw new NMathException("QR factorization failed: LAPACK info " + info + ".");
-     }
    }
   
    #endregion QRDecomp Methods

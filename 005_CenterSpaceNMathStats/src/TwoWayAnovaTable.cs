@@ -371,7 +371,7 @@ public class TwoWayAnovaTable : DataFrame, ICloneable, ISerializable {
     /// Context information describing the destination of the 
     /// serialized stream.
     /// </param>
-    public override void GetObjectData(SerializationInfo si, StreamingContext ctx) {
+    public void GetObjectData(SerializationInfo si, StreamingContext ctx) {
       base.GetObjectData(si, ctx);
     }
 

@@ -245,8 +245,12 @@ namespace Modulus96.Instrument
 				{
 					if(wd.WellLabel.Equals(label))
 					{
-						// readNumber is not range-checked against Result or AnalyzedValue. An
-						// out-of-range value throws instead of returning an empty string.
+						// A readNumber beyond the stored Result or AnalyzedValue entries returns
+						// an empty string.
+						if (wd.Result.Count <= readNumber || wd.AnalyzedValue.Count <= readNumber)
+						{
+							break;
+						}
 						dResult = Convert.ToDouble(wd.Result[readNumber]);
 						if (dResult >= maxValue) 
 						{

@@ -212,16 +212,16 @@ namespace Modulus
             {
                 if (protocol.GetCurrProtocolSerobj().MultiplexProtocolList.Count == 0)
                     err = protocol.GetCurrProtocolSerobj().Result;
-                else
+                else if (WellIndex >= 0 && WellIndex < protocol.GetCurrProtocolSerobj().MultiplexProtocolList.Count)
                     err = protocol.GetCurrProtocolSerobj().MultiplexProtocolList[WellIndex].result;
             }
 
             if (protocol != null)
             {
-                string nameText;
+                string nameText = "";
                 if (protocol.GetCurrProtocolSerobj().MultiplexProtocolList.Count == 0)
                    nameText = protocol.GetCurrProtocolSerobj().Prefix + ":" + protocol.GetCurrProtocolSerobj().Label + "(" + protocol.GetCurrProtocolSerobj().Type + ")";
-                else
+                else if (WellIndex >= 0 && WellIndex < protocol.GetCurrProtocolSerobj().MultiplexProtocolList.Count)
                    nameText = protocol.GetCurrProtocolSerobj().Prefix + ":" + protocol.GetCurrProtocolSerobj().MultiplexProtocolList[WellIndex].label + "(" + protocol.GetCurrProtocolSerobj().MultiplexProtocolList[WellIndex].operationType + ")";
                 e.Graphics.DrawString(nameText, labelFont, labelBrush, nameLeft, 1);
             }

@@ -756,8 +756,8 @@ namespace Modulus
                 dlg.MessageLabel.BackColor = Color.FromArgb(224, 228, 226);
                 dlg.MessageLabel.ForeColor = Color.Black;
                 dlg.Modal = true;
-                // The tool buttons are disabled while the restart question is open. Answering No
-                // turns them back on.
+                // The tool buttons are disabled while the restart question is open. Answering No or
+                // Cancel turns them back on.
                 SetToolControlsState(false);                        // by default btns will turn back on
                 strMessage = localeSelectorComboBox.Text + AppConstants.RestartWarningPC;
                 dlg.Show(AppConstants.LocaleChangeDialogHeader, strMessage, UIControls.DialogButtons.YesNoCancel, new EventHandler(localeSelectorComboBox_Action));
@@ -776,6 +776,7 @@ namespace Modulus
             UIControls.Dialog dlg = uiManager.Dialog;
             switch (dlg.DialogResult)
             {
+                case DialogResult.Cancel:
                 case DialogResult.No:
                     // Declined, so the combo goes back to the current locale and the controls are
                     // re-enabled.

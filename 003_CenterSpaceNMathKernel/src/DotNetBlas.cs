@@ -1588,10 +1588,8 @@ namespace CenterSpace.NMath.Kernel {
 		/// </summary>
 		public static int NaNCount(int n, FloatDataBlock x, int stride) {
 			int count = 0;
-			int length = x.Length;
-			// Walks the whole block by stride, up to its Length, so the count covers every strided
-			// element present.
-			for (int i = 0; i < length; i += stride) {
+			// Walks exactly n elements by stride, so the count covers only the requested view.
+			for (int i = 0, k = 0; k < n; i += stride, k++) {
 				if (!float.IsNaN(x[i])) {
 					count++;
 				}
@@ -1606,9 +1604,8 @@ namespace CenterSpace.NMath.Kernel {
 		/// <remarks>Returns 0 if cannot find non <c>float.NaN</c> values.</remarks>
 		public static float NaNSum(int n, FloatDataBlock x, int stride) {
 			float sum = 0;
-			int length = x.Length;
-			// Also walks the full block length, as NaNCount does. An all-NaN block sums to 0.
-			for (int i = 0; i < length; i += stride) {
+			// Also walks n strided elements, as NaNCount does. An all-NaN view sums to 0.
+			for (int i = 0, k = 0; k < n; i += stride, k++) {
 				if (!float.IsNaN(x[i])) {
 					sum += x[i];
 				}
@@ -1623,8 +1620,7 @@ namespace CenterSpace.NMath.Kernel {
 		public static float NaNMean(int n, FloatDataBlock x, int stride) {
 			float sum = 0;
 			int count = 0;
-			int length = x.Length;
-			for (int i = 0; i < length; i += stride) {
+			for (int i = 0, k = 0; k < n; i += stride, k++) {
 				if (!float.IsNaN(x[i])) {
 					sum += x[i];
 					count++;
@@ -2603,9 +2599,9 @@ namespace CenterSpace.NMath.Kernel {
 			int ip = 0;
 			int p = 0;
 			for (int i = 0; i < n; i++) {
-				// Only the magnitude of the real part is compared. For example, 0 + 5i counts as
-				// smaller than 1 + 0i.
-				tmp = (x[p].Real>=0) ? x[p].Real : -x[p].Real;
+				// Magnitudes are compared as |Re| + |Im|, the measure amax uses. For example,
+				// 0 + 5i counts as larger than 1 + 0i.
+				tmp = Math.Abs(x[p].Real) + Math.Abs(x[p].Imag);
 				if (tmp < nm) {
 					nm = tmp;
 					ip = i;
@@ -3114,7 +3110,7 @@ namespace CenterSpace.NMath.Kernel {
 			int ip = 0;
 			int p = 0;
 			for (int i = 0; i < n; i++) {
-				tmp = (x[p].Real>=0) ? x[p].Real : -x[p].Real;
+				tmp = Math.Abs(x[p].Real) + Math.Abs(x[p].Imag);
 				if (tmp < nm) {
 					nm = tmp;
 					ip = i;
@@ -3138,7 +3134,7 @@ namespace CenterSpace.NMath.Kernel {
 			int ip = 0;
 			p = 0;
 			for (int i = 0; i < n; i++) {
-				tmp = (x[p].Real>=0) ? x[p].Real : -x[p].Real;
+				tmp = Math.Abs(x[p].Real) + Math.Abs(x[p].Imag);
 				if (tmp < nm) {
 					nm = tmp;
 					ip = i;

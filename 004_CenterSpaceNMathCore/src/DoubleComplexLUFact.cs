@@ -196,9 +196,8 @@ namespace CenterSpace.NMath.Core
           P_ = new DoubleComplexMatrix( LU_.Rows, LU_.Rows );
           P_.Diagonal().Set( Slice.All, 1 );
           var temp = new DoubleComplexVector( P_.Cols );
-          // Applies the recorded row swaps in order; the last pivot is skipped because row n-1 can
-          // only swap with itself.
-          for ( int i = 0; i < ipvt_.Length - 1; i++ )
+          // Applies the recorded row swaps in reverse order, so that A = P*L*U.
+          for ( int i = ipvt_.Length - 1; i >= 0; i-- )
           {
             temp[Slice.All] = P_.Row( i );
             // ipvt_ entries are used as zero-based row indices here and in Determinant.
@@ -248,9 +247,8 @@ namespace CenterSpace.NMath.Core
 	    // A is cloned because the factorization overwrites its buffer with L and U.
 	    LU_ = (DoubleComplexMatrix) A.Clone();
 
-      // The pivot array is sized by the larger dimension, so a non-square A gets more entries than
-      // it has pivots.
-      int min = A.Rows > A.Cols ? A.Rows : A.Cols;
+      // The pivot array is sized by the smaller dimension, which is the number of pivots of A.
+      int min = A.Rows < A.Cols ? A.Rows : A.Cols;
 	    ipvt_ = new int[min];
 	    info_ = SystemBlas.DotNetBlas.LUFactorization(LU_.Rows, LU_.Cols, LU_.DataBlock, ipvt_);
 

@@ -245,14 +245,12 @@ namespace CenterSpace.NMath.Core {
         if ( P_ == null )
         {
           // P starts as the identity, and the recorded row interchanges are then replayed on it in
-          // order of increasing i.
+          // order of decreasing i.
           P_ = new DoubleMatrix( LU_.Rows, LU_.Rows );
           P_.Diagonal().Set( Slice.All, 1.0 );
           var tmpRow = new DoubleVector( P_.Cols );
 
-          // We ignore ipvt_ whose last entry is last number of columns
-          // in the LU matrix.
-          for ( int i = 0; i < ipvt_.Length - 1; ++i )
+          for ( int i = ipvt_.Length - 1; i >= 0; --i )
           {
             // Swap both rows i and ipvt_[ i ] of P.
             tmpRow[ Slice.All ] = P_.Row( i );
@@ -436,8 +434,9 @@ namespace CenterSpace.NMath.Core {
 
       // Allocate space for pivoting indices
       int size;
-      // The pivot array is sized to the larger dimension so that non-square inputs fit.
-      if ( A.Rows > A.Cols )
+      // The pivot array is sized to the smaller dimension, the number of pivots the factorization
+      // fills.
+      if ( A.Rows < A.Cols )
         size = A.Rows;
       else
         size = A.Cols;

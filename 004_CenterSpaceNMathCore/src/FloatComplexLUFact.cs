@@ -118,10 +118,10 @@ namespace CenterSpace.NMath.Core
           P_ = new FloatComplexMatrix( LU_.Rows, LU_.Rows );
           P_.Diagonal().Set( Slice.All, (FloatComplex)1 );
           FloatComplexVector tmp = new FloatComplexVector( P_.Cols );
-          // The row swaps are replayed in pivot order, and the order matters. For example, pivots
-          // {2, 2, 2} swap rows 0 and 2 and then rows 1 and 2, which is not the same as doing
+          // The row swaps are replayed in reverse pivot order, and the order matters. For example,
+          // pivots {2, 2, 2} swap rows 1 and 2 and then rows 0 and 2, which is not the same as doing
           // those swaps the other way round.
-          for( int i = 0; i < ipvt_.Length - 1; i++ )
+          for( int i = ipvt_.Length - 1; i >= 0; i-- )
           {
             tmp[ Slice.All ] = P_.Row( i );
             P_.Row( i )[ Slice.All ] = P_.Row( ipvt_[ i ] );
@@ -270,9 +270,9 @@ namespace CenterSpace.NMath.Core
       // unchanged.
       LU_ = (FloatComplexMatrix) A.Clone();
 
-      // This takes the larger of the two dimensions, despite the name, so the pivot array is never
-      // too short.
-      int minSize = ( A.Rows > A.Cols ) ? A.Rows : A.Cols;
+      // This takes the smaller of the two dimensions, which is the number of pivots the
+      // factorization fills.
+      int minSize = ( A.Rows < A.Cols ) ? A.Rows : A.Cols;
       ipvt_ = new int[minSize];
 
 

@@ -261,8 +261,8 @@ namespace CenterSpace.NMath.Core {
       // The 21-point weights sum to 2 over [-1,1], so this is the mean value of f over the
       // interval; a zero-length interval divides by zero here.
       double mean = 0.5 * resultGK21 / intervalHalfLength_;
-      // Each paired entry holds two function values, yet a single mean is subtracted from it.
-      DoubleVector tmp =  functionValues_ - mean;
+      // Each paired entry holds two function values, so twice the mean is subtracted from it.
+      DoubleVector tmp =  functionValues_ - 2.0 * mean;
       tmp.Transform( AbsFunction );
       absScaledFunctionEstimate_ = weightsGK21_[weightsGK21_.Length - 1] *
                                      Math.Abs( functionValueAtCenter_ - mean );

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Runtime.Serialization;
 
 namespace CenterSpace.NMath.Core
@@ -41,10 +42,10 @@ namespace CenterSpace.NMath.Core
 		/// </summary>
 		public Interval( SerializationInfo si, StreamingContext ctx )
 		{
-			// Endpoints are stored as text. Default ToString and Double.Parse both use the current
-			// culture, so data must be read back under the number format it was written with.
-			min_ = Double.Parse(si.GetString( minName));
-			max_ = Double.Parse(si.GetString( maxName));
+			// Endpoints are stored as text. They are written and parsed with the invariant culture,
+			// so data reads back the same under any current culture.
+			min_ = Double.Parse(si.GetString( minName), CultureInfo.InvariantCulture);
+			max_ = Double.Parse(si.GetString( maxName), CultureInfo.InvariantCulture);
 			intervalType_ = (Type)si.GetValue( typeName, typeof(Type) ); 
 		}
 		#endregion
@@ -330,8 +331,8 @@ namespace CenterSpace.NMath.Core
 		public virtual void GetObjectData( SerializationInfo si, StreamingContext ctx )
 		{
 			// Written as strings, which the deserialization constructor parses back.
-			si.AddValue( minName, min_.ToString() );
-			si.AddValue( maxName, max_.ToString() );
+			si.AddValue( minName, min_.ToString( "R", CultureInfo.InvariantCulture ) );
+			si.AddValue( maxName, max_.ToString( "R", CultureInfo.InvariantCulture ) );
 			si.AddValue( typeName, intervalType_, typeof(Type) ); 
 		}
 		#endregion

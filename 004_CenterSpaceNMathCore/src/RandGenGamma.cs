@@ -226,7 +226,7 @@ namespace CenterSpace.NMath.Core
       generator.scale_ = scale_;
       // The uniform source is cloned so the copy reproduces this generator's sequence without
       // advancing it.
-      generator.UniformDeviateMethod = (UniformRandomNumber)rand_.Clone();
+      generator.UniformDeviateMethod = CloneUniform( rand_ );
       generator.SetConstants();
 
       return generator;

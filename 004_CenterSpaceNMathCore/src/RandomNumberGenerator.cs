@@ -99,6 +99,20 @@ protected UniformRandomNumber rand_;
     public abstract object Clone();
 
     /// <summary>
+    /// Copies a uniform source together with the generator object it draws from, when that object
+    /// can be cloned, so that a cloned generator draws its own sequence.
+    /// </summary>
+    protected static UniformRandomNumber CloneUniform( UniformRandomNumber rand )
+    {
+      ICloneable source = rand.Target as ICloneable;
+      if ( source == null )
+      {
+        return (UniformRandomNumber)rand.Clone();
+      }
+      return (UniformRandomNumber)Delegate.CreateDelegate( typeof( UniformRandomNumber ), source.Clone(), rand.Method );
+    }
+
+    /// <summary>
     /// Returns a double precision random number.
     /// </summary>
     /// <returns>A double precision random number.</returns>

@@ -111,10 +111,11 @@ public class AnovaRegressionInteractionParam :
   /// <summary>Return hashcode.</summary>
   public override int GetHashCode()
   {
-    // Concatenation depends on the A/B order, so swapped interactions that compare equal may hash
-    // differently.
-    string hashString = factorAName_ + factorALevel_ + factorBName_ + factorBLevel_;
-    return hashString.GetHashCode();
+    // Each factor is hashed separately and combined symmetrically, so swapped interactions that
+    // compare equal hash the same.
+    string hashStringA = factorAName_ + factorALevel_;
+    string hashStringB = factorBName_ + factorBLevel_;
+    return hashStringA.GetHashCode() ^ hashStringB.GetHashCode();
   }
 
   /// <summary>

@@ -208,8 +208,8 @@ public class CORegressionCalculation : IRegressionCalculation, ICloneable,
     si.AddValue(toleranceName_, tolerance_);
     si.AddValue(rankName_, rank_);
     si.AddValue(pivotsName_, pivots_, typeof(int[]));
-    // Throws if CalculateParameters has not run, because decomp_ is still null.
-    si.AddValue(decompName_, decomp_, decomp_.GetType());
+    // Stores null if CalculateParameters has not run, because decomp_ is still null.
+    si.AddValue(decompName_, decomp_, typeof(DoubleMatrix));
   }
 
   /// <summary>Create a new CORegressionCalculation instance that is identical 

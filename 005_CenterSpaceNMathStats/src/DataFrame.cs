@@ -854,7 +854,7 @@ public class DataFrame : ICloneable, ISerializable
     else
     {
       foreach ( DFColumn column in df.columns_ )
-        AddColumn( column.SubColumn( new Subset( 0 ) ) );
+        AddColumn( column );
     }
 
 

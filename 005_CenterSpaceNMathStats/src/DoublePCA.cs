@@ -370,15 +370,15 @@ namespace CenterSpace.NMath.Stats
          // Counts the components that come before the cumulative share first reaches the requested
          // proportion, then adds one to include that component. For cumulative shares 0.6, 0.85
          // and 1.0 with a requested 0.8, the loop stops at index 1 and the result is 2.
-         while ( threshold < NumberOfVariables &&
+         while ( threshold < d_.Length - 1 &&
                  CumulativeVarianceProportions[ threshold ] < 
                     varianceProportion )
          {
             ++threshold;
          }
 
-         // If the requested proportion is never reached, the loop stops at NumberOfVariables and
-         // the result is one more than the number of variables.
+         // If the requested proportion is never reached, the loop stops at the last singular value
+         // and the result is the number of singular values.
          return threshold + 1;
       }
       #endregion Methods

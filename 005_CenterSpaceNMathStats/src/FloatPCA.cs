@@ -336,14 +336,14 @@ public class FloatPCA : ICloneable, ISerializable
 
     int i = 0;
     // The property is recomputed on every pass through this loop.
-    while ( i < NumberOfVariables &&
+    while ( i < d_.Length - 1 &&
             CumulativeVarianceProportions[ i ] < varianceProportion )
     {
       i++;
     }
     // A count, not an index. For cumulative proportions {0.6, 0.9, 1.0} and 0.85, the loop stops
     // at i = 1 and the method returns 2. If the target is never reached, the result is
-    // NumberOfVariables + 1.
+    // the number of singular values.
     return ( i + 1 );
   }
 

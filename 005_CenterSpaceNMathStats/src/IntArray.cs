@@ -327,9 +327,9 @@ namespace CenterSpace.NMath.Stats {
 
         internal static void Shuffle(int[] iArray, RandGenMTwist rand) {
             for (int n1 = 0; n1 < iArray.Length; n1++) {
-                // Each position swaps with one drawn from rand.Next(n1, Length - 1), so positions
+                // Each position swaps with one drawn from rand.Next(n1, Length), so positions
                 // already filled are not revisited.
-                int n2 = rand.Next(n1, iArray.Length - 1);
+                int n2 = rand.Next(n1, iArray.Length);
                 int tmp1 = iArray[n1];
                 int tmp2 = iArray[n2];
                 iArray[n1] = tmp2;

@@ -127,11 +127,12 @@ namespace CenterSpace.NMath.Stats
     }
 
     public virtual Object Clone() {
-      IntList l = new IntList(m_count);
+      int[] a = ToArray();
+      IntList l = new IntList(a.Length);
       // The clone's capacity equals the count. An empty clone has a zero-length array, which
       // EnsureCapacity grows to 16 on the first Add.
-      System.Array.Copy(m_array, 0, l.m_array, 0, m_count);
-      l.m_count = m_count;
+      System.Array.Copy(a, 0, l.m_array, 0, a.Length);
+      l.m_count = a.Length;
       l.m_version = m_version;
       return l;
     }
@@ -523,12 +524,13 @@ namespace CenterSpace.NMath.Stats
     /// elements were added.</returns>
 
     internal virtual int AddRange(IntList x) {
+      int[] a = x.ToArray();
       // must do this cause X maybe aliased to this ...
-      if (m_count + x.Count >= m_array.Length) EnsureCapacity(m_count+x.Count);
+      if (m_count + a.Length >= m_array.Length) EnsureCapacity(m_count+a.Length);
       // Capacity is ensured before the copy, so the destination always has room for x.Count
       // values.
-      System.Array.Copy(x.m_array, 0, m_array, m_count, x.Count);
-      m_count += x.Count;
+      System.Array.Copy(a, 0, m_array, m_count, a.Length);
+      m_count += a.Length;
       m_version ++;
       return m_count;
     }

@@ -1693,6 +1693,16 @@ namespace CenterSpace.NMath.Stats
           "Number of rows in regression matrix does not match the length of " +
           "the observation vector." );
 
+      // A model that already holds data keeps it, and only records the error, when an
+      // observation is NaN or infinite.
+      if ( regressionData_ != null )
+        for ( int i = 0; i < obs.Length; ++i )
+          if ( Double.IsNaN( obs[i] ) || Double.IsInfinity( obs[i] ) )
+          {
+            SetRegressionData( A, obs );
+            return;
+          }
+
       // A fresh backing store is sized with one increment of spare columns, plus one more when an
       // intercept column must be added.
       int maxCols = A.Cols + colResizeIncrement_;

@@ -310,6 +310,7 @@ namespace CenterSpace.NMath.Stats
             // The series form of the regularized lower incomplete gamma P(a, x). Each term
             // multiplies by x/(a+n), so the loop ends once a term falls below the relative size
             // EPS.
+            if (a > 0 && x == 0) return 0.0;
             if (a <= 0 || x <= 0) return double.NaN;
             double lgamma = LogGamma(a);
             double ap = a;
@@ -492,9 +493,8 @@ namespace CenterSpace.NMath.Stats
             if (r == 0)
             {
                 double[] dd0 = new double[1];
-                // That root is in t and is returned without the -a2/3 shift applied in the general
-                // case.
-                dd0[0] = Math.Sign(q) * Math.Pow(Math.Abs(q), 1.0 / 3.0);
+                // That root is in t, so the -a2/3 shift of the general case is applied.
+                dd0[0] = Math.Sign(q) * Math.Pow(Math.Abs(q), 1.0 / 3.0) - a2 / 3;
                 return (dd0);
             }
             // Scaling t = 2*sqrt(|r|/3)*u gives a form 4u^3 ± 3u = D, which is solved by the
@@ -599,18 +599,18 @@ namespace CenterSpace.NMath.Stats
         // Givens Rotation.
         internal static double GivensRotation(double x1, double x2, out double c, out double s)
         {
-            // A zero x1 gives the identity rotation with x2 returned; a zero x2 gives c = 0 and s
-            // = 1 with x1 returned.
+            // A zero x1 gives c = 0 and s = 1 with x2 returned; a zero x2 gives the identity
+            // rotation with x1 returned.
             if (x1 == 0)
             {
-                c = 1;
-                s = 0;
+                c = 0;
+                s = 1;
                 return x2;
             }
             else if (x2 == 0)
             {
-                c = 0;
-                s = 1;
+                c = 1;
+                s = 0;
                 return x1;
             }
 

@@ -20,8 +20,8 @@ namespace CenterSpace.NMath.Stats
 		private const string XName_ = "X";
 		private const string yName_ = "y";
 		/// <summary>
-		/// Shared by every PLS1 created without a calculator, so the calculator instance is common
-		/// to them all unless replaced.
+		/// Template for every PLS1 created without a calculator; each such PLS1 receives its own
+		/// copy of this calculator.
 		/// </summary>
 		public static IPLS1Calc DEFAULT_CALCULATOR = new PLS1NipalsAlgorithm();
 		
@@ -29,7 +29,7 @@ namespace CenterSpace.NMath.Stats
 		/// Construct an empty PLS1 object.
 		/// </summary>
 		public PLS1()
-			: this( DEFAULT_CALCULATOR )
+			: this( (IPLS1Calc)DEFAULT_CALCULATOR.Clone() )
 		{ }
 
 		/// <summary>
@@ -59,7 +59,7 @@ namespace CenterSpace.NMath.Stats
 		/// Construct a PLS1 object based on the passed in NIPALS PLS1 calculator.
 		/// </summary>
 		public PLS1( DoubleMatrix X, DoubleVector y, int numComponents )
-			: this( DEFAULT_CALCULATOR, X, y, numComponents )
+			: this( (IPLS1Calc)DEFAULT_CALCULATOR.Clone(), X, y, numComponents )
 		{ }
 
 		/// <summary>

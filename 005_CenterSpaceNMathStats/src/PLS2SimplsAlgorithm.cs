@@ -505,11 +505,11 @@ namespace CenterSpace.NMath.Stats
         DoubleMatrix V = V_[iRows, iCol0];
         // This is Gram–Schmidt against the earlier orthonormal columns of V. It keeps V
         // orthonormal, which the deflation below depends on.
-        v -= NMathFunctions.Product(V, NMathFunctions.TransposeProduct(V, p));
+        v[iRows] = v - NMathFunctions.Product(V, NMathFunctions.TransposeProduct(V, p));
         DoubleMatrix T = T_[iRows, iCol0];
         // The response scores are made orthogonal to the earlier predictor scores. This works
         // because every column of T has unit length.
-        u -= NMathFunctions.Product(T, NMathFunctions.TransposeProduct(T, u));
+        u[iRows] = u - NMathFunctions.Product(T, NMathFunctions.TransposeProduct(T, u));
       }
       PLSFunctions.Normalize(v);
 

@@ -451,7 +451,7 @@ namespace CenterSpace.NMath.Stats {
                     DFIntColumn dfcSum = (DFIntColumn)sum;
 
                     for ( int i = 0; i < dfcData.Count; i++ )
-                        if ( ! dfcSum.IsMissing( i ) )
+                        if ( ! dfcData.IsMissing( i ) )
                             if ( function( dfcData[i] ) )
                                 returnValue = returnValue + dfcSum[i];
                 }
@@ -543,7 +543,7 @@ namespace CenterSpace.NMath.Stats {
                     DFNumericColumn dfcSum = (DFNumericColumn)sum;
 
                     for ( int i = 0; i < dfcData.Count; i++ )
-                        if ( ! dfcSum.IsMissing( i ) )
+                        if ( ! dfcData.IsMissing( i ) )
                             if ( function( dfcData[i] ) )
                                 returnValue = returnValue + dfcSum[i];
                 }
@@ -551,7 +551,7 @@ namespace CenterSpace.NMath.Stats {
                     DFIntColumn dfcSum = (DFIntColumn)sum;
 
                     for ( int i = 0; i < dfcData.Count; i++ )
-                        if ( ! dfcSum.IsMissing( i ) )
+                        if ( ! dfcData.IsMissing( i ) )
                             if ( function( dfcData[i] ) )
                                 returnValue = returnValue + dfcSum[i];
                 }

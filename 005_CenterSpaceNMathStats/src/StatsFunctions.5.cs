@@ -1716,11 +1716,11 @@ namespace CenterSpace.NMath.Stats {
       }
       else if ( data is DFIntColumn ) {
         DFIntColumn col = (DFIntColumn)data;
-        int vel1 = 0;
+        double vel1 = 0.0;
         for (int i = 0; i < col.Count; i++) {
           vel1 += col[i];
         }
-        vel = (double)vel1;
+        vel = vel1;
       }
       else {
         try {

@@ -1477,8 +1477,8 @@ namespace CenterSpace.NMath.Stats
         return 1.0;
       }
 
-      // Bounds needs at least two elements (upper > lower). With a single element, val lies at or
-      // inside [sdata[0], sdata[0]] and Bounds(0, 0) never reaches its stop condition.
+      // Bounds brackets val between adjacent elements. With a single element, Bounds(0, 0)
+      // returns the degenerate bracket [0, 0].
       int[] bounds = Bounds( sdata, 0, sdata.Length-1, val );
       int lower = bounds[0];
       int upper = bounds[1];
@@ -1511,7 +1511,7 @@ namespace CenterSpace.NMath.Stats
     /// </summary>
     private static int[] Bounds( DoubleVector data, int lower, int upper, double val )
     {
-      if (upper == lower+1)
+      if (upper <= lower+1)
       {
         int[] b = new int[2];
         b[0] = lower;
@@ -1587,7 +1587,7 @@ namespace CenterSpace.NMath.Stats
     /// </summary>
     private static int[] Bounds( double[] data, int lower, int upper, double val )
     {
-      if (upper == lower+1)
+      if (upper <= lower+1)
       {
         int[] b = new int[2];
         b[0] = lower;
@@ -1661,7 +1661,7 @@ namespace CenterSpace.NMath.Stats
     /// </summary>
     private static int[] Bounds( int[] data, int lower, int upper, double val )
     {
-      if (upper == lower+1)
+      if (upper <= lower+1)
       {
         int[] b = new int[2];
         b[0] = lower;
@@ -1787,7 +1787,7 @@ namespace CenterSpace.NMath.Stats
     /// </summary>
     private static int[] Bounds( DFNumericColumn data, int lower, int upper, double val )
     {
-      if (upper == lower+1)
+      if (upper <= lower+1)
       {
         int[] b = new int[2];
         b[0] = lower;
@@ -1814,7 +1814,7 @@ namespace CenterSpace.NMath.Stats
     /// </summary>
     private static int[] Bounds( DFIntColumn data, int lower, int upper, double val )
     {
-      if (upper == lower+1)
+      if (upper <= lower+1)
       {
         int[] b = new int[2];
         b[0] = lower;

@@ -319,7 +319,7 @@ namespace CenterSpace.NMath.Stats
 
     internal static string[] ParseStatement(string str)
     {
-      string comment = @"/\*.*\n?\*/";
+      string comment = @"/\*.*?\n?\*/";
       string str2=Regex.Replace(str, comment, string.Empty);
       string[] s=Split(str2, ";");
       IntList index=new IntList();

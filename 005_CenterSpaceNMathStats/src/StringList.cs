@@ -396,7 +396,7 @@ namespace CenterSpace.NMath.Stats {
 
         // Gets an object that can be used to synchronize the collection. 
         public virtual object SyncRoot {
-            get { return m_array.SyncRoot; }
+            get { return this; }
         }
 
         // Gets or sets an element at the given index
@@ -436,11 +436,13 @@ namespace CenterSpace.NMath.Stats {
             // The clone's capacity equals Count. It shares the same string references and copies
             // the version. Cloning an empty list gives a zero-length array, which the next Add
             // grows to 16.
-            StringList newColl = new StringList(m_count);
-            Array.Copy(m_array, 0, newColl.m_array, 0, m_count);
-            newColl.m_count = m_count;
-            newColl.m_version = m_version;
-            return newColl;
+            lock (SyncRoot) {
+                StringList newColl = new StringList(Count);
+                CopyTo(newColl.m_array);
+                newColl.m_count = newColl.m_array.Length;
+                newColl.m_version = m_version;
+                return newColl;
+            }
         }
 
         // Determines whether a given string is in the list
@@ -555,11 +557,12 @@ namespace CenterSpace.NMath.Stats {
 
         // Copies all the elements of a given collection to the end of the list
         internal virtual int AddRange(StringList x) {
-            if (m_count + x.Count >= m_array.Length)
-                EnsureCapacity(m_count + x.Count);
+            int n = x.Count;
+            if (m_count + n >= m_array.Length)
+                EnsureCapacity(m_count + n);
 
-            Array.Copy(x.m_array, 0, m_array, m_count, x.Count);
-            m_count += x.Count;
+            x.CopyTo(m_array, m_count);
+            m_count += n;
             ++m_version;
 
             return m_count;

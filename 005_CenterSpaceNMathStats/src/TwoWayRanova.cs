@@ -83,11 +83,11 @@ namespace CenterSpace.NMath.Stats
           object factorBLevel;
           int svIndex = 1; // sum of squares vector index
           int pIndex = 0; // subjectParameters index
-          // This walks the non-repeated levels from last to first. That must match the column
+          // This walks the non-repeated levels from first to last. That must match the column
           // order of the subject dummy variables, which take sums-of-squares slots
           // 1..numSubjectDummyVars_, straight after the intercept. Each level contributes count-1
           // parameters.
-          for ( int i = factorB_.NumberOfLevels - 1; i >= 0; i-- )
+          for ( int i = 0; i < factorB_.NumberOfLevels; i++ )
           {
             factorBLevel = factorB_.Levels[i];
             for ( int j = 0; j < nonRepeatedSubjectCounts_[i] - 1; j++ )

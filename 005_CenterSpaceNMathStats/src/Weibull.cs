@@ -304,7 +304,7 @@ public class WeibullDistribution : ProbabilityDistribution,
 /// That analytic formula for computing the kurtosis of a Weibull
 /// distribution is:
 /// <eq><pre>
-/// 6g^4 + 12(1 + 2/s)g^2 - 3g_(1 + 2/s) - 4gg_(1 + 3/s) + g_(1 + 4/s)
+/// -6g^4 + 12g_(1 + 2/s)g^2 - 3g_(1 + 2/s)^2 - 4gg_(1 + 3/s) + g_(1 + 4/s)
 /// #sigma^4 = #frac{ -------------------------------------------------------}
 ///            #lbrace { g_(1+2/s)
 ///               #minus g^(2) #rbrace ^2
@@ -322,7 +322,7 @@ public class WeibullDistribution : ProbabilityDistribution,
 		double s = shape_;
 		double b = 1.0 / s;
 		double d = 1.0 + b;
-		double kurt = 6.0 * Math.Pow(Gamma(d),4.0) + 12.0 * GammaSqr(d) * ( 1.0 + 2.0*b) - 
+		double kurt = -6.0 * Math.Pow(Gamma(d),4.0) + 12.0 * GammaSqr(d) * Gamma( 1.0 + 2.0*b) - 
 			3.0 * GammaSqr(1.0 + 2.0*b) - 4.0 * Gamma(d) * Gamma(1.0+3.0*b) + Gamma(1.0 + 4.0*b);
 		// The denominator is (Γ(1+2/s) - Γ(1+1/s)²)², the variance over scale², so scale cancels
 		// and kurtosis depends on shape alone.

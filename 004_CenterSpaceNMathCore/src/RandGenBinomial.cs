@@ -114,7 +114,7 @@ namespace CenterSpace.NMath.Core {
       RandGenBinomial result = new RandGenBinomial();
       result.trials_ = trials_;
       result.probability_ = probability_;
-      result.UniformDeviateMethod = (UniformRandomNumber)rand_.Clone();
+      result.UniformDeviateMethod = CloneUniform( rand_ );
       result.pold_ = pold_;
       result.pc_ = pc_;
       result.plog_ = plog_;

@@ -92,10 +92,9 @@ namespace CenterSpace.NMath.Core
 		/// <returns>A copy of this instance.</returns>
 		public override object Clone()
 		{
-			// Delegate.Clone is shallow. The copy calls the same generator instance, so the
-			// original and the clone draw from one shared sequence.
-			UniformRandomNumber r =
-				(UniformRandomNumber)(rand_.Clone());
+			// The copy draws from a clone of the generator instance, so the original and the clone
+			// draw their own sequences.
+			UniformRandomNumber r = CloneUniform( rand_ );
 			return new RandGenGeometric( p_, r );
 		}
 

@@ -200,8 +200,7 @@ namespace CenterSpace.NMath.Core
 
       c.haveNextRandom_ = haveNextRandom_;
       c.nextRandom_ = nextRandom_;
-      c.UniformDeviateMethod =
-      (RandomNumberGenerator.UniformRandomNumber) rand_.Clone( );
+      c.UniformDeviateMethod = CloneUniform( rand_ );
       // The standard deviation is recomputed from variance_ because the default constructor set it
       // up for variance 1.
       c.stdDeviation_ = Math.Sqrt( variance_ );

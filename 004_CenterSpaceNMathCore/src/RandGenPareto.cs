@@ -159,8 +159,7 @@ namespace CenterSpace.NMath.Core
       c.c_ = c_;
       // Cloning the uniform source gives the copy its own random stream rather than sharing this
       // one.
-      c.UniformDeviateMethod =
-      (RandomNumberGenerator.UniformRandomNumber) rand_.Clone( );
+      c.UniformDeviateMethod = CloneUniform( rand_ );
 
       return c;
     }

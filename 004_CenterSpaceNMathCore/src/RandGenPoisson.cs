@@ -129,7 +129,7 @@ namespace CenterSpace.NMath.Core {
       result.sq_ = sq_;
       result.alxm_ = alxm_;
       result.oldm_ = oldm_;
-      result.UniformDeviateMethod = (UniformRandomNumber)rand_.Clone();
+      result.UniformDeviateMethod = CloneUniform( rand_ );
       return result;
     }
 

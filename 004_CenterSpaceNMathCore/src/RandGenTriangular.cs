@@ -205,7 +205,7 @@ namespace CenterSpace.NMath.Core
       // clone of this one.
       RandGenTriangular generator = new RandGenTriangular();
       generator.SetParameters( lowerBound_, upperBound_, mode_ );
-      generator.UniformDeviateMethod = (UniformRandomNumber)rand_.Clone();
+      generator.UniformDeviateMethod = CloneUniform( rand_ );
 
       return generator;
     }

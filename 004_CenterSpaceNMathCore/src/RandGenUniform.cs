@@ -198,10 +198,9 @@ namespace CenterSpace.NMath.Core
     {
       // cast if you need the type
       RandGenUniform cgen = new RandGenUniform();
-      // Replaces the fresh engine made by the default constructor with one taken from this
-      // instance. A cloned delegate still points at the same target object, so both generators
-      // draw from one shared engine.
-      cgen.UniformDeviateMethod = (UniformRandomNumber)rand_.Clone();
+      // Replaces the fresh engine made by the default constructor with a copy of this
+      // instance's engine, so both generators draw their own sequences.
+      cgen.UniformDeviateMethod = CloneUniform( rand_ );
       // Runs after the engine is set, so the clone's range replaces the [0, 1] the default
       // constructor applied.
       cgen.SetRange(lowerBound_, upperBound_);

@@ -27,6 +27,7 @@ namespace Tests
 
       // (1 + 2x)(3 - x + x^2) = 3 + 5x - x^2 + 2x^3
       AssertCoefficients( new Polynomial( V( 1, 2 ) ) * new Polynomial( V( 3, -1, 1 ) ), 3, 5, -1, 2 );
+      AssertCoefficients( 5 - p, 3, 3, -4 );                // 5 - (4x^2 - 3x + 2)
 
       // Through (0,1), (1,3), (2,7): 1 + x + x^2.
       AssertCoefficients( new Polynomial( V( 0, 1, 2 ), V( 1, 3, 7 ) ), 1, 1, 1 );
@@ -170,6 +171,10 @@ namespace Tests
           differs |= x != other.NextDouble();
         }
         Assert.True( differs, name );
+
+        var copy = (RandomNumberGenerator) first.Clone();
+        for ( int i = 0; i < 20; i++ )
+          Assert.Equal( first.NextDouble(), copy.NextDouble() );
       }
 
       // The engine stays inside (0, 1); Reset(seed) restarts a generator's sequence, and a clone

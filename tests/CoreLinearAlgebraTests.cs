@@ -33,7 +33,14 @@ public class CoreLinearAlgebraTests
         Assert.Equal(1 / 33.0, lu.ConditionNumber(NormType.InfinityNorm, false), 12);
         Assert.Equal(1 / 31.5, lu.ConditionNumber(NormType.OneNorm, true), 12);
         Assert.False(lu.IsSingular);
+
+        // [1 1 9; 3 1 1; 2 9 1] pivots on rows 1, 2 and 0 in turn, so P holds e2, e0 and e1 as rows.
+        DoubleMatrix p = new DoubleLUFact(Real(3, 3, 1, 1, 9, 3, 1, 1, 2, 9, 1)).P;
+        for (int k = 0; k < 9; k++)
+            Assert.Equal(CyclePermutation[k], p[k / 3, k % 3]);
     }
+
+    static readonly double[] CyclePermutation = { 0, 0, 1, 1, 0, 0, 0, 1, 0 };
 
     [Fact]
     public void ComplexLUFactsSolveAComplexSystem()
@@ -64,6 +71,23 @@ public class CoreLinearAlgebraTests
         AssertComplex(1, 1, fx[0], 1e-5);
         AssertComplex(2, 0, fx[1], 1e-5);
         AssertComplex(4, -6, flu.Determinant(), 1e-5);
+
+        // The cycle of the real test, through both complex factorizations.
+        var cz = new DoubleComplexMatrix(3, 3);
+        var cf = new FloatComplexMatrix(3, 3);
+        double[] cycle = { 1, 1, 9, 3, 1, 1, 2, 9, 1 };
+        for (int k = 0; k < 9; k++)
+        {
+            cz.Row(k / 3)[k % 3] = new DoubleComplex(cycle[k], 0);
+            cf.Row(k / 3)[k % 3] = new FloatComplex((float)cycle[k], 0);
+        }
+        DoubleComplexMatrix pz = new DoubleComplexLUFact(cz).P;
+        FloatComplexMatrix pf = new FloatComplexLUFact(cf).P;
+        for (int k = 0; k < 9; k++)
+        {
+            Assert.Equal(CyclePermutation[k], pz.Row(k / 3)[k % 3].Real);
+            Assert.Equal(CyclePermutation[k], pf.Row(k / 3)[k % 3].Real);
+        }
     }
 
     [Fact]

@@ -130,6 +130,7 @@ public class FoundationTests
         Assert.Equal("10", com.GetIndividualWellConcentration(0, "A1", 0));
         Assert.Equal("14", com.GetIndividualWellConcentration(0, "D1", 0));
         Assert.Equal("n/a", com.GetIndividualWellConcentration(0, "C1", 0));
+        Assert.Equal("", com.GetIndividualWellConcentration(0, "A1", 1));
         Assert.Equal(2, com.GetCoeffCount(0));
         Assert.Equal("100", com.GetCoeff(0, -1, 1));
         Assert.Equal("0.998", com.GetR2Value(0, 0));

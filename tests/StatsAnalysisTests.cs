@@ -220,6 +220,10 @@ namespace Modulus.Tests
             var pls = new PLS1(X, y, 2);
             Assert.True(pls.IsGood);
             Assert.Equal(6, pls.Predict(V(3, 1, 4)), 8);
+
+            // A second model, fitted on other data, leaves the first one's fit alone.
+            new PLS1(X, X.Col(0), 2);
+            Assert.Equal(6, pls.Predict(V(3, 1, 4)), 8);
         }
 
         [Fact]

@@ -144,6 +144,8 @@ public class StatsFoundationTests
     // Weibull(scale 1, shape 2): cdf = 1 - e^-x^2, pdf(1) = 2/e, mean Gamma(1.5) = sqrt(pi)/2.
     WeibullDistribution w = new WeibullDistribution( 1, 2 );
     Check( w, 1, 2 / e, 1 - 1 / e, Math.Sqrt( Math.PI ) / 2, 1 - Math.PI / 4 );
+    // Shape 1 is the exponential law, with excess kurtosis 6.
+    Assert.Equal( 6, new WeibullDistribution( 1, 1 ).Kurtosis, P );
     // Lognormal(0,1): cdf(1) = 1/2, pdf(1) = 1/sqrt(2 pi), mean sqrt(e), variance (e-1)e;
     // excess kurtosis e^4 + 2e^3 + 3e^2 - 6.
     LognormalDistribution ln = new LognormalDistribution( 0, 1 );

@@ -70,11 +70,11 @@ namespace UIControls
                 return true;
 
             float editValue;
-            bool number = float.TryParse(entry, out editValue);
-            if (!number)
+            bool parsed = float.TryParse(entry, out editValue);
+            if (!parsed)
                 editValue = currentValue;
             float replaceValue = Limit(editValue);
-            bool outOfLimits = !number || Math.Abs(replaceValue - editValue) > stepValue / 1000f;
+            bool outOfLimits = !parsed || Math.Abs(replaceValue - editValue) > stepValue / 1000f;
 
             CurrentValue = replaceValue;
             if (outOfLimits)

@@ -14,7 +14,7 @@ namespace UIControls
 
         /// <summary>
         /// The image named, for example "DialogLarge.png". Each file is read once; the file is
-        /// not kept open, so the art can be replaced while the program is not running.
+        /// not kept open, so the art can be replaced while the program runs.
         /// </summary>
         public static Image ResourceImage(string name)
         {

@@ -281,9 +281,9 @@ namespace UIControls
                 return;
 
             pressed = false;
-            bool released = ClientRectangle.Contains(e.Location);
+            bool releasedOver = ClientRectangle.Contains(e.Location);
             if (activation == ActivationState.OnUp ||
-                (released && (activation == ActivationState.Normal || activation == ActivationState.PressMove)))
+                (releasedOver && (activation == ActivationState.Normal || activation == ActivationState.PressMove)))
             {
                 Activate();
             }

@@ -4,9 +4,9 @@
 //   timing) comes from its settings file Simulator.xml in SimulatorFolder (written with defaults
 //   the first time, for the user to edit);
 // - each reading comes from the plate file Plate.txt in the same folder (see PlateFile.cs);
-// - a run executes its steps in order on a timer: each tick reads one well (all its reads and
-//   wavelengths, after its injections) or lets up to timing/seconds_per_tick instrument seconds of
-//   a shake, incubation or injection pass;
+// - a run executes its steps in order on a timer: each tick reads or dispenses one well (a read
+//   takes all its reads and wavelengths, after its injections) or lets up to
+//   timing/seconds_per_tick instrument seconds of a shake or incubation pass;
 // - every command, reading and state change is written to the client's log, which the monitor
 //   window (ClientForm) shows.
 using System;
@@ -430,13 +430,13 @@ namespace Modulus96.LLC.Client
                   if (work.def.operation == HD_OPERATION.INCUBATE)
                      lock (sync) { status.heaterOn = work.def.temperature > 0; status.temperature = work.def.temperature; }
                }
-               int step = Math.Min(secondsPerTick, work.seconds - work.done);
-               work.done += step;
+               int elapsed = Math.Min(secondsPerTick, work.seconds - work.done);
+               work.done += elapsed;
                finished = work.done >= work.seconds;
                lock (sync)
                {
-                  runSeconds += step;
-                  status.timeRemaining = Math.Max(0, status.timeRemaining - step);
+                  runSeconds += elapsed;
+                  status.timeRemaining = Math.Max(0, status.timeRemaining - elapsed);
                }
                break;
          }

@@ -5,7 +5,8 @@ using CenterSpace.NMath.Kernel;
 namespace CenterSpace.NMath.StatsKernel {
   /// <summary>
   /// LAPACK singular value and QR routines on data blocks, for the Stats
-  /// decompositions. Each method returns the LAPACK info (0 on success).
+  /// decompositions. Each factorization returns the LAPACK info (0 on success);
+  /// TriangularProduct (BLAS dtrmv) returns nothing.
   /// </summary>
   /// <remarks>
   /// Workspace sizes are queried here (lwork = -1). Leading dimensions below 1 are
@@ -21,10 +22,10 @@ namespace CenterSpace.NMath.StatsKernel {
     /// </summary>
     internal static int SVDFromGeneralDC( sbyte jobz, int m, int n, DoubleDataBlock a, int lda,
       DoubleDataBlock s, DoubleDataBlock u, int ldu, DoubleDataBlock vt, int ldvt ) {
-      double[] aData; int aOff; Array( a, out aData, out aOff );
-      double[] sData; int sOff; Array( s, out sData, out sOff );
-      double[] uData; int uOff; Array( u, out uData, out uOff );
-      double[] vData; int vOff; Array( vt, out vData, out vOff );
+      double[] aData; int aOff; Unpack( a, out aData, out aOff );
+      double[] sData; int sOff; Unpack( s, out sData, out sOff );
+      double[] uData; int uOff; Unpack( u, out uData, out uOff );
+      double[] vData; int vOff; Unpack( vt, out vData, out vOff );
       lda = Ld( lda ); ldu = Ld( ldu ); ldvt = Ld( ldvt );
       int[] iwork = new int[Math.Max( 1, 8 * Math.Min( m, n ) )];
       double[] work = new double[1];
@@ -44,10 +45,10 @@ namespace CenterSpace.NMath.StatsKernel {
     /// </summary>
     internal static int SVDFromGeneralDC( sbyte jobz, int m, int n, FloatDataBlock a, int lda,
       FloatDataBlock s, FloatDataBlock u, int ldu, FloatDataBlock vt, int ldvt ) {
-      float[] aData; int aOff; Array( a, out aData, out aOff );
-      float[] sData; int sOff; Array( s, out sData, out sOff );
-      float[] uData; int uOff; Array( u, out uData, out uOff );
-      float[] vData; int vOff; Array( vt, out vData, out vOff );
+      float[] aData; int aOff; Unpack( a, out aData, out aOff );
+      float[] sData; int sOff; Unpack( s, out sData, out sOff );
+      float[] uData; int uOff; Unpack( u, out uData, out uOff );
+      float[] vData; int vOff; Unpack( vt, out vData, out vOff );
       lda = Ld( lda ); ldu = Ld( ldu ); ldvt = Ld( ldvt );
       int[] iwork = new int[Math.Max( 1, 8 * Math.Min( m, n ) )];
       float[] work = new float[1];
@@ -67,10 +68,10 @@ namespace CenterSpace.NMath.StatsKernel {
     /// </summary>
     internal static int SVDFromGeneral( sbyte jobu, sbyte jobvt, int m, int n, DoubleDataBlock a, int lda,
       DoubleDataBlock s, DoubleDataBlock u, int ldu, DoubleDataBlock vt, int ldvt ) {
-      double[] aData; int aOff; Array( a, out aData, out aOff );
-      double[] sData; int sOff; Array( s, out sData, out sOff );
-      double[] uData; int uOff; Array( u, out uData, out uOff );
-      double[] vData; int vOff; Array( vt, out vData, out vOff );
+      double[] aData; int aOff; Unpack( a, out aData, out aOff );
+      double[] sData; int sOff; Unpack( s, out sData, out sOff );
+      double[] uData; int uOff; Unpack( u, out uData, out uOff );
+      double[] vData; int vOff; Unpack( vt, out vData, out vOff );
       lda = Ld( lda ); ldu = Ld( ldu ); ldvt = Ld( ldvt );
       double[] work = new double[1];
       int lwork = -1, info = 0;
@@ -89,10 +90,10 @@ namespace CenterSpace.NMath.StatsKernel {
     /// </summary>
     internal static int SVDFromGeneral( sbyte jobu, sbyte jobvt, int m, int n, FloatDataBlock a, int lda,
       FloatDataBlock s, FloatDataBlock u, int ldu, FloatDataBlock vt, int ldvt ) {
-      float[] aData; int aOff; Array( a, out aData, out aOff );
-      float[] sData; int sOff; Array( s, out sData, out sOff );
-      float[] uData; int uOff; Array( u, out uData, out uOff );
-      float[] vData; int vOff; Array( vt, out vData, out vOff );
+      float[] aData; int aOff; Unpack( a, out aData, out aOff );
+      float[] sData; int sOff; Unpack( s, out sData, out sOff );
+      float[] uData; int uOff; Unpack( u, out uData, out uOff );
+      float[] vData; int vOff; Unpack( vt, out vData, out vOff );
       lda = Ld( lda ); ldu = Ld( ldu ); ldvt = Ld( ldvt );
       float[] work = new float[1];
       int lwork = -1, info = 0;
@@ -114,8 +115,8 @@ namespace CenterSpace.NMath.StatsKernel {
     /// QR factorization without pivoting (dgeqrf).
     /// </summary>
     internal static int QRDecomp( int m, int n, DoubleDataBlock a, int lda, DoubleDataBlock tau ) {
-      double[] aData; int aOff; Array( a, out aData, out aOff );
-      double[] tData; int tOff; Array( tau, out tData, out tOff );
+      double[] aData; int aOff; Unpack( a, out aData, out aOff );
+      double[] tData; int tOff; Unpack( tau, out tData, out tOff );
       lda = Ld( lda );
       double[] work = new double[1];
       int lwork = -1, info = 0;
@@ -136,8 +137,8 @@ namespace CenterSpace.NMath.StatsKernel {
     /// </summary>
     internal static int QRDecompWithPivoting( int m, int n, DoubleDataBlock a, int lda,
       int[] jpvt, DoubleDataBlock tau ) {
-      double[] aData; int aOff; Array( a, out aData, out aOff );
-      double[] tData; int tOff; Array( tau, out tData, out tOff );
+      double[] aData; int aOff; Unpack( a, out aData, out aOff );
+      double[] tData; int tOff; Unpack( tau, out tData, out tOff );
       lda = Ld( lda );
       int[] piv = new int[Math.Max( 1, n )];
       for ( int j = 0; j < n; j++ ) piv[j] = jpvt[j];
@@ -160,8 +161,8 @@ namespace CenterSpace.NMath.StatsKernel {
     /// reflectors of a QR factorization (dorgqr), in place of a.
     /// </summary>
     internal static int GetQFromQR( int m, int n, int k, DoubleDataBlock a, int lda, DoubleDataBlock tau ) {
-      double[] aData; int aOff; Array( a, out aData, out aOff );
-      double[] tData; int tOff; Array( tau, out tData, out tOff );
+      double[] aData; int aOff; Unpack( a, out aData, out aOff );
+      double[] tData; int tOff; Unpack( tau, out tData, out tOff );
       lda = Ld( lda );
       double[] work = new double[1];
       int lwork = -1, info = 0;
@@ -180,9 +181,9 @@ namespace CenterSpace.NMath.StatsKernel {
     /// </summary>
     internal static int MultiplyByQFromQR( sbyte side, sbyte trans, int m, int n, int k,
       DoubleDataBlock a, int lda, DoubleDataBlock tau, DoubleDataBlock c, int ldc ) {
-      double[] aData; int aOff; Array( a, out aData, out aOff );
-      double[] tData; int tOff; Array( tau, out tData, out tOff );
-      double[] cData; int cOff; Array( c, out cData, out cOff );
+      double[] aData; int aOff; Unpack( a, out aData, out aOff );
+      double[] tData; int tOff; Unpack( tau, out tData, out tOff );
+      double[] cData; int cOff; Unpack( c, out cData, out cOff );
       lda = Ld( lda ); ldc = Ld( ldc );
       double[] work = new double[1];
       int lwork = -1, info = 0;
@@ -202,8 +203,8 @@ namespace CenterSpace.NMath.StatsKernel {
     internal static void TriangularProduct( sbyte uplo, sbyte trans, int n, DoubleDataBlock a, int lda,
       DoubleDataBlock x, int incx ) {
       if ( n <= 0 ) return;
-      double[] aData; int aOff; Array( a, out aData, out aOff );
-      double[] xData; int xOff; Array( x, out xData, out xOff );
+      double[] aData; int aOff; Unpack( a, out aData, out aOff );
+      double[] xData; int xOff; Unpack( x, out xData, out xOff );
       lda = Ld( lda );
       sbyte diag = (sbyte)'N';
       MatrixSupport.nmath_trmv( ref uplo, ref trans, ref diag, ref n, ref aData[aOff], ref lda,
@@ -219,7 +220,7 @@ namespace CenterSpace.NMath.StatsKernel {
     }
 
     // The array and offset to hand to LAPACK; an empty block becomes a dummy element.
-    private static void Array( DoubleDataBlock b, out double[] data, out int offset ) {
+    private static void Unpack( DoubleDataBlock b, out double[] data, out int offset ) {
       if ( b.Data == null || b.Offset >= b.Data.Length ) {
         data = new double[1];
         offset = 0;
@@ -230,7 +231,7 @@ namespace CenterSpace.NMath.StatsKernel {
       }
     }
 
-    private static void Array( FloatDataBlock b, out float[] data, out int offset ) {
+    private static void Unpack( FloatDataBlock b, out float[] data, out int offset ) {
       if ( b.Data == null || b.Offset >= b.Data.Length ) {
         data = new float[1];
         offset = 0;

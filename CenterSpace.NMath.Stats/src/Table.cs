@@ -106,7 +106,8 @@ namespace CenterSpace.NMath.Stats
           break;
         case DirectionType.Left:
         case DirectionType.Right:
-          // A column is placed beside the existing columns, so shorter rows are padded first.
+          // A column goes before (Left) or after (Right) the existing columns; for Right, shorter
+          // rows are padded first.
           int width = ColumnCount;
           while ( rows_.Count < list.Count )
             rows_.Add( new ArrayList() );

@@ -145,7 +145,7 @@ namespace CenterSpace.NMath.Core
 
     private static double Modulus( DoubleComplex c )
     {
-      return (double)Math.Sqrt( (double)c.Real * c.Real + (double)c.Imag * c.Imag );
+      return Math.Sqrt( c.Real * c.Real + c.Imag * c.Imag );
     }
 
     /// <summary>A view of column j.</summary>

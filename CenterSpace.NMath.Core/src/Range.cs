@@ -76,8 +76,8 @@ namespace CenterSpace.NMath.Core {
       {
         throw new InvalidArgumentException( "Stride cannot be zero." );
       }
-      // 0..4 with stride 2 is 0, 2, 4: (4 - 0) / 2 + 1 = 3 elements. An end on the
-      // wrong side of start gives no elements, which the Slice rejects.
+      // 0..4 with stride 2 is 0, 2, 4: (4 - 0) / 2 + 1 = 3 elements. An end a stride or more on
+      // the wrong side of start gives no elements, which the Slice rejects.
       base.Set( start, ( end - start ) / stride + 1, stride );
     }
 

@@ -63,7 +63,6 @@ namespace Modulus
 		public ResultsTabPanel(Control parent)
 		{
 			Parent = parent;
-			UIManager uimanage = UIManager.Instance();
 
 			resultPanel = new ResultPanel();
 			resultPanel.Location = new Point(0, headerHeight);
@@ -102,7 +101,7 @@ namespace Modulus
 
 
 			// The file pad (on the main form) opens over the tab.
-			uimanage.ResultsFilePad.Location = new Point(70, 5);
+			UIManager.Instance().ResultsFilePad.Location = new Point(70, 5);
 
 			UpdateControls();
 		}
@@ -197,7 +196,7 @@ namespace Modulus
 			}
 			else
 			{
-				Show(null, -1, "");
+				ShowResult(null, -1, "");
 			}
 		}
 
@@ -220,7 +219,7 @@ namespace Modulus
 				Instrument.MsgBox.MessageDialog("Results", msg, MessageBoxIcon.Error);
 				return;
 			}
-			Show(result, index, files[index].FullName);
+			ShowResult(result, index, files[index].FullName);
 		}
 
 		public void DisplayNextFile()
@@ -237,7 +236,7 @@ namespace Modulus
 			if (resultsFileIndex > 0)
 				ReadDataFile(resultsFileIndex - 1);
 			else if (resultsFileIndex == 0 && liveProtocol != null)
-				Show(liveProtocol, -1, "");
+				ShowResult(liveProtocol, -1, "");
 		}
 
 		/// <summary>
@@ -260,7 +259,7 @@ namespace Modulus
 		/// Puts a result on screen in the Raw view, and keeps the status's file name and notes in
 		/// step with it (the Excel export and the notes edit use them).
 		/// </summary>
-		private void Show(Protocol result, int index, string file)
+		private void ShowResult(Protocol result, int index, string file)
 		{
 			protocol = result;
 			resultsFileIndex = index;
@@ -303,7 +302,7 @@ namespace Modulus
 				liveProtocol.SetProtocolSerializable(Instrument.PList[0]);
 				for (int i = 1; i < Instrument.PList.Count; i++)
 					liveProtocol.ProtocolList.Add(Instrument.PList[i]);
-				Show(liveProtocol, -1, "");
+				ShowResult(liveProtocol, -1, "");
 			}
 		}
 

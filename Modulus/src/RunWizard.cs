@@ -160,7 +160,8 @@ namespace Modulus
 			}
 			protocol = Instrument.CurrentProtocol;
 			original = protocol.CopyProtocolSerobj;
-			// The run state is Wizard while the wizard is open (the Results tab's analysis waits)
+			// The run state is Wizard while the wizard is open (the Results tab's analysis button does
+			// nothing meanwhile)
 			runState = Instrument.CurrentStatus.RunState;
 			Instrument.CurrentStatus.RunState = RunState.Wizard;
 			StartWizard();

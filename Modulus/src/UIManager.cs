@@ -103,7 +103,7 @@ namespace Modulus
 			}
 			else
 			{
-				// The guide and setup screens are filled by the read workflow.
+				// The Bezel also frames a guide and a setup screen, which stay empty.
 				guideForm = new Form();
 				setupForm = new Form();
 				bezel = new Bezel(mainForm, guideForm, helpForm, setupForm);

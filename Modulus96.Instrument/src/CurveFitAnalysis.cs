@@ -411,7 +411,7 @@ namespace Modulus96.Instrument
             return double.IsNaN(sse) ? double.MaxValue : sse;
          }
 
-         // Bottom and top from the lowest and highest signal (in the order of the doses), EC50 the
+         // Bottom and top are the signals at the lowest and highest dose, EC50 the
          // dose whose signal is nearest half way, slope 1.
          public static DoubleVector Start(double[] x, double[] y)
          {

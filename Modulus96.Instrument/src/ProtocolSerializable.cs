@@ -31,8 +31,9 @@ namespace Modulus96.Instrument
       private float[] delay = new float[2];
       private float[] integrationTime = new float[] { 1.0f, 1.0f };
 
-      // Absorbance wavelengths (fluorescence filters): {filter code, custom value when the code is "A" or "B"}
+      // Wavelengths per read, by injector slot
       private int[] waveLengthCount = new int[] { 1, 1 };
+      // Absorbance wavelengths (fluorescence filters): {filter code, custom value when the code is "A" or "B"}
       private string[] waveLength1 = new string[] { "", "" };
       private string[] waveLength2 = new string[] { "", "" };
       private FluorometerFP fluoroFilter = FluorometerFP.None;

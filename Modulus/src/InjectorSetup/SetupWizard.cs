@@ -12,7 +12,7 @@ namespace Modulus.InjectorSetup
 	public class SetupWizard : WizardFrame
 	{
 		private static ResourceManager resources = new ResourceManager(typeof(SetupWizard));
-		private static ActionOptions actions = ActionOptions.Prime;
+		private static ActionOptions action = ActionOptions.Prime;
 		private static InjectorOptions injectors = InjectorOptions.injector1;
 		private static float volume = 500;
 		private static readonly string[] actionKeys = { "prime", "flush", "reversePurge" };
@@ -40,8 +40,8 @@ namespace Modulus.InjectorSetup
 		/// </summary>
 		public static ActionOptions Actions
 		{
-			get { return actions; }
-			set { actions = value; }
+			get { return action; }
+			set { action = value; }
 		}
 
 		public static string GetResString(string key)
@@ -67,7 +67,7 @@ namespace Modulus.InjectorSetup
 		/// </summary>
 		public static string ActionName
 		{
-			get { return GetResString(actionKeys[(int)actions]); }
+			get { return GetResString(actionKeys[(int)action]); }
 		}
 
 		/// <summary>
@@ -75,7 +75,7 @@ namespace Modulus.InjectorSetup
 		/// </summary>
 		protected override void Finish()
 		{
-			Instrument.InjectorAction(actions, injectors, volume);
+			Instrument.InjectorAction(action, injectors, volume);
 			if (Instrument.Status.PumpError != null)
 				Instrument.MsgBox.MessageDialog(GetResString("title"), Instrument.Status.PumpError.Message, MessageBoxIcon.Error);
 		}

@@ -62,12 +62,17 @@ public class CoreContainerTests
         Assert.Equal(new double[] { 5, 4, 3, 2, 1, 0 }, v[new Range(Position.End, Position.Start, -1)].ToArrayForTest());
         Assert.Equal(new double[] { 0 }, v[new Range(Position.Start, Position.Start)].ToArrayForTest());
         Assert.Equal(6, v[Slice.All].Length);
+        Assert.Equal(6, v[(Slice)Slice.All.Clone()].Length);
         Assert.Equal(new double[] { 1, 2 }, v[new Slice(1, 2)].ToArrayForTest());
 
         // Set(Position.Start, end, stride) on a Range keeps the end inclusive.
         var r = new Range(Position.Start, Position.Start);
         r.Set(Position.Start, 2, 1);
         Assert.Equal(new double[] { 0, 1, 2 }, v[r].ToArrayForTest());
+        // and so does it on a Slice.
+        var s = new Slice(0, 1);
+        s.Set(Position.Start, 2, 1);
+        Assert.Equal(new double[] { 0, 1, 2 }, v[s].ToArrayForTest());
 
         DoubleMatrix m = Counting(3, 4);
         Assert.Equal(new double[] { 12, 22 }, m[new Range(1, Position.End), 2].ToArrayForTest());

@@ -88,6 +88,14 @@ public class CoreLinearAlgebraTests
             Assert.Equal(CyclePermutation[k], pz.Row(k / 3)[k % 3].Real);
             Assert.Equal(CyclePermutation[k], pf.Row(k / 3)[k % 3].Real);
         }
+
+        // Balancing an upper triangular matrix (column-major) isolates every eigenvalue: ilo = ihi = 1.
+        DoubleComplex[] t = { 1, 0, 0, 2, 3, 0, 4, 5, 6 };
+        double[] scale = new double[3];
+        sbyte job = (sbyte)'B';
+        int n = 3, ilo = 0, ihi = 0, info = -1;
+        CenterSpace.NMath.Kernel.MatrixSupport.nmath_gebal(ref job, ref n, ref t[0], 3, ref ilo, ref ihi, ref scale[0], ref info);
+        Assert.Equal(new[] { 0, 1, 1 }, new[] { info, ilo, ihi });
     }
 
     [Fact]

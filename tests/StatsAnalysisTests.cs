@@ -113,6 +113,8 @@ namespace Modulus.Tests
             Assert.Equal(36, t.Fstatistic("B"), 8);
             Assert.Equal(0.039942, t.FstatisticPvalue("A"), 5);
             Assert.IsType<TwoWayAnovaTable>(((ICloneable)t).Clone());
+            AnovaRegressionInteractionParam ip = new TwoWayAnova(df, 0, 1, 2).RegressionInteractionParameters[0];
+            Assert.Equal(ip.Beta, ((AnovaRegressionInteractionParam)ip.Clone()).Beta);
         }
 
         [Fact]
@@ -142,7 +144,8 @@ namespace Modulus.Tests
             var time = new[] { "t1", "t1", "t1", "t1", "t1", "t1", "t2", "t2", "t2", "t2", "t2", "t2" };
             var group = new[] { "g1", "g1", "g1", "g2", "g2", "g2", "g1", "g1", "g1", "g2", "g2", "g2" };
             var y = new double[] { 3, 4, 5, 6, 8, 7, 5, 7, 6, 10, 11, 12 };
-            var t = new TwoWayRanova(Frame("Time", time, "Group", group, y), 0, 1, 2).RanovaTable;
+            var r = new TwoWayRanova(Frame("Time", time, "Group", group, y), 0, 1, 2);
+            var t = r.RanovaTable;
             Assert.Equal(27, t.SumOfSquares("Time"), 8);
             Assert.Equal(48, t.SumOfSquares("Group"), 8);
             Assert.Equal(3, t.InteractionSumOfSquares, 8);
@@ -154,6 +157,10 @@ namespace Modulus.Tests
             Assert.Equal(0.004813, t.FstatisticPvalue("Group"), 5);
             Assert.Equal(6, t.InteractionFstatistic, 6);
             Assert.IsType<TwoWayRanovaTable>(((ICloneable)t).Clone());
+            AnovaRegressionSubjectParam sp = r.RegressionSubjectParameters[0];
+            var sc = (AnovaRegressionSubjectParam)sp.Clone();
+            Assert.Equal(sp, sc);
+            Assert.Equal(sp.Beta, sc.Beta);
         }
 
         [Fact]

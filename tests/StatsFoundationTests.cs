@@ -53,6 +53,10 @@ public class StatsFoundationTests
     Assert.Equal( skewUnbiased, StatsFunctions.Skewness( col, BiasType.Unbiased ), P );
     Assert.Equal( kurtBiased, StatsFunctions.Kurtosis( col, BiasType.Biased ), P );
     Assert.Equal( 3, StatsFunctions.Rank( col, 5, SortingType.Descending ) );
+    Assert.Equal( 2, StatsFunctions.Rank( new DFNumericColumn( "one", new double[] { 5 } ), 7, SortingType.Ascending ) );
+    DFGenericColumn g = new DFGenericColumn( "g" );
+    foreach ( int k in new[] { 3, 1, 3, 2 } ) g.Add( k );
+    Assert.Equal( new[] { 3, 1, 3, 2 }, StatsFunctions.Ranks( g, SortingType.Ascending ) ); // the two 3s tie
     DFIntColumn ints = new DFIntColumn( "n" );
     foreach ( int k in new[] { 9, 2, 5 } ) ints.Add( k );
     DFIntColumn sortedInts = (DFIntColumn)StatsFunctions.Sort( ints );

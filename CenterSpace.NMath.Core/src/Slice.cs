@@ -214,7 +214,8 @@ namespace CenterSpace.NMath.Core {
     /// <summary>Create a copy.</summary> 
     public virtual object Clone()
     {
-      return new Slice( start_, numElements_, stride_ );
+      // A copy of every field, so a position-based slice keeps its codes.
+      return MemberwiseClone();
     }
 
     /// <summary>Compiles the state of this Slice and returns it.</summary> 
@@ -521,7 +522,14 @@ namespace CenterSpace.NMath.Core {
       switch ( position )
       {
         case Position.Start:
-          Set( 0, end, stride );
+          if ( stride < 0 && end > 0 )
+            throw new InvalidArgumentException( "Stride of " + stride +
+                                                " is invalid.  Start is less than end so stride must be positive." );
+          start_ = 0;
+          end_ = end;
+          // The count up from index 0: end 4 with stride 2 gives 4 / 2 + 1 = 3 elements, namely
+          // 0, 2 and 4. End 0 gives one element.
+          numElements_ = end / stride + 1;
           break;
         case Position.MidPoint:
           start_ = -2;

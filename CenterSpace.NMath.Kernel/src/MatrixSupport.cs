@@ -1926,9 +1926,8 @@ namespace CenterSpace.NMath.Kernel {
       // @{
 
       public static void nmath_gebal( ref sbyte job, ref Int32 n, ref DoubleComplex a, int lda, 
-          int ilo, int ihi, ref double scale, ref int info ) {
-        // lda, ilo and ihi are value parameters, so the native call is given the addresses of
-        // local copies.
+          ref int ilo, ref int ihi, ref double scale, ref int info ) {
+        // lda is a value parameter, so the native call is given the address of a local copy.
         zgebal( ref job, ref n, ref a, ref lda, ref ilo, ref ihi, ref scale, ref info );
       }
 

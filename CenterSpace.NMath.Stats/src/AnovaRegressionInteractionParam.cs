@@ -148,6 +148,7 @@ public class AnovaRegressionInteractionParam :
     clone.degreesOfFreedom_ = degreesOfFreedom_;
     clone.modelVariance_ = modelVariance_;
     clone.parameterVariance_ = parameterVariance_;
+    clone.beta_ = beta_;
     clone.sumOfSquares_ = sumOfSquares_;
     clone.factorAName_ = factorAName_;
     clone.factorALevel_ = factorALevel_;

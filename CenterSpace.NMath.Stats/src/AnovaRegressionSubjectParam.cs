@@ -74,8 +74,7 @@ namespace CenterSpace.NMath.Stats
 
     public new object Clone()
     {
-      // Only the fields assigned here are copied; the factor name, the level and any other base
-      // state keep their defaults from the private constructor.
+      // The level is copied by reference, so both objects share it when it is a reference type.
       AnovaRegressionSubjectParam result = new AnovaRegressionSubjectParam();
       result.paramIndex_ = paramIndex_;
       result.parameterValue_ = parameterValue_;
@@ -83,8 +82,12 @@ namespace CenterSpace.NMath.Stats
       result.degreesOfFreedom_ = degreesOfFreedom_;
       result.modelVariance_ = modelVariance_;
       result.parameterVariance_ = parameterVariance_;
+      result.beta_ = beta_;
 
       result.sumOfSquares_ = sumOfSquares_;
+      result.factorName_ = factorName_;
+      result.factorLevel_ = factorLevel_;
+      result.encoding_ = encoding_;
 
       result.subjectNumber_ = subjectNumber_;
 

@@ -44,9 +44,9 @@ namespace CenterSpace.NMath.Stats
 			{
 				if ( order == SortingType.Descending )
 				{
-					// The search covers the whole sorted column (0 to Count-1). It reaches its
-					// base case only when the range spans two adjacent elements, so the column
-					// needs at least two elements for the recursion to end.
+					// The search covers the whole sorted column (0 to Count-1). Its base case is
+					// a range of two adjacent elements, or the one element of a single-element
+					// column.
 					return 
 						DescendingRankSearch(
 							(DFNumericColumn)Sort( data, SortingType.Descending ),
@@ -111,10 +111,10 @@ namespace CenterSpace.NMath.Stats
 			double val 
 		)
 		{
-			// The base case is two adjacent elements. The result is lower+1 when val sits at or
-			// before the first, upper+2 when it falls past the second, and upper+1 when it lies
-			// between them.
-			if ( upper == lower+1)
+			// The base case is two adjacent elements, or one when the data holds one. The result
+			// is lower+1 when val sits at or before the first, upper+2 when it falls past the
+			// second, and upper+1 when it lies between them.
+			if ( upper <= lower+1 )
 			{
 				if ( val >= data[lower] )
 				{
@@ -158,7 +158,7 @@ namespace CenterSpace.NMath.Stats
 		{
 			// The result is lower+1 when val <= data[lower] and upper+2 when val > data[upper].
 			// Otherwise val falls between the two, and the result is upper+1.
-			if ( upper == lower+1)
+			if ( upper <= lower+1 )
 			{
 				if ( val <= data[lower] )
 				{
@@ -197,7 +197,7 @@ namespace CenterSpace.NMath.Stats
 			double val 
 		)
 		{
-			if ( upper == lower+1 )
+			if ( upper <= lower+1 )
 			{
 				if ( val >= data[lower] )
 				{
@@ -234,7 +234,7 @@ namespace CenterSpace.NMath.Stats
 			double val 
 		)
 		{
-			if ( upper == lower+1)
+			if ( upper <= lower+1 )
 			{
 				if ( val <= data[lower] )
 				{
@@ -271,7 +271,7 @@ namespace CenterSpace.NMath.Stats
 			double val 
 		)
 		{
-			if ( upper == lower+1 )
+			if ( upper <= lower+1 )
 			{
 				if ( val >= data[lower] )
 				{
@@ -308,7 +308,7 @@ namespace CenterSpace.NMath.Stats
 			double val 
 		)
 		{
-			if ( upper == lower+1)
+			if ( upper <= lower+1 )
 			{
 				if ( val <= data[lower] )
 				{
@@ -346,7 +346,7 @@ namespace CenterSpace.NMath.Stats
 			double val
 		)
 		{
-			if ( upper == lower+1 )
+			if ( upper <= lower+1 )
 			{
 				if ( val >= data[lower] ) 
 				{
@@ -383,7 +383,7 @@ namespace CenterSpace.NMath.Stats
 			double val
 		)
 		{
-			if ( upper == lower + 1 )
+			if ( upper <= lower+1 )
 			{
 				if ( val <= data[lower] )
 				{
@@ -420,7 +420,7 @@ namespace CenterSpace.NMath.Stats
 			double val 
 		)
 		{
-			if ( upper == lower+1 )
+			if ( upper <= lower+1 )
 			{
 				if ( val >= data[lower] )
 				{
@@ -457,7 +457,7 @@ namespace CenterSpace.NMath.Stats
 			double val 
 		)
 		{
-			if ( upper == lower+1 )
+			if ( upper <= lower+1 )
 			{
 				if ( val <= data[lower] )
 				{
@@ -499,7 +499,7 @@ namespace CenterSpace.NMath.Stats
 			// caught and wrapped again at every level on the way out.
 			try
 			{
-				if ( upper == lower+1 )
+				if ( upper <= lower+1 )
 				{
 					if ( val >= ConvertToDouble( data[lower] ) ) 
 					{
@@ -544,7 +544,7 @@ namespace CenterSpace.NMath.Stats
 		{
 			try
 			{
-				if ( upper == lower + 1 )
+				if ( upper <= lower+1 )
 				{
 					if ( val <= ConvertToDouble( data[lower] ) )
 					{
@@ -1347,7 +1347,7 @@ namespace CenterSpace.NMath.Stats
 						key7 = (IComparable)data[pos[i]];
 						for (j = i+1; j < pos.Length; j++)
 						{
-							if ( key7 == (IComparable)data[pos[j]] )
+							if ( key7.CompareTo( data[pos[j]] ) == 0 )
 							{
 								ranks[pos[j]] = ranks[pos[i]];
 							}

@@ -39,8 +39,8 @@ public class ExcelTests
     }
 
     // The result file read back and exported as ResultsHeader.RunExcelExport does it: a new
-    // workbook of one sheet handed to ExcelResult.
-    private static Excel.Workbook Export(List<ProtocolSerializable> steps, string ratioType)
+    // workbook of one sheet, and of any sheets named here, handed to ExcelResult.
+    private static Excel.Workbook Export(List<ProtocolSerializable> steps, string ratioType, params string[] sheets)
     {
         string file = Path.Combine(Path.GetTempPath(), "excel-" + Guid.NewGuid().ToString("N") + ".xml");
         XMLUtility.SerializeData(file, steps);
@@ -51,6 +51,8 @@ public class ExcelTests
 
         Excel.Application app = new Excel.ApplicationClass();
         Excel.Workbook wb = app.Workbooks.Add(Excel.XlWBATemplate.xlWBATWorksheet);
+        foreach (string name in sheets)
+            ((Excel.Worksheet)wb.Sheets.Add(Type.Missing, Type.Missing, 1, Type.Missing)).Name = name;
         new ExcelResult(wb, app).Init(result, file, ratioType);
         File.Delete(file);
         return wb;
@@ -82,6 +84,10 @@ public class ExcelTests
         Assert.Equal("H12", Cell(wb, "Step1", 102, 1));
         Assert.Equal("1096", Cell(wb, "Step1", 102, 2));
         Assert.Equal("plate 7, day 2", Cell(wb, "Notes", 3, 1));
+
+        // Sheets that the workbook already holds are written as new ones would be.
+        Assert.Equal("1096", Cell(Export(new List<ProtocolSerializable> { lumi }, "Both Readings", "Step1"), "Step1", 102, 2));
+        Assert.Equal("1096", Cell(Export(new List<ProtocolSerializable> { lumi }, "Both Readings", "Plate"), "Plate", 22, 14));
     }
 
     [Fact]

@@ -222,9 +222,9 @@ namespace ExcelExport
                 {
                     ws = wb.Sheets.Add(missing, missing, 1, missing) as Excel.Worksheet;
                     ws.Name = "Plate";
-                    selectedSheetName = ws.Name;
                     ws.Activate();
                 }
+                selectedSheetName = "Plate";
                 
                 DrawPlateDescHeader("Protocol Description");
                 WritePlateDescData(protocolCount, filename);
@@ -330,9 +330,9 @@ namespace ExcelExport
                 {
                     ws = wb.Sheets.Add(missing, missing, 1, missing) as Excel.Worksheet;
                     ws.Name = "Notes";
-                    selectedSheetName = ws.Name;
                     ws.Activate();
                 }
+                selectedSheetName = "Notes";
 
                 DrawNotesHeader();
                 WriteNotesData();
@@ -1180,9 +1180,9 @@ namespace ExcelExport
                     {
                         ws = wb.Sheets.Add(missing, missing, 1, missing) as Excel.Worksheet;
                         ws.Name = "Step" + (i + 1) ;
-                        selectedSheetName = ws.Name;
                         ws.Activate();
                     }
+                    selectedSheetName = "Step" + (i + 1);
                     ColRepeats = tblcolstart;
                 }
                 tableRow = tblRowStart;
@@ -1388,9 +1388,9 @@ namespace ExcelExport
                         {
                             ws = wb.Sheets.Add(missing, missing, 1, missing) as Excel.Worksheet;
                             ws.Name = "Analysis";
-                            selectedSheetName = ws.Name;
                             ws.Activate();
                         }
+                        selectedSheetName = "Analysis";
                         SelectSheet();
                         curveFit = prot.GetCurveFit(i);
                         switch (curveFit)
